@@ -1,0 +1,29 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using MEC;
+using DarkTonic.MasterAudio;
+
+public class soundOnCollision : MonoBehaviour
+{
+	public string soundEffectString = "crash_TR";
+	private bool reactionStarted;
+
+	IEnumerator triggerReaction(){
+		if (!reactionStarted) {
+			reactionStarted = true;
+			MasterAudio.PlaySoundAndForget (soundEffectString);
+		}
+		yield return new WaitForSeconds (0.1f);
+		reactionStarted = false;
+		yield return null;
+	}
+
+	void OnCollisionEnter(Collision collision)
+	{
+		if (this != null && collision.gameObject.layer == LayerMask.NameToLayer("Runner"))
+		{
+			StartCoroutine (triggerReaction());
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System;
+
+[System.Serializable]
+public class levelChoicesProfile {
+
+	public string name;
+	public LevelChoice[] LevelChoices;
+
+}
