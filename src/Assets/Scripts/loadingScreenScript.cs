@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using System.Runtime.Serialization.Json;
 using System.Xml.Serialization;
 using UnityEngine.UI;
-using UnityStandardAssets.CrossPlatformInput;
 using System;
 using TMPro;
 

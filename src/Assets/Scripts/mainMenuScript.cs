@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System.Runtime.Serialization.Json;
 using System.Xml.Serialization;
-using UnityStandardAssets.CrossPlatformInput;
-using com.adjust.sdk;
 using UnityEngine.Purchasing;
 using EasyMobile;
 using DarkTonic.MasterAudio;

@@ -10,12 +10,9 @@ using GooglePlayGames.BasicApi;
 
 using TMPro;
 
-using GameAnalyticsSDK;
 using UnityEngine.Purchasing;
 using I2.Loc;
-using Hellmade.Sound;
 
-using Stores;
  using EasyMobile;
 
 public partial class scoringSceneScript : MonoBehaviour {

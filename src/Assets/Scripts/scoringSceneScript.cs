@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 using TMPro;
 using DarkTonic.MasterAudio;
 using UnityEngine.UI;
-using UA;
 using UnityEngine.Purchasing;
 
 public partial class scoringSceneScript : MonoBehaviour

@@ -11,7 +11,6 @@ using GooglePlayGames.BasicApi;
 using TMPro;
 using UnityEngine.Analytics;
 
-using Hellmade.Sound;
 using I2.Loc;
 
 

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using System.Runtime.Serialization.Formatters.Binary;
 
-using GoogleMobileAds;
 using GoogleMobileAds.Api;
 using GoogleMobileAds.Api.Mediation.UnityAds;
 using GoogleMobileAds.Api.Mediation.Vungle;
@@ -17,13 +16,11 @@ using GooglePlayGames.BasicApi;
 using EasyMobile;
 
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Extension;
 
 using DarkTonic.MasterAudio;
 
 using I2.Loc;
 
-using ArabicSupport;
 
 using UnityEngine.SceneManagement;
 

@@ -20,6 +20,7 @@ public class ropeGameConstants : MonoBehaviour
     public static bool disablePauseScreenAsTakingScreenshotsForAppStore = false;
 
     public static float totalTimeToWaitOnLoadingScreen = 3f;
+    public static float extremelyLargeNumber = float.MaxValue; // a score no run reaches
 
     public string ReminderTR = "Do not alter playable character to outfit lists in the editor it will not have any effect. Must be altered by modifying the ropeGameConstants script itself. Dictionaries cannot be shown in Editor anyway, Unity does not support that.";
 
@@ -94,7 +95,7 @@ public class ropeGameConstants : MonoBehaviour
     public static string shareMessageURL = "https://rope-game.example "; // if youre not sharing to tik tok need a www., then instead edit via editor i think
     public static string shareMessageHashTag = "#SwingSkills"; // this should literally never change, it provides a link to do look ups with the social media apps.
 
-    void Awake()
+    public void Awake()
     {
         if (!initialised)  // annoying workaround that might be because awake is called more than once? weird
         {

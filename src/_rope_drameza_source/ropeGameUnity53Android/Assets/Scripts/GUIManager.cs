@@ -8,7 +8,6 @@ using TMPro;
 using System.Linq;
 
 using System;
-using ArabicSupport;
 
 using DarkTonic.MasterAudio;
 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// On a trophy prefab; nothing reads a member of it.
+public class trophyInformationScript : MonoBehaviour
+{
+}

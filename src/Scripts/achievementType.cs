@@ -1,0 +1,5 @@
+public enum achievementType
+{
+	overall,
+	perIndividualGame
+}

@@ -1,0 +1,10 @@
+public enum adRequestScenario
+{
+	mainMenuAdRequest,
+	scoringSceneAdRequest,
+	scoringSceneOutfitUnlockAdRequest,
+	scoringSceneUnlockScreenAdRequest,
+	scoringSceneGiftBoxAdRequest,
+	cotScreenUnlockOutfitAdRequest,
+	mainSceneReviveAdRequest
+}

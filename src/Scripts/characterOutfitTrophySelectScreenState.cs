@@ -1,0 +1,6 @@
+public enum characterOutfitTrophySelectScreenState
+{
+	CharacterBrowse,
+	OutfitBrowse,
+	TrophyBrowse
+}

@@ -1,0 +1,5 @@
+public enum comparisonOperator
+{
+	greater_than,
+	less_than
+}

@@ -1,0 +1,4 @@
+public static class playerOptionString
+{
+	public const string wantsToSignIntoSocial = "wantsToSignIntoSocial";
+}

@@ -1,0 +1,6 @@
+public enum productTypeTR
+{
+	empty,
+	character,
+	outfit
+}

@@ -1,0 +1,17 @@
+public enum scoreScreenColumnType
+{
+	freeGift,
+	freeGiftTimeRemaining,
+	prizeMachine,
+	watchAnAd,
+	buyCharacterAfterTrial,
+	buyCharacter,
+	likeUs,
+	rateUs,
+	piggyBank,
+	salamiSelectionCharacters,
+	salamiSelectionOutfits,
+	secretCharacterTease,
+	Share,
+	characterSpecific
+}

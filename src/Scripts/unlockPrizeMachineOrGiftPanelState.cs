@@ -1,0 +1,11 @@
+public enum unlockPrizeMachineOrGiftPanelState
+{
+	prizeMachine,
+	giftBoxOpen,
+	coinsUnlock,
+	zeroCoinGiftUnlock,
+	characterUnlock,
+	outfitUnlock,
+	trophyUnlock,
+	highScore
+}

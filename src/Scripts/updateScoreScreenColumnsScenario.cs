@@ -1,0 +1,10 @@
+public enum updateScoreScreenColumnsScenario
+{
+	none,
+	justWatchedAd,
+	justWatchedAdToUnlockColumnItem,
+	justWatchedAdFromUnlockScreen,
+	justUsedPrizeMachine,
+	justOpenedFreeGift,
+	justBoughtItem
+}

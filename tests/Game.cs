@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The game started in the host, as `dotnet run --project example` starts it, with its own save folder and its log kept.
+public sealed class Game : IDisposable
+{
+	public readonly Host Host;
+	public readonly List<string> Log = new List<string>();
+	public readonly string DataDir = Path.Combine(Path.GetTempPath(), "swing-skills-tests-" + Guid.NewGuid().ToString("N"));
+
+	public Game(string scene = null, Action<string> before = null)
+	{
+		Host = new Host(DataDir);
+		Player.Log = Log.Add;
+		before?.Invoke(DataDir);
+		Host.Start(scene);
+	}
+
+	public void Do(params string[] commands) { foreach (var c in commands) Host.Execute(c); }
+	public void Wait(float seconds) { Host.Wait(seconds); }
+	public bool Logged(string text) { return Log.Any(l => l.Contains(text)); }
+	public GameObject Find(string name) { return Player.Find(name) ?? Player.FindAny(name); }
+
+	public void Dispose()
+	{
+		Player.Log = Console.WriteLine;
+		try { Directory.Delete(DataDir, true); } catch (IOException) { }
+	}
+}
