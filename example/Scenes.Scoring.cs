@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityStandIn;
+
+public static partial class Scenes
+{
+	static void RegisterScoring()
+	{
+	}
+}
