@@ -99,6 +99,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
     private Transform objectsHolderTransform;
     private string currentLocalisationCategory;
     public GameObject modalCanvasLongText;
+    public GameObject modalCanvasCharacterScoringTypes;
     public GameObject modalLongTextTitleGO;
     private Text modalLongTextTitle;
     public GameObject modalLongTextGO;
@@ -562,6 +563,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
     public void showModalCanvasCharacterScoringTypes()
     {
         MasterAudio.PlaySoundAndForget("melodic2_click", 1, null, 0, "melodic2_click1");
+        modalCanvasCharacterScoringTypes.SetActive(true);
     }
 
     #endregion
