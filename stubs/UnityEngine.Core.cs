@@ -118,9 +118,11 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
-		public T[] GetComponentsInChildren<T>()
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
-			return Engine.Subtree(this).Where(g => g.activeInHierarchy || g.isAsset)
+			return Engine.Subtree(this).Where(g => includeInactive || g.activeInHierarchy || g.isAsset)
 				.SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
 		}
 

@@ -1510,7 +1510,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         //shaders must cast shadows and receive shadows for shadows to be cast!
         if (isHidden) //hidden character - make all objects black
         {
-            var allMeshRenderers = spawnedObject.GetComponentsInChildren<MeshRenderer>();
+            var allMeshRenderers = spawnedObject.GetComponentsInChildren<MeshRenderer>(true);
             foreach (var item in allMeshRenderers)
             {
                 var material = item.material;
@@ -1519,7 +1519,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         }
         else //buy only character/outfit or trophy - grey it out
         {
-            var allMeshRenderers = spawnedObject.GetComponentsInChildren<MeshRenderer>();
+            var allMeshRenderers = spawnedObject.GetComponentsInChildren<MeshRenderer>(true);
             foreach (var item in allMeshRenderers)
             {
                 var material = item.material;
