@@ -51,6 +51,7 @@ public class Host
 				case "focus": Player.Focus(bool.Parse(w[1])); break;
 				case "show": Show(Named(w[1]).transform, ""); return;
 				case "scene": Console.WriteLine("[host] scene " + Player.ActiveScene); return;
+				case "alert": if (!EasyMobile.NativeUI.AlertPopup.Answer((int)Number(w[1]))) Console.WriteLine("[host] no open alert with a button " + w[1]); break;
 				case "quit": Player.Quit(); Application.Quit(); return;
 				default: Console.WriteLine("[host] unknown command: " + w[0]); return;
 			}

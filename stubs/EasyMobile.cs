@@ -14,7 +14,7 @@ namespace EasyMobile
 	{
 		public class AlertPopup
 		{
-			public static AlertPopup Current { get; private set; }
+			public static AlertPopup Current { get; internal set; }
 
 			string[] buttons;
 

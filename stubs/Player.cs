@@ -81,14 +81,14 @@ namespace UnityStandIn
 
 		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
 		public static void Focus(bool focused) { Broadcast("OnApplicationFocus", focused); }
-		public static void Quit() { Broadcast("OnApplicationQuit"); }
+		public static void Quit() { Application.Quit(); }
 
 		static void SendAll(GameObject target, string message, params object[] args)
 		{
 			foreach (var mb in target.GetComponents<MonoBehaviour>().Where(mb => mb.isActiveAndEnabled)) Engine.Send(mb, message, args);
 		}
 
-		static void Broadcast(string message, params object[] args)
+		internal static void Broadcast(string message, params object[] args)
 		{
 			foreach (var g in GameObject.SceneObjects().Where(g => g.activeInHierarchy)) SendAll(g, message, args);
 		}
@@ -113,6 +113,7 @@ namespace UnityStandIn
 			Time.timeScale = 1;
 			Time.fixedDeltaTime = 0.02f;
 			Application.quitRequested = false;
+			EasyMobile.NativeUI.AlertPopup.Current = null;
 			Input.EndFrame();
 		}
 	}

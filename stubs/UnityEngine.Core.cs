@@ -330,7 +330,14 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string persistentDataPath { get; internal set; } = ".";
 		public static void OpenURL(string url) { Debug.Log("[open url] " + url); }
-		public static void Quit() { Debug.Log("[quit]"); quitRequested = true; }
+		// As Unity: OnApplicationQuit goes to every active object before the application quits.
+		public static void Quit()
+		{
+			if (quitRequested) return;
+			Debug.Log("[quit]");
+			quitRequested = true;
+			UnityStandIn.Player.Broadcast("OnApplicationQuit");
+		}
 	}
 
 	public static class Screen

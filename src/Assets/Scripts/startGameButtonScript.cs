@@ -624,6 +624,7 @@ public class startGameButtonScript : MonoBehaviour {
 
     public void yesAnalyticsPrivacyClick() {
         MasterAudio.PlaySoundAndForget("melodic2_click");
+        persistedPlayerDataController.updatePersistedPlayerString("analyticsConsent", "denied");
         OpenDataURL();
     }
 
@@ -653,6 +654,7 @@ public class startGameButtonScript : MonoBehaviour {
 
     public void noAnalyticsPrivacyClick() {
         MasterAudio.PlaySoundAndForget("melodic2_click");
+        persistedPlayerDataController.updatePersistedPlayerString("analyticsConsent", "accepted");
         closePrivacyPanels();
     }
 
