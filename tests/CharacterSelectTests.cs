@@ -118,7 +118,7 @@ public class CharacterSelectTests
 		Assert.StartsWith("Toucan", Text(game, "Title"));
 		Assert.True(Active(game, "chooseCharacterButton"));
 		Do(game, "moveToOutfits", 1f);
-		Do(game, "choosecotObjectClick");
+		Do(game, "choosecotObjectClick", 0);
 		Assert.Equal("toucan", Saved(game).currentlySelectedCharacterHardName);
 		Assert.Equal("[scene] loading", game.Log.Last(l => l.StartsWith("[scene]")));
 	}
@@ -140,7 +140,7 @@ public class CharacterSelectTests
 
 		Do(game, "prevButtonClick");
 		Assert.True(Active(game, "chooseOutfitButton"));
-		Do(game, "choosecotObjectClick");
+		Do(game, "choosecotObjectClick", 0);
 		PersistedPlayerData saved = Saved(game);
 		Assert.Equal("orangutanBusinessSuit", saved.chosenOutfits.Find(p => p.Key == "orangutan").Value);
 		Assert.Equal("orangutan", saved.currentlySelectedCharacterHardName);
@@ -168,7 +168,7 @@ public class CharacterSelectTests
 
 		Do(game, "prevButtonClick");
 		Assert.True(Active(game, "watchAdToUnlockOutfitButton"));
-		Do(game, "watchAdToUnlockOutfitClick");
+		Do(game, "watchAdToUnlockOutfitClick", 0.1f);
 		Assert.Contains("[ads] rewarded video shown and watched to the end", game.Log);
 		Assert.Equal("[scene] scoring", game.Log.Last(l => l.StartsWith("[scene]")));
 		var vars = GameObject.FindWithTag("PersistentGameObject").GetComponent<runtimeVariables>();
