@@ -15,18 +15,12 @@ public static partial class Scenes
 	static void CharacterOutfitTrophySelect()
 	{
 		EnsureAudio();
-		GameObject Ui<T>(string name, GameObject parent, bool active = true) where T : Component
-		{
-			var go = Obj(name, parent, active);
-			go.AddComponent<T>();
-			return go;
-		}
-		GameObject Modal(string name, GameObject parent) { return Ui<modalMethods>(name, parent, false); }
+		GameObject Modal(string name, GameObject parent) { return With<modalMethods>(name, parent, false); }
 		Sprite Art(string name) { return new Sprite { name = name }; }
 
 		var s = Obj("characterOutfitTrophySelectSceneObject").AddComponent<characterOutfitTrophySelectScript>();
 		s.spaceBetweencotObjects = 5f;
-		s.MainCamera = Ui<Camera>("MainCamera", null);
+		s.MainCamera = With<Camera>("MainCamera", null);
 		s.MainCamera.tag = "MainCamera";
 		s.MainCamera.transform.position = new Vector3(0, 1, -20);
 		s.charactersHolder = Obj("charactersHolder");
@@ -37,7 +31,7 @@ public static partial class Scenes
 		s.alternateColorgeneralUseBackgroundQuad = Obj("alternateColorgeneralUseBackgroundQuad");
 		s.incentiveColorgeneralUseBackgroundQuad = Obj("incentiveColorgeneralUseBackgroundQuad");
 		s.prizeMachineCapsule = Obj("prizeMachineCapsule");
-		s.moneyCatParticleSystem = Ui<ParticleSystem>("moneyCatParticleSystem", null);
+		s.moneyCatParticleSystem = With<ParticleSystem>("moneyCatParticleSystem", null);
 		s.animControl = new RuntimeAnimatorController { name = "cotDisplayAnimatorController" };
 		s.anchorCube = Player.Asset(() =>
 		{
@@ -64,71 +58,71 @@ public static partial class Scenes
 		s.loadingPanel = Obj("loadingPanel", canvas);
 		s.progressBar = Obj("progressBar", s.loadingPanel);
 		((RectTransform)s.progressBar.transform).sizeDelta = new Vector2(0, 20);
-		s.mainPanel = Ui<CanvasGroup>("mainPanel", canvas);
-		s.Title = Ui<TextMeshProUGUI>("Title", s.mainPanel);
+		s.mainPanel = With<CanvasGroup>("mainPanel", canvas);
+		s.Title = With<TextMeshProUGUI>("Title", s.mainPanel);
 		s.leftTopContainer = Obj("leftTopContainer", s.mainPanel);
 		s.optionsContainer = Obj("optionsContainer", s.mainPanel);
-		s.leaderboardButton = Ui<Button>("leaderboardButton", s.optionsContainer);
-		s.socialLeaderboardsImage = Ui<Image>("socialLeaderboardsImage", s.leaderboardButton);
-		s.chooseCharacterButton = Ui<Button>("chooseCharacterButton", s.mainPanel);
-		s.chooseOutfitButton = Ui<Button>("chooseOutfitButton", s.mainPanel, false);
-		s.watchAdToUnlockOutfitButton = Ui<Button>("watchAdToUnlockOutfitButton", s.mainPanel, false);
-		s.buyCharacterButton = Ui<Button>("buyCharacterButton", s.mainPanel, false);
-		s.buyCharacterButtonTextGO = Ui<Text>("buyCharacterButtonText", s.buyCharacterButton);
-		s.buyOutfitButton = Ui<Button>("buyOutfitButton", s.mainPanel, false);
-		s.buyOutfitButtonTextGO = Ui<Text>("buyOutfitButtonText", s.buyOutfitButton);
-		s.debugUnlockButton = Ui<Button>("debugUnlockButton", s.mainPanel);
-		s.trophyShortDescriptionGO = Ui<Text>("trophyShortDescription", s.mainPanel);
+		s.leaderboardButton = With<Button>("leaderboardButton", s.optionsContainer);
+		s.socialLeaderboardsImage = With<Image>("socialLeaderboardsImage", s.leaderboardButton);
+		s.chooseCharacterButton = With<Button>("chooseCharacterButton", s.mainPanel);
+		s.chooseOutfitButton = With<Button>("chooseOutfitButton", s.mainPanel, false);
+		s.watchAdToUnlockOutfitButton = With<Button>("watchAdToUnlockOutfitButton", s.mainPanel, false);
+		s.buyCharacterButton = With<Button>("buyCharacterButton", s.mainPanel, false);
+		s.buyCharacterButtonTextGO = With<Text>("buyCharacterButtonText", s.buyCharacterButton);
+		s.buyOutfitButton = With<Button>("buyOutfitButton", s.mainPanel, false);
+		s.buyOutfitButtonTextGO = With<Text>("buyOutfitButtonText", s.buyOutfitButton);
+		s.debugUnlockButton = With<Button>("debugUnlockButton", s.mainPanel);
+		s.trophyShortDescriptionGO = With<Text>("trophyShortDescription", s.mainPanel);
 		s.starDisplay = Obj("starDisplay", s.mainPanel);
-		s.star1 = Ui<Image>("star1", s.starDisplay);
-		s.star2 = Ui<Image>("star2", s.starDisplay);
-		s.star3 = Ui<Image>("star3", s.starDisplay);
+		s.star1 = With<Image>("star1", s.starDisplay);
+		s.star2 = With<Image>("star2", s.starDisplay);
+		s.star3 = With<Image>("star3", s.starDisplay);
 		s.TargetScore = Obj("TargetScore", s.mainPanel);
-		s.targetScoreStar1 = Ui<Image>("targetScoreStar1", s.TargetScore);
-		s.targetScoreStar2 = Ui<Image>("targetScoreStar2", s.targetScoreStar1);
-		s.targetScoreStar3 = Ui<Image>("targetScoreStar3", s.targetScoreStar1);
-		s.scoreText = Ui<TextMeshProUGUI>("scoreText", s.TargetScore);
+		s.targetScoreStar1 = With<Image>("targetScoreStar1", s.TargetScore);
+		s.targetScoreStar2 = With<Image>("targetScoreStar2", s.targetScoreStar1);
+		s.targetScoreStar3 = With<Image>("targetScoreStar3", s.targetScoreStar1);
+		s.scoreText = With<TextMeshProUGUI>("scoreText", s.TargetScore);
 		s.bestText = Obj("bestText", s.TargetScore, false);
 		s.unlockedObjectsDisplay = Obj("unlockedObjectsDisplay", s.mainPanel);
 		s.characterIcon = Obj("characterIcon", s.unlockedObjectsDisplay);
 		s.trophiesIcon = Obj("trophiesIcon", s.unlockedObjectsDisplay);
-		s.unlockedCharsNumber = Ui<TextMeshProUGUI>("unlockedCharsNumber", s.unlockedObjectsDisplay);
+		s.unlockedCharsNumber = With<TextMeshProUGUI>("unlockedCharsNumber", s.unlockedObjectsDisplay);
 		s.totalStarDisplay = Obj("totalStarDisplay", s.mainPanel);
-		s.starsUnlockedNumber = Ui<TextMeshProUGUI>("starsUnlockedNumber", s.totalStarDisplay);
-		s.descriptionButton = Ui<Button>("descriptionButton", s.mainPanel);
+		s.starsUnlockedNumber = With<TextMeshProUGUI>("starsUnlockedNumber", s.totalStarDisplay);
+		s.descriptionButton = With<Button>("descriptionButton", s.mainPanel);
 		s.descriptionButton.AddComponent<Animator>();
-		s.charScoringTypeIconButton = Ui<Button>("charScoringTypeIconButton", s.mainPanel);
-		s.charScoringTypeIcon = Ui<Image>("charScoringTypeIcon", s.charScoringTypeIconButton);
+		s.charScoringTypeIconButton = With<Button>("charScoringTypeIconButton", s.mainPanel);
+		s.charScoringTypeIcon = With<Image>("charScoringTypeIcon", s.charScoringTypeIconButton);
 		s.logoForScreenShot = Obj("logoForScreenShot", canvas, false);
 
 		s.modalCanvasLongText = Modal("modalCanvasLongText", canvas);
-		s.modalLongTextTitleGO = Ui<Text>("modalLongTextTitle", s.modalCanvasLongText);
-		s.modalLongTextGO = Ui<TextMeshProUGUI>("modalLongText", s.modalCanvasLongText);
+		s.modalLongTextTitleGO = With<Text>("modalLongTextTitle", s.modalCanvasLongText);
+		s.modalLongTextGO = With<TextMeshProUGUI>("modalLongText", s.modalCanvasLongText);
 		GameObject Link(int n)
 		{
-			var button = Ui<hyperLinkButton>("insertableScrollViewButton" + n, s.modalCanvasLongText, false);
+			var button = With<hyperLinkButton>("insertableScrollViewButton" + n, s.modalCanvasLongText, false);
 			button.AddComponent<Button>();
-			Ui<Text>("Text", button);
+			With<Text>("Text", button);
 			return button;
 		}
 		s.insertableScrollViewButton1 = Link(1);
 		s.insertableScrollViewButton2 = Link(2);
 		s.insertableScrollViewButton3 = Link(3);
-		s.modalBuyCharacterButton = Ui<Button>("modalBuyCharacterButton", s.modalCanvasLongText, false);
-		s.modalBuyCharacterButtonTextGO = Ui<Text>("modalBuyCharacterButtonText", s.modalBuyCharacterButton);
+		s.modalBuyCharacterButton = With<Button>("modalBuyCharacterButton", s.modalCanvasLongText, false);
+		s.modalBuyCharacterButtonTextGO = With<Text>("modalBuyCharacterButtonText", s.modalBuyCharacterButton);
 
 		s.modalCanvasCharacterScoringTypes = Modal("modalCanvasCharacterScoringTypes", canvas);
 		foreach (var (type, icon) in new[] { ("Maximum Distance", s.maxDistanceIcon), ("Number Of Ropes", s.numberOfRopesThrownIcon), ("Time Trial", s.timeTrialIcon), ("Countdown", s.countdownIcon) })
 		{
-			var row = Ui<Image>(type, s.modalCanvasCharacterScoringTypes);
+			var row = With<Image>(type, s.modalCanvasCharacterScoringTypes);
 			row.GetComponent<Image>().sprite = icon;
-			Ui<Text>("text", row).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get(type);
+			With<Text>("text", row).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get(type);
 		}
 
 		s.modalCanvasInternetFailure = Modal("modalCanvasInternetFailure", canvas);
-		s.modalQuestionText = Ui<Text>("modalQuestionText", s.modalCanvasInternetFailure);
+		s.modalQuestionText = With<Text>("modalQuestionText", s.modalCanvasInternetFailure);
 		s.modalQuestionText.GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Check Internet Connection");
-		s.modalAlternateText = Ui<Text>("modalAlternateText", s.modalCanvasInternetFailure, false);
+		s.modalAlternateText = With<Text>("modalAlternateText", s.modalCanvasInternetFailure, false);
 		s.modalCanvasConnectingToInternet = Obj("modalCanvasConnectingToInternet", canvas, false);
 	}
 }
