@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using DarkTonic.MasterAudio;
 
 // On mainSceneObject in the main scene: runs a run. Input waits for the levels to load; the run's time, score,
 // coins and lives are counted here and shown through GUIManager; deaths respawn the runner or open the revive panel;
@@ -55,8 +56,11 @@ public class mainSceneScript : MonoBehaviour
 		SwingController = CurrentPlayer.GetComponent<SwingController>();
 		CharacterInformationScript = CurrentPlayer.GetComponent<CharacterInformationScript>();
 
+		GameEventManager.GameStart += GameStart;
 		GameEventManager.GameOver += GameOver;
 		GameEventManager.GameExitOrRestart += GameExitOrRestart;
+		// the kept persistent object finds this scene's GUIManager, for the revive ad's reward
+		persistedPlayerDataController.findReferenceToSceneObject();
 
 		showTutorial = persistedPlayerDataController.persistedPlayerData.firstRun;
 
@@ -196,7 +200,8 @@ public class mainSceneScript : MonoBehaviour
 		StartCoroutine(respawnPlayer());
 	}
 
-	// the runner comes back at the start of the level the camera is in, at its starting height
+	// the runner comes back at the start of the level the camera is in, at its starting height: that level and the ones
+	// ahead are already laid out, so the level cycling goes on from there
 	IEnumerator respawnPlayer()
 	{
 		yield return new WaitForSeconds(respawnDelaySeconds);
@@ -206,7 +211,6 @@ public class mainSceneScript : MonoBehaviour
 		{
 			float levelX = LevelManagerScript.getCurrentLevelTransformPosition().x;
 			CurrentPlayer.transform.position = new Vector3(levelX + playerStartX, CurrentPlayer.transform.position.y, CurrentPlayer.transform.position.z);
-			LevelManagerScript.repositionLevelBehindPlayer();
 		}
 		yield return null;
 
@@ -222,6 +226,11 @@ public class mainSceneScript : MonoBehaviour
 		{
 			GameEventManager.TriggerLoadScoringScreenAfterDelay(countdownEndDelaySeconds, false);
 		}
+	}
+
+	void GameStart()
+	{
+		MasterAudio.StartPlaylist(CharacterInformationScript.audioPlaylistName);
 	}
 
 	void GameOver()
