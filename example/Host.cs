@@ -88,6 +88,33 @@ public class Host
 		throw new HostException("no public method " + method + " on " + objectName);
 	}
 
+	// What the level scripts change: turn, size, material, particles, collider, body, camera, fade, font, image.
+	static string Details(GameObject go)
+	{
+		Transform t = go.transform;
+		Vector3 r = t.rotation.eulerAngles, s = t.lossyScale;
+		string d = "";
+		if (r != Vector3.zero) d += string.Format(CultureInfo.InvariantCulture, " rotation=({0:0.#}, {1:0.#}, {2:0.#})", r.x, r.y, r.z);
+		if (s != Vector3.one) d += string.Format(CultureInfo.InvariantCulture, " scale=({0:0.##}, {1:0.##}, {2:0.##})", s.x, s.y, s.z);
+		var renderer = go.GetComponent<Renderer>();
+		if (renderer != null) d += (renderer.enabled ? "" : " hidden") + (renderer.sharedMaterial != null ? " material=" + renderer.sharedMaterial.name : "");
+		var particles = go.GetComponent<ParticleSystem>();
+		if (particles != null) d += particles.isPlaying ? " playing" : " stopped";
+		var collider = go.GetComponent<Collider>();
+		if (collider != null) d += (collider.isTrigger ? " trigger" : " solid") + (collider.enabled ? "" : " (off)");
+		var body = go.GetComponent<Rigidbody>();
+		if (body != null && body.isKinematic) d += " kinematic";
+		var camera = go.GetComponent<Camera>();
+		if (camera != null) d += camera.enabled ? " camera on" : " camera off";
+		var group = go.GetComponent<CanvasGroup>();
+		if (group != null) d += string.Format(CultureInfo.InvariantCulture, " alpha={0:0.##}", group.alpha);
+		var tmp = go.GetComponent<TMPro.TMP_Text>();
+		if (tmp != null) d += string.Format(CultureInfo.InvariantCulture, " size={0:0.#} colour={1}", tmp.fontSize, tmp.color);
+		var image = go.GetComponent<Image>();
+		if (image != null && !image.enabled) d += " (image off)";
+		return d;
+	}
+
 	static void Show(Transform t, string indent)
 	{
 		GameObject go = t.gameObject;
@@ -101,7 +128,7 @@ public class Host
 		if (image != null) line += " colour=" + image.color + (image.sprite != null ? " sprite=" + image.sprite.name : "");
 		var button = go.GetComponent<UnityEngine.UI.Button>();
 		if (button != null && !button.interactable) line += " (not interactable)";
-		Console.WriteLine(line);
+		Console.WriteLine(line + Details(go));
 		foreach (Transform child in t) Show(child, indent + "  ");
 	}
 }

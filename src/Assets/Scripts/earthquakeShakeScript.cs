@@ -25,7 +25,7 @@ public class earthquakeShakeScript : MonoBehaviour
 
     RectTransform rectTransform;
 
-    void Start()
+    void Awake()
     {
         rectTransform = this.gameObject.GetComponent<RectTransform>();
         if (rectTransform != null)
@@ -52,6 +52,7 @@ public class earthquakeShakeScript : MonoBehaviour
 
     public void OnEnable()
     {
+        currentlyShaking = false;
         invokeShakeWrapper();
     }
 

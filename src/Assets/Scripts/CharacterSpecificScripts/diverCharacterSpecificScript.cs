@@ -21,7 +21,7 @@ public class diverCharacterSpecificScript : MonoBehaviour {
         if (this != null)
         {
             blueAirBubbleParticleSystem = GameObject.Find("blueAirBubbleParticleSystem");
-            CurrentPlayer = GameObject.Find("CurrentPlayer");
+            CurrentPlayer = GameObject.FindWithTag("CurrentPlayer");
             if (CurrentPlayer != null)
             {
 	            CharacterRoot = GameObjectExtensions.findDeepChildWithTag(CurrentPlayer, "CharacterRoot");
