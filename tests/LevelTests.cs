@@ -42,7 +42,12 @@ public class LevelTests
 		var runner = GameObject.FindWithTag("CurrentPlayer").GetComponent<Runner>();
 		var main = Get<mainSceneScript>(game, "mainSceneObject");
 		var icon = Get<UnityEngine.UI.Image>(game, "NoFingerIcon");
+		GameObject arm = game.Find("LeftArmRopeConnectPoint");
+		game.Do("tap 640 505");
+		game.Wait(0.6f);
+		Assert.NotNull(arm.GetComponent<SpringJoint>());
 		game.Do("collide launcherSection");
+		Assert.Null(arm.GetComponent<SpringJoint>());
 		Assert.Equal(1, Played("launcherEntry_TR"));
 		Assert.True(runner.playingLauncherMusic);
 		Assert.True(runner.flashingColorsPlayerRoutineRunning);
@@ -52,7 +57,7 @@ public class LevelTests
 		game.Wait(0.55f);
 		Assert.False(icon.enabled);
 		game.Do("tap 640 360");
-		Assert.Equal(0, main.totalRopesThrown);
+		Assert.Equal(1, main.totalRopesThrown);
 		game.Wait(3.5f);
 		Assert.True(main.AllowMainGameInput);
 		Assert.False(runner.flashingColorsPlayerRoutineRunning);
@@ -291,10 +296,12 @@ public class LevelTests
 			GameObject finger2 = game.Find("tutorialStep2").transform.Find("finger").gameObject;
 			GameObject push = finger2.transform.Find("fingerPush1").gameObject;
 			Assert.False(finger1.activeSelf);
-			game.Wait(2.8f);
+			// they start 4 s after the level does
+			for (int i = 0; i < 120 && !finger1.activeSelf; i++) game.Wait(Host.FrameStep);
+			Assert.InRange(Time.time, 4f, 4.5f);
 			bool pushed = push.activeSelf;
 			Assert.True(finger1.activeSelf && finger2.activeSelf);
-			game.Wait(0.4f);
+			game.Wait(0.5f);
 			Assert.NotEqual(pushed, push.activeSelf);
 
 			game.Do("collide tutorialStep1");
