@@ -47,7 +47,7 @@ public class MainSceneTests
 	{
 		using var game = Run("orangutan", "orangutanRainbowHat", false);
 		GameObject player = GameObject.FindWithTag("CurrentPlayer");
-		Assert.Equal("orangutan(Clone)", player.name);
+		Assert.Equal("orangutanPlaylist", player.GetComponent<CharacterInformationScript>().audioPlaylistName);
 		Assert.NotNull(player.transform.FindDeepChild("orangutanRainbowHatAccessory"));
 		Assert.True(game.Find("loadingPanel").activeSelf);
 		game.Do("tap 640 505");
@@ -70,7 +70,7 @@ public class MainSceneTests
 	}
 
 	[Fact]
-	public void TapThrowsTheRopeToABoxAndJoinsItForAWhileOrMissesInRed()
+	public void TapThrowsTheRopeToABoxOrTheNearestThingOrAlongTheLineAndJoinsItForAWhileOrMissesInRed()
 	{
 		using var game = Run();
 		var rope = GameObject.FindWithTag("CurrentPlayer").GetComponent<LineRenderer>();
@@ -91,7 +91,14 @@ public class MainSceneTests
 		Assert.Equal(Color.red, rope.material.color);
 		Assert.Null(arm.GetComponent<SpringJoint>());
 		Assert.Equal(new Vector3(16.5f, 12f, 0f), game.Find("Anchor").transform.position);
-		Assert.Equal(2, Main(game).totalRopesThrown);
+
+		TapAt(game, 28f, 2f);
+		game.Wait(0.6f);
+		Assert.Equal(new Vector3(28f, -3f, 0f), game.Find("Anchor").transform.position);
+		TapAt(game, 32f, 21f);
+		game.Wait(0.6f);
+		Assert.Equal(13.5f, game.Find("Anchor").transform.position.x);
+		Assert.Equal(4, Main(game).totalRopesThrown);
 	}
 
 	[Fact]

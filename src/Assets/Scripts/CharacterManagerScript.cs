@@ -18,6 +18,7 @@ public class CharacterManagerScript : MonoBehaviour
 
 		GameObject character = (GameObject)Instantiate(Resources.Load("RiggedCharacterPrefabs/" + characterHardName));
 		character.tag = "CurrentPlayer";
+		character.name = "CurrentPlayer"; // the diver's script finds it by this name
 
 		string outfitName = persistedPlayerDataController.getChosenOutfit(characterHardName);
 		if (outfitName.Length > 0)
