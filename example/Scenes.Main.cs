@@ -15,7 +15,8 @@ public static partial class Scenes
 	static void RegisterMain()
 	{
 		// the project's script execution order: the character is in the scene before the others look for it, and
-		// GUIManager starts the run (GameStart) once the runner and the rest have started and listen
+		// GUIManager starts the run (GameStart) once the runner and the rest have started and listen; the chameleon
+		// takes the core level material that LevelManager makes as it starts
 		Player.SetExecutionOrder(typeof(CharacterManagerScript), -100);
 		Player.SetExecutionOrder(typeof(GUIManager), 100);
 		Player.SetExecutionOrder(typeof(chameleonCharacterSpecificScript), 100);
