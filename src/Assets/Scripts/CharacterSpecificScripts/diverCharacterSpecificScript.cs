@@ -21,7 +21,7 @@ public class diverCharacterSpecificScript : MonoBehaviour {
         if (this != null)
         {
             blueAirBubbleParticleSystem = GameObject.Find("blueAirBubbleParticleSystem");
-            CurrentPlayer = GameObject.FindWithTag("CurrentPlayer");
+            CurrentPlayer = GameObject.Find("CurrentPlayer");
             if (CurrentPlayer != null)
             {
 	            CharacterRoot = GameObjectExtensions.findDeepChildWithTag(CurrentPlayer, "CharacterRoot");
