@@ -9,20 +9,7 @@ using Xunit;
 // What the runner meets in a level (Scenes.Levels.cs), in a run of the main scene started on its own.
 public class LevelTests
 {
-	static Game Run(string character = "orangutan", bool firstRun = false)
-	{
-		var game = new Game("main", dir =>
-		{
-			var persistent = Scenes.PersistentGameObject();
-			UnityEngine.Object.DontDestroyOnLoad(persistent);
-			var data = persistent.GetComponent<persistedPlayerDataController>();
-			data.persistedPlayerData.currentlySelectedCharacterHardName = character;
-			data.persistedPlayerData.firstRun = firstRun;
-			data.addCharacterUnlock(character, false);
-		});
-		game.Wait(1.5f);
-		return game;
-	}
+	static Game Run(string character = "orangutan") { return MainSceneTests.Run(character); }
 
 	static T Get<T>(Game game, string name) { return game.Find(name).GetComponent<T>(); }
 	static Vector3 At(Game game, string name) { return game.Find(name).transform.position; }
@@ -290,8 +277,10 @@ public class LevelTests
 	[Fact]
 	public void TutorialFingersAnimateOnAFirstRunHideWhenPassedAndComeBackWhereNotPassedOtherwiseGo()
 	{
-		using (var game = Run(firstRun: true))
+		// a fresh save is a first run
+		using (var game = new Game("main"))
 		{
+			game.Wait(1.5f);
 			GameObject finger1 = game.Find("tutorialStep1").transform.Find("finger").gameObject;
 			GameObject finger2 = game.Find("tutorialStep2").transform.Find("finger").gameObject;
 			GameObject push = finger2.transform.Find("fingerPush1").gameObject;

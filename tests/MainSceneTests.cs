@@ -10,7 +10,7 @@ using Xunit;
 // A run in the main scene, started on its own with the chosen character unlocked in a fresh save.
 public class MainSceneTests
 {
-	static Game Run(string character = "orangutan", string outfit = null, bool waitForLevels = true)
+	internal static Game Run(string character = "orangutan", string outfit = null, bool waitForLevels = true)
 	{
 		var game = new Game("main", dir =>
 		{
