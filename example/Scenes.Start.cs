@@ -76,8 +76,7 @@ public static partial class Scenes
 		Obj("leftMenuUpButton", main);
 		Obj("LeftMenuContainerNotTooManyChildren", main, false);
 
-		GameObject gift = With<Button>("freeGiftTimeButtonGO", main), timer = Obj("freeGiftTimerContainer", gift);
-		gift.AddComponent<Animator>();
+		GameObject gift = With<Button>("freeGiftTimeButtonGO", main, true, typeof(Animator)), timer = Obj("freeGiftTimerContainer", gift);
 		menu.mainCameraGO = MenuCamera();
 		Wire(menu, With<Text>("testText", main), canvas, gift, timer, With<Text>("freeGiftTimerContainerTextGO", timer),
 			Obj("freeGiftNormalContainer", gift), With<Button>("prizeMachineButton", main), With<Button>("charSelectButton", main, true, typeof(Animator)),
@@ -103,7 +102,7 @@ public static partial class Scenes
 			With<Button>("trophyButton", options, true, typeof(Animator)), With<Button>("grantPermissionButton", options), With<Button>("privacyButton", options),
 			MenuModal("scoringTypesModal"), about, failure, With<Text>("modalQuestionText", failure), With<Text>("modalAlternateText", failure, false),
 			Obj("modalCanvasConnectingToInternet", null, false), restore, With<Text>("modalRestorePurchasesText", restore),
-			MenuText("ResultTextGO", code, ""), With<Image>("EnterButtonImage", code, true, typeof(Button)));
+			MenuText("ResultTextGO", code), With<Image>("EnterButtonImage", code, true, typeof(Button)));
 		Wire(buttons, PrivacyTexts(privacy, analytics));
 		With<hyperLinkButton>("aboutPageLink", about).GetComponent<hyperLinkButton>().URL = "https://swing-skills.example/about";
 		for (int digit = 0; digit <= 9; digit++)
