@@ -49,6 +49,7 @@ public static partial class Scenes
 
 	static void Loading()
 	{
+		EnsureAudio();
 		MenuCamera();
 		GameObject canvas = Obj("loadingCanvas"), container = Obj("progressBarContainer", canvas), bar = Obj("progressBar", container);
 		((RectTransform)container.transform).sizeDelta = new Vector2(800, 40);

@@ -199,6 +199,7 @@ public class StartTests
 			var bar = (RectTransform)game.Find("progressBar").transform;
 			game.Wait(0.15f);
 			Assert.InRange(bar.sizeDelta.x, 15f, 100f);
+			Assert.DoesNotContain(game.Log, l => l.StartsWith("[error]"));
 			game.Wait(0.35f);
 			Assert.Equal("main", LastScene(game));
 			Assert.Equal(760f, bar.sizeDelta.x);
