@@ -98,7 +98,8 @@ public class Host
 		if (r != Vector3.zero) d += string.Format(CultureInfo.InvariantCulture, " rotation=({0:0.#}, {1:0.#}, {2:0.#})", r.x, r.y, r.z);
 		if (s != Vector3.one) d += string.Format(CultureInfo.InvariantCulture, " scale=({0:0.##}, {1:0.##}, {2:0.##})", s.x, s.y, s.z);
 		var renderer = go.GetComponent<Renderer>();
-		if (renderer != null) d += (renderer.enabled ? "" : " hidden") + (renderer.sharedMaterial != null ? " material=" + renderer.sharedMaterial.name : "");
+		Material m = renderer?.sharedMaterial;
+		if (renderer != null) d += (renderer.enabled ? "" : " hidden") + (m != null ? " material=" + m.name + (m.color != Color.white ? " colour=" + m.color : "") : "");
 		var particles = go.GetComponent<ParticleSystem>();
 		if (particles != null) d += particles.isPlaying ? " playing" : " stopped";
 		var collider = go.GetComponent<Collider>();
