@@ -49,7 +49,7 @@ public class Host
 				case "move": Named(w[1]).transform.position = new Vector3(Number(w[2]), Number(w[3]), Number(w[4])); break;
 				case "pause": Player.Pause(bool.Parse(w[1])); break;
 				case "focus": Player.Focus(bool.Parse(w[1])); break;
-				case "show": Show(Named(w[1]).transform, ""); return;
+				case "show": Show(Named(string.Join(" ", w.Skip(1))).transform, ""); return;
 				case "scene": Console.WriteLine("[host] scene " + Player.ActiveScene); return;
 				case "alert": if (!EasyMobile.NativeUI.AlertPopup.Answer((int)Number(w[1]))) Console.WriteLine("[host] no open alert with a button " + w[1]); break;
 				case "quit": Player.Quit(); Application.Quit(); return;
