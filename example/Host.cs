@@ -52,7 +52,7 @@ public class Host
 				case "show": Show(Named(w[1]).transform, ""); return;
 				case "scene": Console.WriteLine("[host] scene " + Player.ActiveScene); return;
 				case "alert": if (!EasyMobile.NativeUI.AlertPopup.Answer((int)Number(w[1]))) Console.WriteLine("[host] no open alert with a button " + w[1]); break;
-				case "quit": Player.Quit(); Application.Quit(); return;
+				case "quit": Player.Quit(); return;
 				default: Console.WriteLine("[host] unknown command: " + w[0]); return;
 			}
 			Player.Step(FrameStep);
@@ -100,6 +100,8 @@ public class Host
 		if (tmp != null) line += " text=\"" + tmp.text + "\"";
 		var image = go.GetComponent<Image>();
 		if (image != null) line += " colour=" + image.color + (image.sprite != null ? " sprite=" + image.sprite.name : "");
+		var toggle = go.GetComponent<Toggle>();
+		if (toggle != null) line += toggle.isOn ? " (on)" : " (off)";
 		var button = go.GetComponent<UnityEngine.UI.Button>();
 		if (button != null && !button.interactable) line += " (not interactable)";
 		Console.WriteLine(line);

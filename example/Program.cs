@@ -16,6 +16,7 @@ public static class Program
 		host.Start(scene);
 		string line;
 		while (!host.Quit && (line = Console.ReadLine()) != null) host.Execute(line);
+		if (!host.Quit) host.Execute("quit");
 		return 0;
 	}
 }
