@@ -49,10 +49,10 @@ public class Host
 				case "move": Named(w[1]).transform.position = new Vector3(Number(w[2]), Number(w[3]), Number(w[4])); break;
 				case "pause": Player.Pause(bool.Parse(w[1])); break;
 				case "focus": Player.Focus(bool.Parse(w[1])); break;
-				case "show": Show(Named(w[1]).transform, ""); return;
+				case "show": Show(Named(string.Join(" ", w.Skip(1))).transform, ""); return;
 				case "scene": Console.WriteLine("[host] scene " + Player.ActiveScene); return;
 				case "alert": if (!EasyMobile.NativeUI.AlertPopup.Answer((int)Number(w[1]))) Console.WriteLine("[host] no open alert with a button " + w[1]); break;
-				case "quit": Player.Quit(); Application.Quit(); return;
+				case "quit": Player.Quit(); return;
 				default: Console.WriteLine("[host] unknown command: " + w[0]); return;
 			}
 			Player.Step(FrameStep);
@@ -89,6 +89,34 @@ public class Host
 		throw new HostException("no public method " + method + " on " + objectName);
 	}
 
+	// What the level scripts change: turn, size, material, particles, collider, body, camera, fade, font, image.
+	static string Details(GameObject go)
+	{
+		Transform t = go.transform;
+		Vector3 r = t.rotation.eulerAngles, s = t.lossyScale;
+		string d = "";
+		if (r != Vector3.zero) d += string.Format(CultureInfo.InvariantCulture, " rotation=({0:0.#}, {1:0.#}, {2:0.#})", r.x, r.y, r.z);
+		if (s != Vector3.one) d += string.Format(CultureInfo.InvariantCulture, " scale=({0:0.##}, {1:0.##}, {2:0.##})", s.x, s.y, s.z);
+		var renderer = go.GetComponent<Renderer>();
+		Material m = renderer?.sharedMaterial;
+		if (renderer != null) d += (renderer.enabled ? "" : " hidden") + (m != null ? " material=" + m.name + (m.color != Color.white ? " colour=" + m.color : "") : "");
+		var particles = go.GetComponent<ParticleSystem>();
+		if (particles != null) d += particles.isPlaying ? " playing" : " stopped";
+		var collider = go.GetComponent<Collider>();
+		if (collider != null) d += (collider.isTrigger ? " trigger" : " solid") + (collider.enabled ? "" : " (off)");
+		var body = go.GetComponent<Rigidbody>();
+		if (body != null && body.isKinematic) d += " kinematic";
+		var camera = go.GetComponent<Camera>();
+		if (camera != null) d += camera.enabled ? " camera on" : " camera off";
+		var group = go.GetComponent<CanvasGroup>();
+		if (group != null) d += string.Format(CultureInfo.InvariantCulture, " alpha={0:0.##}", group.alpha);
+		var tmp = go.GetComponent<TMPro.TMP_Text>();
+		if (tmp != null) d += string.Format(CultureInfo.InvariantCulture, " size={0:0.#} colour={1}", tmp.fontSize, tmp.color);
+		var image = go.GetComponent<Image>();
+		if (image != null && !image.enabled) d += " (image off)";
+		return d;
+	}
+
 	static void Show(Transform t, string indent)
 	{
 		GameObject go = t.gameObject;
@@ -100,9 +128,11 @@ public class Host
 		if (tmp != null) line += " text=\"" + tmp.text + "\"";
 		var image = go.GetComponent<Image>();
 		if (image != null) line += " colour=" + image.color + (image.sprite != null ? " sprite=" + image.sprite.name : "");
+		var toggle = go.GetComponent<Toggle>();
+		if (toggle != null) line += toggle.isOn ? " (on)" : " (off)";
 		var button = go.GetComponent<UnityEngine.UI.Button>();
 		if (button != null && !button.interactable) line += " (not interactable)";
-		Console.WriteLine(line);
+		Console.WriteLine(line + Details(go));
 		foreach (Transform child in t) Show(child, indent + "  ");
 	}
 }
