@@ -3,9 +3,9 @@ public enum unlockPrizeMachineOrGiftPanelState
 	prizeMachine,
 	giftBoxOpen,
 	coinsUnlock,
-	zeroCoinGiftUnlock,
 	characterUnlock,
 	outfitUnlock,
 	trophyUnlock,
-	highScore
+	highScore,
+	zeroCoinGiftUnlock = giftBoxOpen // the name the unlock panel tests for the gift box screen; one value
 }

@@ -298,7 +298,7 @@ public partial class scoringSceneScript : MonoBehaviour
 
             randomiseColumnPositionInSiblingHierarchy(watchAnAdColumnContainer.transform);
         }
-        else if (inputScoreScreenColumn.columnType == scoreScreenColumnType.buyCharacter || inputScoreScreenColumn.columnType == scoreScreenColumnType.piggyBank)
+        else if (inputScoreScreenColumn.columnType == scoreScreenColumnType.buyCharacter || inputScoreScreenColumn.columnType == scoreScreenColumnType.piggyBank || inputScoreScreenColumn.columnType == scoreScreenColumnType.buyCharacterAfterTrial)
         {
             UnityEngine.Debug.Log("testing buy character column");
             upsellingSoRemoveDistractions = true;
@@ -313,7 +313,7 @@ public partial class scoringSceneScript : MonoBehaviour
             } else
             {
                 string[] returnStringArray = pickRandomCharacterHardNamesToDisplay(1, false, false);
-                randomCharacter = returnStringArray[0];
+                randomCharacter = inputScoreScreenColumn.columnType == scoreScreenColumnType.buyCharacterAfterTrial ? persistedPlayerDataController.persistedPlayerData.currentlySelectedCharacterHardName : returnStringArray[0];
             }
 
             if (randomCharacter != null && randomCharacter != String.Empty)
