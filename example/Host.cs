@@ -74,6 +74,10 @@ public class Host
 	public static void Call(string objectName, string method, string arg)
 	{
 		GameObject go = Player.Find(objectName) ?? throw new HostException("no active object named " + objectName);
+		// the button that makes this call (the one wired to it, else the object's own) takes no click while hidden or greyed
+		GameObject button = Scenes.WiredButtons.TryGetValue(objectName + " " + method, out GameObject wired) && wired != null ? wired : go.GetComponent<Button>() != null ? go : null;
+		if (button != null && !(button.activeInHierarchy && button.GetComponent<Button>().interactable))
+			throw new HostException("the button " + button.name + " is " + (button.activeInHierarchy ? "greyed" : "hidden"));
 		string component = method.Contains(".") ? method.Substring(0, method.IndexOf('.')) : null;
 		method = method.Substring(method.IndexOf('.') + 1);
 		foreach (var c in go.GetComponents<MonoBehaviour>().Where(c => component == null || c.GetType().Name == component))

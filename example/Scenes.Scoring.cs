@@ -33,6 +33,9 @@ public static partial class Scenes
 		return go;
 	}
 
+	// A button wired in the editor to call this method of scoringSceneScript.
+	static GameObject W(GameObject button, string method) { return Wire(button, "scoringSceneObject", method); }
+
 	static readonly Type Tmp = typeof(TextMeshProUGUI), Txt = typeof(Text), Btn = typeof(Button), Anim = typeof(Animator), Ps = typeof(ParticleSystem);
 
 	static void Scoring()
@@ -65,15 +68,15 @@ public static partial class Scenes
 		GameObject middle = F("middleVerticalLayoutContainer", main, Anim);
 		GameObject freeGift = F("freeGiftColumnContainer", middle, false);
 		F("freeGiftColumnTopText", freeGift, Txt);
-		GameObject freeGiftButton = F("freeGiftColumnButton", freeGift, Btn, Anim);
+		GameObject freeGiftButton = W(F("freeGiftColumnButton", freeGift, Btn, Anim), "scoringScreenFreeGiftClick");
 		F("scoringScreenGiftBox", F("freeGiftColumnActiveButtonIcons", freeGiftButton), typeof(MeshRenderer));
 		F("freeGiftColumnWaitingText", freeGiftButton, Tmp);
 		GameObject prize = F("prizeMachineColumnContainer", middle, false);
 		F("prizeMachineTopText", prize, Txt);
-		GameObject prizeButton = F("prizeMachineButton", prize, Btn);
+		GameObject prizeButton = W(F("prizeMachineButton", prize, Btn), "scoringScreenPrizeMachineClick");
 		F("activePrizeMachineButtonsContainer", prizeButton);
 		F("prizeMachineInactiveText", prizeButton, Tmp);
-		F("watchAnAdButton", F("watchAnAdColumnContainer", middle, false), Btn, Anim);
+		W(F("watchAnAdButton", F("watchAnAdColumnContainer", middle, false), Btn, Anim), "watchAnAdColumnClick");
 		for (int i = 1; i <= 3; i++)
 		{
 			GameObject column = F("characterOrOutfitColumnContainer" + i, middle, false);
@@ -85,17 +88,21 @@ public static partial class Scenes
 			Ui("watchAnAdImage", single, false, typeof(Image));
 			Ui("tryText", single, false, Txt);
 		}
-		Ui("likeUsButton", F("likeUsColumnContainer", middle, false), true, Btn);
-		F("rateUsAnimation", F("rateUsColumnContainer", middle, false), Anim);
-		F("screenshotQuad", F("shareColumnContainer", middle, false), typeof(RawImage));
+		W(Ui("likeUsButton", F("likeUsColumnContainer", middle, false), true, Btn), "likeUsClick");
+		GameObject rateUs = F("rateUsColumnContainer", middle, false);
+		F("rateUsAnimation", rateUs, Anim);
+		W(Ui("rateUsButton", rateUs, true, Btn), "rateUsClick");
+		GameObject share = F("shareColumnContainer", middle, false);
+		F("screenshotQuad", share, typeof(RawImage));
+		W(Ui("shareColumnButton", share, true, Btn), "shareColumnClick");
 
 		// The tray under the columns.
 		GameObject tray = F("lowerVerticalLayoutContainer", main, typeof(uiAnimations), typeof(CanvasGroup));
-		Ui("playAgainButton", tray, true, Btn);
-		F("characterSelectButton", tray, Btn, Anim);
-		F("socialLeaderboardsImage", Ui("leaderboardsButton", tray, true, Btn), typeof(Image));
-		F("trayShareButton", tray, Btn);
-		F("mainPanelBackButton", main, Btn, typeof(uiAnimations), typeof(CanvasGroup));
+		W(Ui("playAgainButton", tray, true, Btn), "loadMainGameSceneClick");
+		W(F("characterSelectButton", tray, Btn, Anim), "characterSelectButtonClick");
+		F("socialLeaderboardsImage", W(Ui("leaderboardsButton", tray, true, Btn), "leaderboardsButtonClick"), typeof(Image));
+		W(F("trayShareButton", tray, Btn), "shareFromScoringTrayButtonClick");
+		W(F("mainPanelBackButton", main, Btn, typeof(uiAnimations), typeof(CanvasGroup)), "loadMainMenuSceneClick");
 
 		GameObject collectibles = Ui("collectiblesContainer", canvas, true);
 		F("totalCoinDisplayText", collectibles, Tmp, typeof(uiTextAnimations));
@@ -104,19 +111,19 @@ public static partial class Scenes
 
 		GameObject unlock = Ui("unlockPrizeMachineOrGiftPanel", canvas, false);
 		F("unlockText", unlock, Txt);
-		F("unlockPanelBackButton", unlock, Btn);
+		W(F("unlockPanelBackButton", unlock, Btn), "unlockPanelBackButtonClick");
 		GameObject unlockButtons = F("unlockButtonsContainer", unlock);
-		F("shareButton", unlockButtons, Btn, Anim);
-		F("watchAdButton", unlockButtons, Btn);
-		F("playButton", unlockButtons, Btn, Anim);
-		F("useCoinButtonText", F("useCoinButton", unlockButtons, Btn, Anim), Tmp);
-		F("agreeButton", unlockButtons, Btn);
-		F("giftBoxUnlockButton", unlockButtons, Btn);
+		W(F("shareButton", unlockButtons, Btn, Anim), "shareFromUnlockScreenClick");
+		W(F("watchAdButton", unlockButtons, Btn), "watchAnAdButtonUnlockScreenButtonClick");
+		W(F("playButton", unlockButtons, Btn, Anim), "playButtonClick");
+		F("useCoinButtonText", W(F("useCoinButton", unlockButtons, Btn, Anim), "useCoinButtonClick"), Tmp);
+		W(F("agreeButton", unlockButtons, Btn), "agreeButtonClick");
+		W(F("giftBoxUnlockButton", unlockButtons, Btn), "giftBoxUnlockButtonClick");
 
 		// The gift box choice: a column of each box, with its button, its ad button and what it held.
 		GameObject choice = Ui("freeGiftChoicePanel", canvas, false);
 		F("freeGiftChoiceTitle", choice, Tmp);
-		F("freeGiftChoicePanelBackButton", choice, Btn);
+		W(F("freeGiftChoicePanelBackButton", choice, Btn), "freeGiftChoicePanelBackButtonClick");
 		scoring.giftBoxColumnContainers = new GameObject[3];
 		scoring.giftBoxes = new GameObject[3];
 		for (int i = 0; i < 3; i++)
@@ -132,11 +139,13 @@ public static partial class Scenes
 		}
 
 		string[] tutorial = { "First", "Second", "Third" };
-		foreach (string n in tutorial)
+		string[] next = { "showProgressTutorialSecondPanel", "showProgressTutorialThirdPanel", "finishedReadingProgressTutorial" };
+		for (int i = 0; i < 3; i++)
 		{
-			GameObject panel = Ui("progressTutorialPanel" + n + "Panel", canvas, false);
-			F("progressTutorialTitle" + n + "TMPGO", panel, Tmp);
-			F("progressTutorialGuide" + n + "TextTMPGO", panel, Tmp);
+			GameObject panel = Ui("progressTutorialPanel" + tutorial[i] + "Panel", canvas, false);
+			F("progressTutorialTitle" + tutorial[i] + "TMPGO", panel, Tmp);
+			F("progressTutorialGuide" + tutorial[i] + "TextTMPGO", panel, Tmp);
+			W(Ui("nextButton", panel, true, Btn), next[i]);
 		}
 		Ui("blankLoadingPanel", canvas, false);
 

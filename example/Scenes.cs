@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using DarkTonic.MasterAudio;
 using UnityEngine;
@@ -26,6 +27,15 @@ public static partial class Scenes
 		RegisterCharacters();
 		RegisterScoring();
 		RegisterCharacterSelect();
+	}
+
+	// The button an editor wired to call a method of a scene object, by "OBJECT METHOD": the host's `call` needs it live.
+	public static readonly Dictionary<string, GameObject> WiredButtons = new Dictionary<string, GameObject>();
+
+	public static GameObject Wire(GameObject button, string objectName, string method)
+	{
+		WiredButtons[objectName + " " + method] = button;
+		return button;
 	}
 
 	public static GameObject Obj(string name, GameObject parent = null, bool active = true)

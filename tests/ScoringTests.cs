@@ -13,9 +13,9 @@ public class ScoringTests
 	const string Middle = "mainCanvas/mainPanel/middleVerticalLayoutContainer/";
 	const string Choice = "mainCanvas/freeGiftChoicePanel/columnContainer";
 
-	static Game Scoring(string character, Action<runtimeVariables, persistedPlayerDataController> setup, bool owned = true, bool tutorialSeen = true)
+	static Game Scoring(string character, Action<runtimeVariables, persistedPlayerDataController> setup, bool owned = true, bool tutorialSeen = true, string scene = "scoring")
 	{
-		return new Game("scoring", dir =>
+		return new Game(scene, dir =>
 		{
 			// a fresh start of the game: its billing is set up anew, by this game's save controller
 			foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
@@ -31,21 +31,19 @@ public class ScoringTests
 		});
 	}
 
-	// As the menu's buttons leave it: a reward to show, then back to the main menu.
-	static Game FromMenu(Action<runtimeVariables, persistedPlayerDataController> setup)
+	// The main menu's button that sends the player to scoring for a reward, then back.
+	static Game FromMenu(string button, Action<persistedPlayerDataController> setup)
 	{
-		return Scoring("orangutan", (rv, data) => { rv.unlockCalledFromElsewhereNotThroughScoringCurrentGame = true; rv.sceneToReturnTo = "mainMenu"; setup(rv, data); });
+		Game game = Scoring("orangutan", (rv, data) => setup(data), scene: "mainMenu");
+		game.Wait(0.5f);
+		game.Do("call mainMenuSceneObject " + button);
+		Assert.Equal("[scene] scoring", LastScene(game));
+		return game;
 	}
 
-	// The menu's prize machine button: the machine's screen first.
 	static Game PrizeMachine(int coins, Action<persistedPlayerDataController> setup)
 	{
-		return FromMenu((rv, data) =>
-		{
-			data.persistedPlayerData.totalCoinBalance = coins;
-			setup(data);
-			rv.priorityUnlockScreen = new queuedUnlockScreen(unlockPrizeMachineOrGiftPanelState.prizeMachine, string.Empty, 0, 0);
-		});
+		return FromMenu("prizeMachineClick", data => { data.persistedPlayerData.totalCoinBalance = coins; setup(data); });
 	}
 
 	// The gift opened once already, so its timer runs and the other columns may show.
@@ -92,24 +90,29 @@ public class ScoringTests
 	}
 
 	[Theory]
-	[InlineData("cow", 1999f, 0, 0)]
-	[InlineData("cow", 2000f, 0, 1)]
-	[InlineData("cow", 7000f, 0, 3)]
-	[InlineData("cow", 2700f, 1, 2)]
-	[InlineData("orangutan", 541f, 0, 0)]
-	[InlineData("orangutan", 540f, 0, 1)]
-	[InlineData("orangutan", 50f, 0, 3)]
-	[InlineData("orangutan", 90f, 1, 2)]
-	public void StarsAreEarnedAgainstTheCharactersTargetsAndOnlyNewOnesPay(string character, float score, int held, int stars)
+	[InlineData("cow", 1999f, 0, 0, "1999m")]
+	[InlineData("cow", 2000f, 0, 1, "2000m")]
+	[InlineData("cow", 7000f, 0, 3, "7000m")]
+	[InlineData("cow", 2700f, 1, 2, "2700m")]
+	[InlineData("orangutan", 541f, 0, 0, "09:01.00")]
+	[InlineData("orangutan", 540f, 0, 1, "09:00.00")]
+	[InlineData("orangutan", 50f, 0, 3, "00:50.00")]
+	[InlineData("orangutan", 90f, 1, 2, "01:30.00")]
+	[InlineData("tiger", 8f, 0, 2, "8")]
+	[InlineData("diver", 20f, 0, 0, "00:40.00")]
+	public void StarsAreEarnedAgainstTheCharactersTargetsAndOnlyNewOnesPay(string character, float score, int held, int stars, string shown)
 	{
 		using var game = Scoring(character, (rv, data) =>
 		{
-			if (character == "cow") rv.currentGameDistanceTravelled = score; else rv.currentGameElapsedTime = score;
+			rv.currentGameDistanceTravelled = score;
+			rv.currentGameElapsedTime = score;
+			rv.currentGameRopesThrown = (int)score;
 			characterUnlock unlock = data.getCharacterUnlock(character);
 			unlock.starsUnlocked = data.persistedPlayerData.totalStarsUnlocked = held;
 			if (held > 0) unlock.topScore = character == "cow" ? 2100f : 500f;
 		});
 		game.Wait(8f);
+		Assert.Equal(shown, Text(game, "bigScoreTextTP"));
 		Assert.Equal(stars, Unlock(game, character).starsUnlocked);
 		Assert.Equal(stars, Save(game).totalStarsUnlocked);
 		Assert.Equal((stars - held) * 140, Save(game).totalCoinBalance);
@@ -187,17 +190,20 @@ public class ScoringTests
 			first.Wait(8f);
 			Assert.Equal(new[] { "freeGiftColumnContainer" }, Columns(first));
 		}
-		using var game = Scoring("orangutan", (rv, data) => { rv.currentGameElapsedTime = 600f; GiftOpened(data); data.addCharacterUnlock("toucan", false); });
+		using var game = Scoring("orangutan", (rv, data) => { rv.currentGameElapsedTime = 600f; rv.currentGameCoinsCollected = 999; GiftOpened(data); data.addCharacterUnlock("toucan", false); });
 		game.Wait(8f);
 		Assert.Equal(new[] { "prizeMachineColumnContainer", "watchAnAdColumnContainer" }, Columns(game).OrderBy(n => n));
 		Assert.Equal(1, Save(game).scoreScreenColumnViewDatas.Find(c => c.scoreScreenColumnID == "watchAnAd").timesShown);
 		Assert.False(game.Find("prizeMachineButton").GetComponent<Button>().interactable);
 		Assert.Equal("1000 <sprite=0>", Text(game, "prizeMachineInactiveText"));
-		game.Do("call scoringSceneObject show1ColumnLayout");
+		game.Do("call scoringSceneObject show1ColumnLayout", "call scoringSceneObject scoringScreenPrizeMachineClick");
 		Assert.True(Shown(game, "oneColumnLayoutButton") && !Shown(game, "threeColumnLayoutButton"));
-		game.Do("call scoringSceneObject scoringScreenPrizeMachineClick");
+		Assert.True(Shown(game, "mainPanel"));
+		game.Do("call scoringSceneObject watchAnAdColumnClick");
+		game.Wait(2f);
+		game.Do("call scoringSceneObject agreeButtonClick", "call scoringSceneObject scoringScreenPrizeMachineClick");
 		game.Wait(1f);
-		Assert.True(Shown(game, "prizeMachineStage"));
+		Assert.True(Shown(game, "prizeMachineStage") && game.Find("useCoinButton").GetComponent<Button>().interactable);
 	}
 
 	[Theory]
@@ -206,11 +212,12 @@ public class ScoringTests
 	[InlineData("piggyBank", "buying product char_")]
 	[InlineData("buyCharacter", "buying product char_")]
 	[InlineData("salamiSelectionCharacters", "buying product char_")]
+	[InlineData("Share", "[share] image QuaviDexScreen.png")]
 	[InlineData("salamiSelectionOutfits", "current ad request scenario: scoringSceneOutfitUnlockAdRequest")]
 	[InlineData("buyCharacterAfterTrial", "buying product char_")]
 	public void AnOfferDoesItsThingWhenClicked(string column, string expected)
 	{
-		bool win = column == "likeUs" || column == "rateUs";
+		bool win = column == "likeUs" || column == "rateUs" || column == "Share";
 		using var game = Scoring(column == "buyCharacterAfterTrial" ? "eagle" : "toucan", (rv, data) =>
 		{
 			Overdue(data, column);
@@ -218,12 +225,14 @@ public class ScoringTests
 			rv.currentGameElapsedTime = win ? 40f : 170f;
 			data.persistedPlayerData.totalTimePlayed = 7000f;
 			data.persistedPlayerData.currentCharacterOnTrial = column == "buyCharacterAfterTrial";
+			data.textureSS = new Texture2D(4, 4);
 		}, owned: column != "buyCharacterAfterTrial");
 		game.Wait(8f);
-		if (column == "likeUs" || column == "rateUs")
+		if (win)
 		{
-			game.Do("call scoringSceneObject " + column + "Click");
-			Assert.True(Save(game).scoreScreenColumnViewDatas.Find(c => c.scoreScreenColumnID == column).disabled);
+			game.Do("call scoringSceneObject " + (column == "Share" ? "shareColumnClick" : column + "Click"));
+			game.Wait(2f);
+			Assert.Equal(column != "Share", Save(game).scoreScreenColumnViewDatas.Find(c => c.scoreScreenColumnID == column).disabled);
 		}
 		else
 		{
@@ -254,7 +263,7 @@ public class ScoringTests
 		Assert.True(Shown(game, "highScoreStage"));
 		Assert.False(game.Find("unlockPanelBackButton").GetComponent<Button>().interactable);
 		Assert.Equal(20, Save(game).totalCoinBalance);
-		game.Do("call scoringSceneObject shareFromUnlockScreenClick");
+		game.Do("call scoringSceneObject shareFromUnlockScreenClick", "wait 0.1");
 		Assert.Contains(game.Log, l => l.StartsWith("[share] screenshot") && l.Contains("New High Score!"));
 		game.Do("call scoringSceneObject agreeButtonClick");
 		game.Wait(1f);
@@ -277,7 +286,10 @@ public class ScoringTests
 		game.Wait(8f);
 		Assert.NotNull(Unlock(game, "toucan"));
 		Assert.True(Shown(game, "unlockCharacterOrOutfitStage") && Shown(game, "toucanDefault(Clone)"));
-		Assert.True(Shown(game, "playButton"));
+		Assert.True(Shown(game, "playButton") && Shown(game, "useCoinButton"));
+		game.Do("call scoringSceneObject useCoinButtonClick");
+		Assert.Equal(200, Save(game).totalCoinBalance);
+		Assert.Equal(2, Save(game).characterUnlocks.Count);
 		game.Do("call scoringSceneObject playButtonClick");
 		Assert.Equal("toucan", Save(game).currentlySelectedCharacterHardName);
 		Assert.Equal("[scene] loading", LastScene(game));
@@ -304,40 +316,26 @@ public class ScoringTests
 	}
 
 	[Fact]
-	public void APrizeMachineGoWithoutEnoughCoinsIsOffAndChangesNothing()
+	public void TheMenusAdRewardsCoinsAndTheUnlockScreensAdMore()
 	{
-		using var game = PrizeMachine(999, data => { });
+		using var game = FromMenu("watchAnAdClick", data => { });
 		game.Wait(1f);
-		Assert.True(Shown(game, "useCoinButton"));
-		Assert.False(game.Find("useCoinButton").GetComponent<Button>().interactable);
-		game.Do("tap 640 600");
-		game.Wait(8f);
-		Assert.Equal(999, Save(game).totalCoinBalance);
-		Assert.Single(Save(game).characterUnlocks);
-		game.Do("call scoringSceneObject unlockPanelBackButtonClick");
+		Assert.True(Shown(game, "unlockCoinsStage") && Shown(game, "watchAdButton"));
+		Assert.Equal(160, Save(game).totalCoinBalance);
+		game.Do("call scoringSceneObject watchAnAdButtonUnlockScreenButtonClick");
+		game.Wait(2f);
+		Assert.Equal(320, Save(game).totalCoinBalance);
+		Assert.Equal(2, Save(game).numAdsWatched);
+		game.Do("call scoringSceneObject agreeButtonClick");
 		Assert.Equal("[scene] mainMenu", LastScene(game));
 	}
 
-	[Theory]
-	[InlineData(false, "watchAnAdColumnClick", 160)]
-	[InlineData(true, "watchAnAdButtonUnlockScreenButtonClick", 320)]
-	public void AWatchAdButtonRewardsItsCoins(bool fromMenu, string button, int coins)
-	{
-		Action<runtimeVariables, persistedPlayerDataController> setup = (rv, data) => { GiftOpened(data); data.addCharacterUnlock("toucan", false); rv.currentGameElapsedTime = 600f; };
-		using var game = fromMenu
-			? FromMenu((rv, data) => rv.priorityUnlockScreen = new queuedUnlockScreen(unlockPrizeMachineOrGiftPanelState.coinsUnlock, "adSupported", 160, 0))
-			: Scoring("orangutan", setup);
-		game.Wait(8f);
-		game.Do("call scoringSceneObject " + button);
-		game.Wait(2f);
-		Assert.True(Shown(game, "unlockCoinsStage"));
-		Assert.Equal(coins, Save(game).totalCoinBalance);
-	}
-
 	[Fact]
-	public void TheFirstGiftOpensAtOnceAndLaterOnesOfferAChoiceOfBoxes()
+	public void TheFirstGiftOpensAtOnceAndItsWaitStarts()
 	{
-		using var game = FromMenu((rv, data) => rv.priorityUnlockScreen = new queuedUnlockScreen(unlockPrizeMachineOrGiftPanelState.giftBoxOpen, string.Empty, 0, 0));
+		using var game = Scoring("orangutan", (rv, data) => rv.currentGameElapsedTime = 600f);
+		game.Wait(8f);
+		game.Do("call scoringSceneObject scoringScreenFreeGiftClick");
 		game.Wait(1f);
 		Assert.True(Shown(game, "giftBoxStage") && Shown(game, "giftBoxUnlockButton"));
 		game.Do("call scoringSceneObject giftBoxUnlockButtonClick");
@@ -346,15 +344,16 @@ public class ScoringTests
 		Assert.InRange(Save(game).totalCoinBalance, 1000, 1030);
 		Assert.False(Save(game).firstTimeOpeningGift);
 		Assert.Equal(1, Save(game).freeGiftTimeIteration);
-		Assert.NotEqual("", Save(game).freeGiftTimerEndTimestampString);
+		Assert.False(game.Find("PersistentGameObject(Clone)").GetComponent<persistedPlayerDataController>().freeGiftIsAvailable());
 		game.Do("call scoringSceneObject agreeButtonClick");
-		Assert.Equal("[scene] mainMenu", LastScene(game));
+		Assert.Equal(new[] { "prizeMachineColumnContainer" }, Columns(game));
+		Assert.True(game.Find("prizeMachineButton").GetComponent<Button>().interactable);
 	}
 
 	[Fact]
 	public void AGiftBoxPickGivesCoinsThenAnAdGivesASecondAndTheOthersShowWhatTheyHeld()
 	{
-		using var game = FromMenu((rv, data) => { data.persistedPlayerData.firstTimeOpeningGift = false; rv.jumpStraightToGiftBoxChoice = true; });
+		using var game = FromMenu("freeGiftClick", data => data.persistedPlayerData.firstTimeOpeningGift = false);
 		game.Wait(1f);
 		Assert.Equal("Daily Reward!", Text(game, "freeGiftChoiceTitle"));
 		game.Do("call " + Choice + "2/singleButton giftBoxOptionPress");
@@ -376,7 +375,7 @@ public class ScoringTests
 		Assert.True(Shown(game, Choice + "3/greyedGiftBox") && Shown(game, Choice + "3/whatCoinsYouMissed"));
 		Assert.False(Shown(game, Choice + "1/greyedGiftBox") || Shown(game, Choice + "2/greyedGiftBox"));
 		int total = Save(game).totalCoinBalance;
-		game.Do("call " + Choice + "2/singleButton giftBoxOptionPress", "call " + Choice + "3/singleButton giftBoxOptionPress");
+		game.Do("call " + Choice + "3/greyedGiftBox giftBoxOptionPress", "call " + Choice + "2/singleButton giftBoxOptionPress");
 		game.Wait(2f);
 		Assert.Equal(total, Save(game).totalCoinBalance);
 		Assert.True(Shown(game, "freeGiftChoicePanel"));
@@ -387,7 +386,7 @@ public class ScoringTests
 	[Fact]
 	public void TheProgressTutorialShowsItsThreePanelsThenGoesBackSavedAsViewed()
 	{
-		using var game = FromMenu((rv, data) => rv.jumpStraightToProgressTutorial = true);
+		using var game = FromMenu("openScoringProgressTutorial", data => { });
 		game.Wait(1f);
 		Assert.True(Shown(game, "progressTutorialPanelFirstPanel"));
 		game.Do("call scoringSceneObject showProgressTutorialSecondPanel");
