@@ -10,167 +10,170 @@ public static partial class Scenes
 {
 	static void RegisterScoring()
 	{
-		Player.RegisterScene("scoring", Scoring);
+		Player.RegisterScene("scoring", ScoringScene.Build);
 	}
 
-	static scoringSceneScript scoring;
-
-	// An object named after a field of scoringSceneScript, with these components, set as that field.
-	static GameObject F(string field, GameObject parent, bool active, params Type[] components)
+	// Its builder and helpers, apart from the other scenes'.
+	static class ScoringScene
 	{
-		GameObject go = Obj(field, parent, active);
-		foreach (Type t in components) go.AddComponent(t);
-		typeof(scoringSceneScript).GetField(field).SetValue(scoring, go);
-		return go;
-	}
+		static scoringSceneScript scoring;
 
-	static GameObject F(string field, GameObject parent, params Type[] components) { return F(field, parent, true, components); }
-
-	static GameObject Ui(string name, GameObject parent, bool active, params Type[] components)
-	{
-		GameObject go = Obj(name, parent, active);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
-
-	// A button wired in the editor to call this method of scoringSceneScript.
-	static GameObject W(GameObject button, string method) { return Wire(button, "scoringSceneObject", method); }
-
-	static readonly Type Tmp = typeof(TextMeshProUGUI), Txt = typeof(Text), Btn = typeof(Button), Anim = typeof(Animator), Ps = typeof(ParticleSystem);
-
-	static void Scoring()
-	{
-		EnsureAudio();
-		scoring = Obj("scoringSceneObject").AddComponent<scoringSceneScript>();
-		GameObject canvas = F("mainCanvas", null);
-
-		GameObject main = Ui("mainPanel", canvas, true);
-		F("bigScoreTextTP", main, Tmp, typeof(uiTextAnimations));
-		F("bigScoreParticleSystem", main, Ps);
-		for (int i = 1; i <= 3; i++)
+		static GameObject Ui(string name, GameObject parent, bool active, params Type[] components)
 		{
-			GameObject star = F("star" + i, main, Anim);
-			F("star" + i + "ParticleSystem", star, Ps);
-			F("star" + i + "CoinParticleSystem", star, Ps);
-		}
-		GameObject target = F("targetScore", main, Anim);
-		GameObject starsAndColon = F("starsAndColonContainer", target);
-		for (int i = 1; i <= 3; i++) F("targetScoreStar" + i, starsAndColon);
-		F("targetScoreText", target, Txt);
-		GameObject best = F("BestScoreContainer", target);
-		F("bestText", best, Txt);
-		F("bestScoreText", best, Tmp);
-		F("starParticleSystem", target, Ps);
-		Ui("oneColumnLayoutButton", main, true, Btn).tag = "1ColumnButton";
-		Ui("threeColumnLayoutButton", main, true, Btn).tag = "3ColumnButton";
-
-		// The offer columns.
-		GameObject middle = F("middleVerticalLayoutContainer", main, Anim);
-		GameObject freeGift = F("freeGiftColumnContainer", middle, false);
-		F("freeGiftColumnTopText", freeGift, Txt);
-		GameObject freeGiftButton = W(F("freeGiftColumnButton", freeGift, Btn, Anim), "scoringScreenFreeGiftClick");
-		F("scoringScreenGiftBox", F("freeGiftColumnActiveButtonIcons", freeGiftButton), typeof(MeshRenderer));
-		F("freeGiftColumnWaitingText", freeGiftButton, Tmp);
-		GameObject prize = F("prizeMachineColumnContainer", middle, false);
-		F("prizeMachineTopText", prize, Txt);
-		GameObject prizeButton = W(F("prizeMachineButton", prize, Btn), "scoringScreenPrizeMachineClick");
-		F("activePrizeMachineButtonsContainer", prizeButton);
-		F("prizeMachineInactiveText", prizeButton, Tmp);
-		W(F("watchAnAdButton", F("watchAnAdColumnContainer", middle, false), Btn, Anim), "watchAnAdColumnClick");
-		for (int i = 1; i <= 3; i++)
-		{
-			GameObject column = F("characterOrOutfitColumnContainer" + i, middle, false);
-			F("characterOrOutfitPlaceholder" + i, column).name = "characterOrOutfitPlaceholder";
-			Ui("columnTopTextTP", column, true, Txt);
-			Ui("columnSubText", column, true, Tmp);
-			GameObject single = Ui("singleButton", column, true, Btn, Anim, typeof(buttonMethods));
-			Ui("buttonText", single, true, Txt);
-			Ui("watchAnAdImage", single, false, typeof(Image));
-			Ui("tryText", single, false, Txt);
-		}
-		W(Ui("likeUsButton", F("likeUsColumnContainer", middle, false), true, Btn), "likeUsClick");
-		GameObject rateUs = F("rateUsColumnContainer", middle, false);
-		F("rateUsAnimation", rateUs, Anim);
-		W(Ui("rateUsButton", rateUs, true, Btn), "rateUsClick");
-		GameObject share = F("shareColumnContainer", middle, false);
-		F("screenshotQuad", share, typeof(RawImage));
-		W(Ui("shareColumnButton", share, true, Btn), "shareColumnClick");
-
-		// The tray under the columns.
-		GameObject tray = F("lowerVerticalLayoutContainer", main, typeof(uiAnimations), typeof(CanvasGroup));
-		W(Ui("playAgainButton", tray, true, Btn), "loadMainGameSceneClick");
-		W(F("characterSelectButton", tray, Btn, Anim), "characterSelectButtonClick");
-		F("socialLeaderboardsImage", W(Ui("leaderboardsButton", tray, true, Btn), "leaderboardsButtonClick"), typeof(Image));
-		W(F("trayShareButton", tray, Btn), "shareFromScoringTrayButtonClick");
-		W(F("mainPanelBackButton", main, Btn, typeof(uiAnimations), typeof(CanvasGroup)), "loadMainMenuSceneClick");
-
-		GameObject collectibles = Ui("collectiblesContainer", canvas, true);
-		F("totalCoinDisplayText", collectibles, Tmp, typeof(uiTextAnimations));
-		F("totalStarDisplayText", collectibles, Tmp, typeof(uiTextAnimations));
-		F("totalStarIcon", collectibles, Anim);
-
-		GameObject unlock = Ui("unlockPrizeMachineOrGiftPanel", canvas, false);
-		F("unlockText", unlock, Txt);
-		W(F("unlockPanelBackButton", unlock, Btn), "unlockPanelBackButtonClick");
-		GameObject unlockButtons = F("unlockButtonsContainer", unlock);
-		W(F("shareButton", unlockButtons, Btn, Anim), "shareFromUnlockScreenClick");
-		W(F("watchAdButton", unlockButtons, Btn), "watchAnAdButtonUnlockScreenButtonClick");
-		W(F("playButton", unlockButtons, Btn, Anim), "playButtonClick");
-		F("useCoinButtonText", W(F("useCoinButton", unlockButtons, Btn, Anim), "useCoinButtonClick"), Tmp);
-		W(F("agreeButton", unlockButtons, Btn), "agreeButtonClick");
-		W(F("giftBoxUnlockButton", unlockButtons, Btn), "giftBoxUnlockButtonClick");
-
-		// The gift box choice: a column of each box, with its button, its ad button and what it held.
-		GameObject choice = Ui("freeGiftChoicePanel", canvas, false);
-		F("freeGiftChoiceTitle", choice, Tmp);
-		W(F("freeGiftChoicePanelBackButton", choice, Btn), "freeGiftChoicePanelBackButtonClick");
-		scoring.giftBoxColumnContainers = new GameObject[3];
-		scoring.giftBoxes = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-		{
-			GameObject column = scoring.giftBoxColumnContainers[i] = Ui("columnContainer" + (i + 1), choice, true);
-			scoring.giftBoxes[i] = Ui("giftBox", column, true, typeof(MeshRenderer));
-			scoring.giftBoxes[i].tag = "giftBoxChoiceGiftBox";
-			Ui("greyedGiftBox", column, false, typeof(MeshRenderer)).tag = "greyedGiftBox";
-			Ui("chestCompartmented", column, false);
-			Ui("singleButton", column, true, Btn, typeof(buttonMethods));
-			Ui("watchAdButton", column, false, Btn, typeof(buttonMethods));
-			Ui("unlockedCoinsText", Ui("whatCoinsYouMissed", column, false), true, Tmp);
+			GameObject go = Obj(name, parent, active);
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
 		}
 
-		string[] tutorial = { "First", "Second", "Third" };
-		string[] next = { "showProgressTutorialSecondPanel", "showProgressTutorialThirdPanel", "finishedReadingProgressTutorial" };
-		for (int i = 0; i < 3; i++)
+		// An object named after a field of scoringSceneScript, with these components, set as that field.
+		static GameObject F(string field, GameObject parent, bool active, params Type[] components)
 		{
-			GameObject panel = Ui("progressTutorialPanel" + tutorial[i] + "Panel", canvas, false);
-			F("progressTutorialTitle" + tutorial[i] + "TMPGO", panel, Tmp);
-			F("progressTutorialGuide" + tutorial[i] + "TextTMPGO", panel, Tmp);
-			W(Ui("nextButton", panel, true, Btn), next[i]);
+			GameObject go = Ui(field, parent, active, components);
+			typeof(scoringSceneScript).GetField(field).SetValue(scoring, go);
+			return go;
 		}
-		Ui("blankLoadingPanel", canvas, false);
 
-		// The 3D stages behind the unlock panel.
-		GameObject stages = F("Stages", null);
-		F("helpfulPrizeMachineOrangutan", F("prizeMachineStage", stages, false, Anim), Anim);
-		F("unlockScreenGiftBox", F("giftBoxStage", stages, false), typeof(MeshRenderer), Anim, typeof(wobbleScript));
-		GameObject characterStage = F("unlockCharacterOrOutfitStage", stages, false);
-		F("penguinPlaceholder", characterStage);
-		NPCRope rope = F("anchor", characterStage, typeof(LineRenderer), typeof(NPCRope)).GetComponent<NPCRope>();
-		rope.NPCAnchor = rope.gameObject;
-		F("charScoringTypeIcon", characterStage, typeof(Image));
-		F("unlockedCoinsText", F("unlockCoinsStage", stages, false), Tmp);
-		F("trophyPlaceholder", F("unlockTrophyStage", stages, false));
-		GameObject highScore = F("highScoreStage", stages, false);
-		F("clappingCharacterPlaceholder", highScore);
-		F("highScoreText", highScore, Tmp);
+		static GameObject F(string field, GameObject parent, params Type[] components) { return F(field, parent, true, components); }
 
-		GameObject overlay = Obj("overlayCanvas");
-		F("flashPanel", overlay, false, typeof(CanvasGroup));
-		F("screenshotDisplayPanel", overlay, false, typeof(RawImage));
-		F("logoForScreenShot", overlay, false);
-		GameObject failure = F("modalCanvasInternetFailure", null, false);
-		F("modalQuestionText", failure, Txt);
-		F("modalAlternateText", failure, false, Txt);
-		F("modalCanvasConnectingToInternet", null, false);
+		// A button wired in the editor to call this method of scoringSceneScript.
+		static GameObject W(GameObject button, string method) { return Wire(button, "scoringSceneObject", method); }
+
+		static readonly Type Tmp = typeof(TextMeshProUGUI), Txt = typeof(Text), Btn = typeof(Button), Anim = typeof(Animator), Ps = typeof(ParticleSystem);
+
+		internal static void Build()
+		{
+			EnsureAudio();
+			scoring = Obj("scoringSceneObject").AddComponent<scoringSceneScript>();
+			GameObject canvas = F("mainCanvas", null);
+
+			GameObject main = Ui("mainPanel", canvas, true);
+			F("bigScoreTextTP", main, Tmp, typeof(uiTextAnimations));
+			F("bigScoreParticleSystem", main, Ps);
+			for (int i = 1; i <= 3; i++)
+			{
+				GameObject star = F("star" + i, main, Anim);
+				F("star" + i + "ParticleSystem", star, Ps);
+				F("star" + i + "CoinParticleSystem", star, Ps);
+			}
+			GameObject target = F("targetScore", main, Anim);
+			GameObject starsAndColon = F("starsAndColonContainer", target);
+			for (int i = 1; i <= 3; i++) F("targetScoreStar" + i, starsAndColon);
+			F("targetScoreText", target, Txt);
+			GameObject best = F("BestScoreContainer", target);
+			F("bestText", best, Txt);
+			F("bestScoreText", best, Tmp);
+			F("starParticleSystem", target, Ps);
+			Ui("oneColumnLayoutButton", main, true, Btn).tag = "1ColumnButton";
+			Ui("threeColumnLayoutButton", main, true, Btn).tag = "3ColumnButton";
+
+			// The offer columns.
+			GameObject middle = F("middleVerticalLayoutContainer", main, Anim);
+			GameObject freeGift = F("freeGiftColumnContainer", middle, false);
+			F("freeGiftColumnTopText", freeGift, Txt);
+			GameObject freeGiftButton = W(F("freeGiftColumnButton", freeGift, Btn, Anim), "scoringScreenFreeGiftClick");
+			F("scoringScreenGiftBox", F("freeGiftColumnActiveButtonIcons", freeGiftButton), typeof(MeshRenderer));
+			F("freeGiftColumnWaitingText", freeGiftButton, Tmp);
+			GameObject prize = F("prizeMachineColumnContainer", middle, false);
+			F("prizeMachineTopText", prize, Txt);
+			GameObject prizeButton = W(F("prizeMachineButton", prize, Btn), "scoringScreenPrizeMachineClick");
+			F("activePrizeMachineButtonsContainer", prizeButton);
+			F("prizeMachineInactiveText", prizeButton, Tmp);
+			W(F("watchAnAdButton", F("watchAnAdColumnContainer", middle, false), Btn, Anim), "watchAnAdColumnClick");
+			for (int i = 1; i <= 3; i++)
+			{
+				GameObject column = F("characterOrOutfitColumnContainer" + i, middle, false);
+				F("characterOrOutfitPlaceholder" + i, column).name = "characterOrOutfitPlaceholder";
+				Ui("columnTopTextTP", column, true, Txt);
+				Ui("columnSubText", column, true, Tmp);
+				GameObject single = Ui("singleButton", column, true, Btn, Anim, typeof(buttonMethods));
+				Ui("buttonText", single, true, Txt);
+				Ui("watchAnAdImage", single, false, typeof(Image));
+				Ui("tryText", single, false, Txt);
+			}
+			W(Ui("likeUsButton", F("likeUsColumnContainer", middle, false), true, Btn), "likeUsClick");
+			GameObject rateUs = F("rateUsColumnContainer", middle, false);
+			F("rateUsAnimation", rateUs, Anim);
+			W(Ui("rateUsButton", rateUs, true, Btn), "rateUsClick");
+			GameObject share = F("shareColumnContainer", middle, false);
+			F("screenshotQuad", share, typeof(RawImage));
+			W(Ui("shareColumnButton", share, true, Btn), "shareColumnClick");
+
+			// The tray under the columns.
+			GameObject tray = F("lowerVerticalLayoutContainer", main, typeof(uiAnimations), typeof(CanvasGroup));
+			W(Ui("playAgainButton", tray, true, Btn), "loadMainGameSceneClick");
+			W(F("characterSelectButton", tray, Btn, Anim), "characterSelectButtonClick");
+			F("socialLeaderboardsImage", W(Ui("leaderboardsButton", tray, true, Btn), "leaderboardsButtonClick"), typeof(Image));
+			W(F("trayShareButton", tray, Btn), "shareFromScoringTrayButtonClick");
+			W(F("mainPanelBackButton", main, Btn, typeof(uiAnimations), typeof(CanvasGroup)), "loadMainMenuSceneClick");
+
+			GameObject collectibles = Ui("collectiblesContainer", canvas, true);
+			F("totalCoinDisplayText", collectibles, Tmp, typeof(uiTextAnimations));
+			F("totalStarDisplayText", collectibles, Tmp, typeof(uiTextAnimations));
+			F("totalStarIcon", collectibles, Anim);
+
+			GameObject unlock = Ui("unlockPrizeMachineOrGiftPanel", canvas, false);
+			F("unlockText", unlock, Txt);
+			W(F("unlockPanelBackButton", unlock, Btn), "unlockPanelBackButtonClick");
+			GameObject unlockButtons = F("unlockButtonsContainer", unlock);
+			W(F("shareButton", unlockButtons, Btn, Anim), "shareFromUnlockScreenClick");
+			W(F("watchAdButton", unlockButtons, Btn), "watchAnAdButtonUnlockScreenButtonClick");
+			W(F("playButton", unlockButtons, Btn, Anim), "playButtonClick");
+			F("useCoinButtonText", W(F("useCoinButton", unlockButtons, Btn, Anim), "useCoinButtonClick"), Tmp);
+			W(F("agreeButton", unlockButtons, Btn), "agreeButtonClick");
+			W(F("giftBoxUnlockButton", unlockButtons, Btn), "giftBoxUnlockButtonClick");
+
+			// The gift box choice: a column of each box, with its button, its ad button and what it held.
+			GameObject choice = Ui("freeGiftChoicePanel", canvas, false);
+			F("freeGiftChoiceTitle", choice, Tmp);
+			W(F("freeGiftChoicePanelBackButton", choice, Btn), "freeGiftChoicePanelBackButtonClick");
+			scoring.giftBoxColumnContainers = new GameObject[3];
+			scoring.giftBoxes = new GameObject[3];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject column = scoring.giftBoxColumnContainers[i] = Ui("columnContainer" + (i + 1), choice, true);
+				scoring.giftBoxes[i] = Ui("giftBox", column, true, typeof(MeshRenderer));
+				scoring.giftBoxes[i].tag = "giftBoxChoiceGiftBox";
+				Ui("greyedGiftBox", column, false, typeof(MeshRenderer)).tag = "greyedGiftBox";
+				Ui("chestCompartmented", column, false);
+				Ui("singleButton", column, true, Btn, typeof(buttonMethods));
+				Ui("watchAdButton", column, false, Btn, typeof(buttonMethods));
+				Ui("unlockedCoinsText", Ui("whatCoinsYouMissed", column, false), true, Tmp);
+			}
+
+			string[] tutorial = { "First", "Second", "Third" };
+			string[] next = { "showProgressTutorialSecondPanel", "showProgressTutorialThirdPanel", "finishedReadingProgressTutorial" };
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject panel = Ui("progressTutorialPanel" + tutorial[i] + "Panel", canvas, false);
+				F("progressTutorialTitle" + tutorial[i] + "TMPGO", panel, Tmp);
+				F("progressTutorialGuide" + tutorial[i] + "TextTMPGO", panel, Tmp);
+				W(Ui("nextButton", panel, true, Btn), next[i]);
+			}
+			Ui("blankLoadingPanel", canvas, false);
+
+			// The 3D stages behind the unlock panel.
+			GameObject stages = F("Stages", null);
+			F("helpfulPrizeMachineOrangutan", F("prizeMachineStage", stages, false, Anim), Anim);
+			F("unlockScreenGiftBox", F("giftBoxStage", stages, false), typeof(MeshRenderer), Anim, typeof(wobbleScript));
+			GameObject characterStage = F("unlockCharacterOrOutfitStage", stages, false);
+			F("penguinPlaceholder", characterStage);
+			NPCRope rope = F("anchor", characterStage, typeof(LineRenderer), typeof(NPCRope)).GetComponent<NPCRope>();
+			rope.NPCAnchor = rope.gameObject;
+			F("charScoringTypeIcon", characterStage, typeof(Image));
+			F("unlockedCoinsText", F("unlockCoinsStage", stages, false), Tmp);
+			F("trophyPlaceholder", F("unlockTrophyStage", stages, false));
+			GameObject highScore = F("highScoreStage", stages, false);
+			F("clappingCharacterPlaceholder", highScore);
+			F("highScoreText", highScore, Tmp);
+
+			GameObject overlay = Obj("overlayCanvas");
+			F("flashPanel", overlay, false, typeof(CanvasGroup));
+			F("screenshotDisplayPanel", overlay, false, typeof(RawImage));
+			F("logoForScreenShot", overlay, false);
+			GameObject failure = F("modalCanvasInternetFailure", null, false);
+			F("modalQuestionText", failure, Txt);
+			F("modalAlternateText", failure, false, Txt);
+			F("modalCanvasConnectingToInternet", null, false);
+		}
 	}
 }
