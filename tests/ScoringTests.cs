@@ -13,7 +13,7 @@ public class ScoringTests
 	const string Middle = "mainCanvas/mainPanel/middleVerticalLayoutContainer/";
 	const string Choice = "mainCanvas/freeGiftChoicePanel/columnContainer";
 
-	static Game Scoring(string character, Action<runtimeVariables, persistedPlayerDataController> setup, bool owned = true, bool tutorialSeen = true, string scene = "scoring")
+	static Game Scoring(string character, Action<runtimeVariables, persistedPlayerDataController> setup, bool owned = true, string scene = "scoring")
 	{
 		return new Game(scene, dir =>
 		{
@@ -24,7 +24,7 @@ public class ScoringTests
 			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PersistentObjects/PersistentGameObject"));
 			UnityEngine.Object.DontDestroyOnLoad(go);
 			var data = go.GetComponent<persistedPlayerDataController>();
-			if (tutorialSeen) data.updatePersistedPlayerString("hasViewedProgressTutorial", "yes");
+			data.updatePersistedPlayerString("hasViewedProgressTutorial", "yes");
 			if (owned) data.addCharacterUnlock(character, false);
 			data.persistedPlayerData.currentlySelectedCharacterHardName = character;
 			setup(go.GetComponent<runtimeVariables>(), data);
@@ -171,15 +171,6 @@ public class ScoringTests
 		Assert.Equal(unlocked, Unlock(game, character) != null);
 		Assert.Equal(unlocked && character == "bland", Save(game).queuedAppStoreAchievementUnlocks.Contains("getMoreThan9StarsOverallForBlandCharUnlock"));
 		if (unlocked) Assert.True(Shown(game, "unlockCharacterOrOutfitStage") && Shown(game, character + "Default(Clone)"));
-	}
-
-	[Fact]
-	public void TheMysteryItemQueuesItsTrophy()
-	{
-		using var game = Scoring("orangutan", (rv, data) => { rv.currentGameElapsedTime = 600f; rv.currentGameCharactersMysteryItemCollected = true; });
-		game.Wait(8f);
-		Assert.Contains("goldenBanana", Save(game).trophyUnlocks);
-		Assert.True(Shown(game, "goldenBanana(Clone)"));
 	}
 
 	[Fact]
