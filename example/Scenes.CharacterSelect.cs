@@ -17,6 +17,7 @@ public static partial class Scenes
 		EnsureAudio();
 		GameObject Modal(string name, GameObject parent) { return With<modalMethods>(name, parent, false); }
 		Sprite Art(string name) { return new Sprite { name = name }; }
+		GameObject Button(string name, GameObject parent, string method, bool active = true) { return Wire(With<Button>(name, parent, active), "characterOutfitTrophySelectSceneObject", method); }
 
 		var s = Obj("characterOutfitTrophySelectSceneObject").AddComponent<characterOutfitTrophySelectScript>();
 		s.spaceBetweencotObjects = 5f;
@@ -62,16 +63,20 @@ public static partial class Scenes
 		s.Title = With<TextMeshProUGUI>("Title", s.mainPanel);
 		s.leftTopContainer = Obj("leftTopContainer", s.mainPanel);
 		s.optionsContainer = Obj("optionsContainer", s.mainPanel);
-		s.leaderboardButton = With<Button>("leaderboardButton", s.optionsContainer);
+		Button("backButton", s.leftTopContainer, "backButtonClick");
+		Button("shareButton", s.optionsContainer, "shareFromCotScreenClick");
+		s.leaderboardButton = Button("leaderboardButton", s.optionsContainer, "leaderboardsButtonClick");
+		Button("prevButton", s.mainPanel, "prevButtonClick");
+		Button("nextButton", s.mainPanel, "nextButtonClick");
 		s.socialLeaderboardsImage = With<Image>("socialLeaderboardsImage", s.leaderboardButton);
-		s.chooseCharacterButton = With<Button>("chooseCharacterButton", s.mainPanel);
-		s.chooseOutfitButton = With<Button>("chooseOutfitButton", s.mainPanel, false);
-		s.watchAdToUnlockOutfitButton = With<Button>("watchAdToUnlockOutfitButton", s.mainPanel, false);
-		s.buyCharacterButton = With<Button>("buyCharacterButton", s.mainPanel, false);
+		s.chooseCharacterButton = Button("chooseCharacterButton", s.mainPanel, "moveToOutfits");
+		s.chooseOutfitButton = Button("chooseOutfitButton", s.mainPanel, "choosecotObjectClick", false);
+		s.watchAdToUnlockOutfitButton = Button("watchAdToUnlockOutfitButton", s.mainPanel, "watchAdToUnlockOutfitClick", false);
+		s.buyCharacterButton = Button("buyCharacterButton", s.mainPanel, "buyCharacterButtonClick", false);
 		s.buyCharacterButtonTextGO = With<Text>("buyCharacterButtonText", s.buyCharacterButton);
-		s.buyOutfitButton = With<Button>("buyOutfitButton", s.mainPanel, false);
+		s.buyOutfitButton = Button("buyOutfitButton", s.mainPanel, "buyOutfitButtonClick", false);
 		s.buyOutfitButtonTextGO = With<Text>("buyOutfitButtonText", s.buyOutfitButton);
-		s.debugUnlockButton = With<Button>("debugUnlockButton", s.mainPanel);
+		s.debugUnlockButton = Button("debugUnlockButton", s.mainPanel, "debugUnlockButtonClick");
 		s.trophyShortDescriptionGO = With<Text>("trophyShortDescription", s.mainPanel);
 		s.starDisplay = Obj("starDisplay", s.mainPanel);
 		s.star1 = With<Image>("star1", s.starDisplay);
@@ -89,9 +94,9 @@ public static partial class Scenes
 		s.unlockedCharsNumber = With<TextMeshProUGUI>("unlockedCharsNumber", s.unlockedObjectsDisplay);
 		s.totalStarDisplay = Obj("totalStarDisplay", s.mainPanel);
 		s.starsUnlockedNumber = With<TextMeshProUGUI>("starsUnlockedNumber", s.totalStarDisplay);
-		s.descriptionButton = With<Button>("descriptionButton", s.mainPanel);
+		s.descriptionButton = Button("descriptionButton", s.mainPanel, "showModalCanvasLongText");
 		s.descriptionButton.AddComponent<Animator>();
-		s.charScoringTypeIconButton = With<Button>("charScoringTypeIconButton", s.mainPanel);
+		s.charScoringTypeIconButton = Button("charScoringTypeIconButton", s.mainPanel, "showModalCanvasCharacterScoringTypes");
 		s.charScoringTypeIcon = With<Image>("charScoringTypeIcon", s.charScoringTypeIconButton);
 		s.logoForScreenShot = Obj("logoForScreenShot", canvas, false);
 

@@ -107,7 +107,7 @@ public class CharacterSelectTests
 		Do(game, "nextButtonClick");
 		Do(game, "nextButtonClick");
 		Assert.Equal("Robot", Text(game, "Title"));
-		Assert.False(Active(game, "chooseCharacterButton"));
+		Assert.Throws<HostException>(() => Host.Call(Screen, "moveToOutfits", null));
 		Do(game, "buyCharacterButtonClick");
 		Assert.Contains("[purchase] char_robot declined: no billing here", game.Log);
 		Assert.True(Active(game, "modalCanvasInternetFailure"));
@@ -168,8 +168,10 @@ public class CharacterSelectTests
 
 		Do(game, "prevButtonClick");
 		Assert.True(Active(game, "watchAdToUnlockOutfitButton"));
-		Do(game, "watchAdToUnlockOutfitClick", 0.1f);
+		game.Do("call " + Screen + " watchAdToUnlockOutfitClick");
+		for (int i = 0; i < 10 && !game.Logged("[scene] scoring"); i++) game.Wait(1 / 30f);
 		Assert.Contains("[ads] rewarded video shown and watched to the end", game.Log);
+		// as the scoring scene loads, before its script starts and takes the unlock to show
 		Assert.Equal("[scene] scoring", game.Log.Last(l => l.StartsWith("[scene]")));
 		var vars = GameObject.FindWithTag("PersistentGameObject").GetComponent<runtimeVariables>();
 		Assert.Equal(unlockPrizeMachineOrGiftPanelState.outfitUnlock, vars.priorityUnlockScreen.unlockPrizeMachineOrGiftPanelState);
@@ -206,7 +208,7 @@ public class CharacterSelectTests
 	public void BackShareLeaderboardsScoringTypesAndNoDebugButton()
 	{
 		using var game = Open(CharacterBrowse);
-		Assert.False(Active(game, "debugUnlockButton"));
+		Assert.Throws<HostException>(() => Host.Call(Screen, "debugUnlockButtonClick", null));
 
 		Do(game, "shareFromCotScreenClick");
 		Assert.Contains("[share] screenshot QuaviDex1SS.png: Orangutan #SwingSkills https://rope-game.example ", game.Log);
