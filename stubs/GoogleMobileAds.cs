@@ -52,7 +52,7 @@ namespace GoogleMobileAds.Api
 
 	public class RewardBasedVideoAd
 	{
-		static RewardBasedVideoAd instance;
+		internal static RewardBasedVideoAd instance;
 		bool loaded;
 
 		public static RewardBasedVideoAd Instance

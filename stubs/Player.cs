@@ -114,6 +114,7 @@ namespace UnityStandIn
 			Time.fixedDeltaTime = 0.02f;
 			Application.quitRequested = false;
 			EasyMobile.NativeUI.AlertPopup.Current = null;
+			GoogleMobileAds.Api.RewardBasedVideoAd.instance = null;
 			Input.EndFrame();
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -17,6 +18,9 @@ public sealed class Game : IDisposable
 
 	public Game(string scene = null, Action<string> before = null)
 	{
+		// a new process: the store connection that the game keeps in static fields is gone
+		foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+			typeof(persistedPlayerDataController).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Host = new Host(DataDir);
 		Player.Log = Log.Add;
 		before?.Invoke(DataDir);

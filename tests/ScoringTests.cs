@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,9 +16,6 @@ public class ScoringTests
 	{
 		return new Game(scene, dir =>
 		{
-			// a fresh start of the game: its billing is set up anew, by this game's save controller
-			foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-				typeof(persistedPlayerDataController).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Scenes.EnsureAudio();
 			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PersistentObjects/PersistentGameObject"));
 			UnityEngine.Object.DontDestroyOnLoad(go);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using DarkTonic.MasterAudio;
 using TMPro;
@@ -32,10 +31,9 @@ public class StartTests
 		}
 	}
 
-	// A new process: the store connection the game keeps in a static field is gone; a save may be there already.
+	// A new start, where a save may be there already.
 	static Game Start(string scene, Action<PersistedPlayerData> save = null, string from = null)
 	{
-		typeof(persistedPlayerDataController).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		return new Game(scene, dir =>
 		{
 			if (from != null) File.Copy(Path.Combine(from, SaveFile), Path.Combine(dir, SaveFile));
