@@ -40,7 +40,7 @@ public static partial class Scenes
 		["penguin"] = CharacterEntry(maxDistance, 0.1f, 0.1f, 0.2f, "ice", "", "penguinBirthdayHat penguinGlasses penguinKillerWhale"),
 		["tiger"] = CharacterEntry(numberOfRopesThrown, 1f, 0.6f, 0.1f, "jungle", ""),
 		["sweet"] = CharacterEntry(numberOfRopesThrown, 1f, 0.4f, 0.7f, "grass", ""),
-		["diver"] = CharacterEntry(countdown, 0f, 0.4f, 1f, "sea", "", "", 60f),
+		["diver"] = CharacterEntry(countdown, 0f, 0.4f, 1f, "sea", "", "", 240f),
 		["eightBall"] = CharacterEntry(numberOfRopesThrown, 0f, 0f, 0f, "city", ""),
 		["eagle"] = CharacterEntry(timeTrial, 0.5f, 0.3f, 0.1f, "grass", "keaFeather"),
 		["kea"] = CharacterEntry(maxDistance, 0.3f, 0.6f, 0.2f, "grass", "camperVanBig"),

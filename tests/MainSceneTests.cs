@@ -209,7 +209,7 @@ public class MainSceneTests
 		using (var game = Run("diver"))
 		{
 			game.Wait(2f);
-			Assert.Equal("0:5" + (int)(10f - Main(game).elapsedTime), Text(game, "scoreDisplayTP"));
+			Assert.Equal("3:5" + (int)(10f - Main(game).elapsedTime), Text(game, "scoreDisplayTP"));
 		}
 	}
 
@@ -217,14 +217,14 @@ public class MainSceneTests
 	public void CountdownEndsTheRunAtZero()
 	{
 		using var game = Run("diver");
-		game.Wait(57f);
+		game.Wait(237f);
 		Assert.Equal("main", SceneManager.GetActiveScene().name);
 		game.Wait(2f);
 		Assert.Equal("0:00", Text(game, "scoreDisplayTP"));
 		Assert.True(game.Logged("trigger delayed load scoring screen"));
 		game.Wait(2f);
 		Assert.Equal("scoring", SceneManager.GetActiveScene().name);
-		Assert.InRange(game.Find("PersistentGameObject").GetComponent<runtimeVariables>().currentGameElapsedTime, 60f, 60.1f);
+		Assert.InRange(game.Find("PersistentGameObject").GetComponent<runtimeVariables>().currentGameElapsedTime, 240f, 240.1f);
 	}
 
 	[Fact]

@@ -95,7 +95,7 @@ public class ScoringTests
 	[InlineData("orangutan", 50f, 0, 3, "00:50.00")]
 	[InlineData("orangutan", 90f, 1, 2, "01:30.00")]
 	[InlineData("tiger", 8f, 0, 2, "8")]
-	[InlineData("diver", 20f, 0, 0, "00:40.00")]
+	[InlineData("diver", 50f, 0, 2, "03:10.00")]
 	public void StarsAreEarnedAgainstTheCharactersTargetsAndOnlyNewOnesPay(string character, float score, int held, int stars, string shown)
 	{
 		using var game = Scoring(character, (rv, data) =>
