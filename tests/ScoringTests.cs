@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,9 +16,6 @@ public class ScoringTests
 	{
 		return new Game(scene, dir =>
 		{
-			// a fresh start of the game: its billing is set up anew, by this game's save controller
-			foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-				typeof(persistedPlayerDataController).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Scenes.EnsureAudio();
 			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PersistentObjects/PersistentGameObject"));
 			UnityEngine.Object.DontDestroyOnLoad(go);
@@ -99,7 +95,7 @@ public class ScoringTests
 	[InlineData("orangutan", 50f, 0, 3, "00:50.00")]
 	[InlineData("orangutan", 90f, 1, 2, "01:30.00")]
 	[InlineData("tiger", 8f, 0, 2, "8")]
-	[InlineData("diver", 20f, 0, 0, "00:40.00")]
+	[InlineData("diver", 50f, 0, 2, "03:10.00")]
 	public void StarsAreEarnedAgainstTheCharactersTargetsAndOnlyNewOnesPay(string character, float score, int held, int stars, string shown)
 	{
 		using var game = Scoring(character, (rv, data) =>
