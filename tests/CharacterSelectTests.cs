@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using TMPro;
 using UnityEngine;
@@ -18,8 +17,6 @@ public class CharacterSelectTests
 	{
 		var game = new Game("characterOutfitTrophySelect", dir =>
 		{
-			// a fresh app: the store that an earlier game in this process set up is gone with it
-			typeof(persistedPlayerDataController).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PersistentObjects/PersistentGameObject"));
 			UnityEngine.Object.DontDestroyOnLoad(go);
 			go.GetComponent<runtimeVariables>().characterOutfitTrophySelectSelectedScreen = screen;
