@@ -141,14 +141,8 @@ public static partial class Scenes
 		var swing = go.AddComponent<SwingController>();
 		swing.acceptableLayers = (1 << 0) | (1 << LayerMask.NameToLayer("coreLevelDontOverrideTexture")) | (1 << LayerMask.NameToLayer("coreLevelAlternatelyColored"));
 		swing.collectibleLayer = 1 << LayerMask.NameToLayer("Collectibles");
-		if (name == "astronaut") go.AddComponent<astronautCharacterSpecificScript>();
-		if (name == "diver") go.AddComponent<diverCharacterSpecificScript>();
-		if (name == "vaporwave")
-		{
-			// the chameleon's hue cycles from this core level colour
-			info.coreLevelColor = new Color(0x57 / 255f, 0xF0 / 255f, 0x4A / 255f);
-			go.AddComponent<chameleonCharacterSpecificScript>();
-		}
+		// the chameleon's hue cycles from this core level colour
+		if (name == "vaporwave") info.coreLevelColor = new Color(0x57 / 255f, 0xF0 / 255f, 0x4A / 255f);
 		return go;
 	}
 

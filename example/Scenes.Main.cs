@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -71,8 +72,14 @@ public static partial class Scenes
 		tree.tag = "shortTreeTypePlaceholder";
 		tree.transform.localPosition = new Vector3(20f, -3f, 2f);
 		LevelBox("editorShape", tree, 0f, 0f, 1f, 1f, false);
-		LevelBox("coreColouredSign", variants["decorations"], 10f, 0f, 1f, 1f, false).tag = "ColorWithCoreLevelColor";
-		LevelBox("alternateColouredSign", variants["decorations"], 40f, 0f, 1f, 1f, false).tag = "ColorWithAlternateColor2";
+		ColouredSigns(variants["decorations"]);
+		// the scripts of a character's own levels: in level 1, its own variant of the decorations, which its level choices pick
+		foreach (var specific in CharacterSpecificScripts.Where(c => n == 1))
+		{
+			var variant = Obj(specific.Key, variants["decorations"].transform.parent.gameObject);
+			ColouredSigns(variant);
+			Obj(specific.Key + "Specifics", variant).AddComponent(specific.Value);
+		}
 		if (n == LevelCount - 1)
 		{
 			var finish = LevelBox("finish", variants["obstacles"], LevelWidth - 5f, 5f, 2f, 20f);
@@ -89,6 +96,17 @@ public static partial class Scenes
 		return level;
 	}
 
+	static readonly Dictionary<string, System.Type> CharacterSpecificScripts = new Dictionary<string, System.Type>
+	{
+		["astronaut"] = typeof(astronautCharacterSpecificScript), ["diver"] = typeof(diverCharacterSpecificScript), ["vaporwave"] = typeof(chameleonCharacterSpecificScript)
+	};
+
+	static void ColouredSigns(GameObject variant)
+	{
+		LevelBox("coreColouredSign", variant, 10f, 0f, 1f, 1f, false).tag = "ColorWithCoreLevelColor";
+		LevelBox("alternateColouredSign", variant, 40f, 0f, 1f, 1f, false).tag = "ColorWithAlternateColor2";
+	}
+
 	static levelChoicesProfile LevelChoicesFor(string character)
 	{
 		return new levelChoicesProfile
@@ -97,7 +115,7 @@ public static partial class Scenes
 			LevelChoices = Enumerable.Range(1, LevelCount).Select(n => new LevelChoice
 			{
 				level = n, obstaclesString = "default", enemiesString = "default", collectiblesString = "default", powerUpsMysteryItemsString = "default",
-				checkpointsString = n == 2 || n == 3 ? "default" : "", decorationString = "default", generatedDecorationsString = "default"
+				checkpointsString = n == 2 || n == 3 ? "default" : "", decorationString = n == 1 && CharacterSpecificScripts.ContainsKey(character) ? character : "default", generatedDecorationsString = "default"
 			}).ToArray()
 		};
 	}
