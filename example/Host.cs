@@ -45,6 +45,7 @@ public class Host
 				case "tap": Player.Tap(Number(w[1]), Number(w[2])); break;
 				case "key": Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
 				case "button": Player.Button(w[1]); break;
+				case "shake": Player.Accelerate(new Vector3(0f, 3f, 0f)); break;
 				case "collide": if (!Player.Collide(Named(w[1]))) Console.WriteLine("[host] nothing to touch: " + w[1]); break;
 				case "move": Named(w[1]).transform.position = new Vector3(Number(w[2]), Number(w[3]), Number(w[4])); break;
 				case "pause": Player.Pause(bool.Parse(w[1])); break;

@@ -125,9 +125,7 @@ public class MainSceneTests
 		Assert.Equal(0f, body.velocity.y);
 		game.Do("collide ground", "button Jump");
 		Assert.Equal(40f, body.velocity.y);
-		game.Do("collide ground");
-		Player.Accelerate(new Vector3(0f, 3f, 0f));
-		game.Wait(Host.FrameStep);
+		game.Do("collide ground", "shake");
 		Assert.Equal(80f, body.velocity.y);
 
 		MoveRunner(game, 8f, -20f);
