@@ -18,17 +18,10 @@ public static partial class Scenes
 	{
 		static scoringSceneScript scoring;
 
-		static GameObject Ui(string name, GameObject parent, bool active, params Type[] components)
-		{
-			GameObject go = Obj(name, parent, active);
-			foreach (Type t in components) go.AddComponent(t);
-			return go;
-		}
-
 		// An object named after a field of scoringSceneScript, with these components, set as that field.
 		static GameObject F(string field, GameObject parent, bool active, params Type[] components)
 		{
-			GameObject go = Ui(field, parent, active, components);
+			GameObject go = Obj(field, parent, active, components);
 			typeof(scoringSceneScript).GetField(field).SetValue(scoring, go);
 			return go;
 		}
@@ -46,7 +39,7 @@ public static partial class Scenes
 			scoring = Obj("scoringSceneObject").AddComponent<scoringSceneScript>();
 			GameObject canvas = F("mainCanvas", null);
 
-			GameObject main = Ui("mainPanel", canvas, true);
+			GameObject main = Obj("mainPanel", canvas, true);
 			F("bigScoreTextTP", main, Tmp, typeof(uiTextAnimations));
 			F("bigScoreParticleSystem", main, Ps);
 			for (int i = 1; i <= 3; i++)
@@ -63,8 +56,8 @@ public static partial class Scenes
 			F("bestText", best, Txt);
 			F("bestScoreText", best, Tmp);
 			F("starParticleSystem", target, Ps);
-			Ui("oneColumnLayoutButton", main, true, Btn).tag = "1ColumnButton";
-			Ui("threeColumnLayoutButton", main, true, Btn).tag = "3ColumnButton";
+			Obj("oneColumnLayoutButton", main, true, Btn).tag = "1ColumnButton";
+			Obj("threeColumnLayoutButton", main, true, Btn).tag = "3ColumnButton";
 
 			// The offer columns.
 			GameObject middle = F("middleVerticalLayoutContainer", main, Anim);
@@ -83,35 +76,35 @@ public static partial class Scenes
 			{
 				GameObject column = F("characterOrOutfitColumnContainer" + i, middle, false);
 				F("characterOrOutfitPlaceholder" + i, column).name = "characterOrOutfitPlaceholder";
-				Ui("columnTopTextTP", column, true, Txt);
-				Ui("columnSubText", column, true, Tmp);
-				GameObject single = Ui("singleButton", column, true, Btn, Anim, typeof(buttonMethods));
-				Ui("buttonText", single, true, Txt);
-				Ui("watchAnAdImage", single, false, typeof(Image));
-				Ui("tryText", single, false, Txt);
+				Obj("columnTopTextTP", column, true, Txt);
+				Obj("columnSubText", column, true, Tmp);
+				GameObject single = Obj("singleButton", column, true, Btn, Anim, typeof(buttonMethods));
+				Obj("buttonText", single, true, Txt);
+				Obj("watchAnAdImage", single, false, typeof(Image));
+				Obj("tryText", single, false, Txt);
 			}
-			W(Ui("likeUsButton", F("likeUsColumnContainer", middle, false), true, Btn), "likeUsClick");
+			W(Obj("likeUsButton", F("likeUsColumnContainer", middle, false), true, Btn), "likeUsClick");
 			GameObject rateUs = F("rateUsColumnContainer", middle, false);
 			F("rateUsAnimation", rateUs, Anim);
-			W(Ui("rateUsButton", rateUs, true, Btn), "rateUsClick");
+			W(Obj("rateUsButton", rateUs, true, Btn), "rateUsClick");
 			GameObject share = F("shareColumnContainer", middle, false);
 			F("screenshotQuad", share, typeof(RawImage));
-			W(Ui("shareColumnButton", share, true, Btn), "shareColumnClick");
+			W(Obj("shareColumnButton", share, true, Btn), "shareColumnClick");
 
 			// The tray under the columns.
 			GameObject tray = F("lowerVerticalLayoutContainer", main, typeof(uiAnimations), typeof(CanvasGroup));
-			W(Ui("playAgainButton", tray, true, Btn), "loadMainGameSceneClick");
+			W(Obj("playAgainButton", tray, true, Btn), "loadMainGameSceneClick");
 			W(F("characterSelectButton", tray, Btn, Anim), "characterSelectButtonClick");
-			F("socialLeaderboardsImage", W(Ui("leaderboardsButton", tray, true, Btn), "leaderboardsButtonClick"), typeof(Image));
+			F("socialLeaderboardsImage", W(Obj("leaderboardsButton", tray, true, Btn), "leaderboardsButtonClick"), typeof(Image));
 			W(F("trayShareButton", tray, Btn), "shareFromScoringTrayButtonClick");
 			W(F("mainPanelBackButton", main, Btn, typeof(uiAnimations), typeof(CanvasGroup)), "loadMainMenuSceneClick");
 
-			GameObject collectibles = Ui("collectiblesContainer", canvas, true);
+			GameObject collectibles = Obj("collectiblesContainer", canvas, true);
 			F("totalCoinDisplayText", collectibles, Tmp, typeof(uiTextAnimations));
 			F("totalStarDisplayText", collectibles, Tmp, typeof(uiTextAnimations));
 			F("totalStarIcon", collectibles, Anim);
 
-			GameObject unlock = Ui("unlockPrizeMachineOrGiftPanel", canvas, false);
+			GameObject unlock = Obj("unlockPrizeMachineOrGiftPanel", canvas, false);
 			F("unlockText", unlock, Txt);
 			W(F("unlockPanelBackButton", unlock, Btn), "unlockPanelBackButtonClick");
 			GameObject unlockButtons = F("unlockButtonsContainer", unlock);
@@ -123,33 +116,33 @@ public static partial class Scenes
 			W(F("giftBoxUnlockButton", unlockButtons, Btn), "giftBoxUnlockButtonClick");
 
 			// The gift box choice: a column of each box, with its button, its ad button and what it held.
-			GameObject choice = Ui("freeGiftChoicePanel", canvas, false);
+			GameObject choice = Obj("freeGiftChoicePanel", canvas, false);
 			F("freeGiftChoiceTitle", choice, Tmp);
 			W(F("freeGiftChoicePanelBackButton", choice, Btn), "freeGiftChoicePanelBackButtonClick");
 			scoring.giftBoxColumnContainers = new GameObject[3];
 			scoring.giftBoxes = new GameObject[3];
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject column = scoring.giftBoxColumnContainers[i] = Ui("columnContainer" + (i + 1), choice, true);
-				scoring.giftBoxes[i] = Ui("giftBox", column, true, typeof(MeshRenderer));
+				GameObject column = scoring.giftBoxColumnContainers[i] = Obj("columnContainer" + (i + 1), choice, true);
+				scoring.giftBoxes[i] = Obj("giftBox", column, true, typeof(MeshRenderer));
 				scoring.giftBoxes[i].tag = "giftBoxChoiceGiftBox";
-				Ui("greyedGiftBox", column, false, typeof(MeshRenderer)).tag = "greyedGiftBox";
-				Ui("chestCompartmented", column, false);
-				Ui("singleButton", column, true, Btn, typeof(buttonMethods));
-				Ui("watchAdButton", column, false, Btn, typeof(buttonMethods));
-				Ui("unlockedCoinsText", Ui("whatCoinsYouMissed", column, false), true, Tmp);
+				Obj("greyedGiftBox", column, false, typeof(MeshRenderer)).tag = "greyedGiftBox";
+				Obj("chestCompartmented", column, false);
+				Obj("singleButton", column, true, Btn, typeof(buttonMethods));
+				Obj("watchAdButton", column, false, Btn, typeof(buttonMethods));
+				Obj("unlockedCoinsText", Obj("whatCoinsYouMissed", column, false), true, Tmp);
 			}
 
 			string[] tutorial = { "First", "Second", "Third" };
 			string[] next = { "showProgressTutorialSecondPanel", "showProgressTutorialThirdPanel", "finishedReadingProgressTutorial" };
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject panel = Ui("progressTutorialPanel" + tutorial[i] + "Panel", canvas, false);
+				GameObject panel = Obj("progressTutorialPanel" + tutorial[i] + "Panel", canvas, false);
 				F("progressTutorialTitle" + tutorial[i] + "TMPGO", panel, Tmp);
 				F("progressTutorialGuide" + tutorial[i] + "TextTMPGO", panel, Tmp);
-				W(Ui("nextButton", panel, true, Btn), next[i]);
+				W(Obj("nextButton", panel, true, Btn), next[i]);
 			}
-			Ui("blankLoadingPanel", canvas, false);
+			Obj("blankLoadingPanel", canvas, false);
 
 			// The 3D stages behind the unlock panel.
 			GameObject stages = F("Stages", null);

@@ -132,10 +132,7 @@ public static partial class Scenes
 	// An object with a component of type T, and any others named.
 	static GameObject With<T>(string name, GameObject parent = null, bool active = true, params Type[] more) where T : Component
 	{
-		GameObject go = Obj(name, parent, active);
-		go.AddComponent<T>();
-		foreach (Type t in more) go.AddComponent(t);
-		return go;
+		return Obj(name, parent, active, more.Prepend(typeof(T)).ToArray());
 	}
 
 	static GameObject MenuText(string name, GameObject parent, string text = "")

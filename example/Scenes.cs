@@ -38,11 +38,13 @@ public static partial class Scenes
 		return button;
 	}
 
-	public static GameObject Obj(string name, GameObject parent = null, bool active = true)
+	// An object under its parent, with these components.
+	public static GameObject Obj(string name, GameObject parent = null, bool active = true, params System.Type[] components)
 	{
 		var go = new GameObject(name);
 		if (parent != null) go.transform.parent = parent.transform;
 		if (!active) go.SetActive(false);
+		foreach (System.Type t in components) go.AddComponent(t);
 		return go;
 	}
 
