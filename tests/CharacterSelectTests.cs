@@ -17,10 +17,8 @@ public class CharacterSelectTests
 	{
 		var game = new Game("characterOutfitTrophySelect", dir =>
 		{
-			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PersistentObjects/PersistentGameObject"));
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			go.GetComponent<runtimeVariables>().characterOutfitTrophySelectSelectedScreen = screen;
-			var data = go.GetComponent<persistedPlayerDataController>();
+			var data = Game.KeptPersistentObject();
+			data.GetComponent<runtimeVariables>().characterOutfitTrophySelectSelectedScreen = screen;
 			save?.Invoke(data);
 			data.fileSave();
 		});

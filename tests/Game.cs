@@ -27,6 +27,14 @@ public sealed class Game : IDisposable
 		Host.Start(scene);
 	}
 
+	// The persistent object as the scenes before leave it: kept across loads, its save made (the save is this game's).
+	public static persistedPlayerDataController KeptPersistentObject()
+	{
+		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PersistentObjects/PersistentGameObject"));
+		UnityEngine.Object.DontDestroyOnLoad(go);
+		return go.GetComponent<persistedPlayerDataController>();
+	}
+
 	public void Do(params string[] commands) { foreach (var c in commands) Host.Execute(c); }
 	public void Wait(float seconds) { Host.Wait(seconds); }
 	public bool Logged(string text) { return Log.Any(l => l.Contains(text)); }

@@ -14,9 +14,7 @@ public class MainSceneTests
 	{
 		var game = new Game("main", dir =>
 		{
-			var persistent = Scenes.PersistentGameObject();
-			UnityEngine.Object.DontDestroyOnLoad(persistent);
-			var data = persistent.GetComponent<persistedPlayerDataController>();
+			var data = Game.KeptPersistentObject();
 			data.persistedPlayerData.currentlySelectedCharacterHardName = character;
 			data.persistedPlayerData.firstRun = false;
 			data.addCharacterUnlock(character, false);
@@ -222,7 +220,7 @@ public class MainSceneTests
 		Assert.True(game.Logged("trigger delayed load scoring screen"));
 		game.Wait(2f);
 		Assert.Equal("scoring", SceneManager.GetActiveScene().name);
-		Assert.InRange(game.Find("PersistentGameObject").GetComponent<runtimeVariables>().currentGameElapsedTime, 240f, 240.1f);
+		Assert.InRange(GameObject.FindWithTag("PersistentGameObject").GetComponent<runtimeVariables>().currentGameElapsedTime, 240f, 240.1f);
 	}
 
 	[Fact]
@@ -258,7 +256,7 @@ public class MainSceneTests
 			using var game = Run();
 			game.Do("call GUIManager showPausePanel", "call GUIManager " + button);
 			Assert.Equal(scene, SceneManager.GetActiveScene().name);
-			Assert.Equal(button == "endRunClick", game.Find("PersistentGameObject").GetComponent<runtimeVariables>().currentGameEndedRunManually);
+			Assert.Equal(button == "endRunClick", GameObject.FindWithTag("PersistentGameObject").GetComponent<runtimeVariables>().currentGameEndedRunManually);
 		}
 	}
 
@@ -281,7 +279,7 @@ public class MainSceneTests
 		Assert.NotEqual(Vector3.zero, game.Find("Head").GetComponent<Rigidbody>().velocity);
 		game.Wait(2.5f);
 		Assert.Equal("scoring", SceneManager.GetActiveScene().name);
-		var results = game.Find("PersistentGameObject").GetComponent<runtimeVariables>();
+		var results = GameObject.FindWithTag("PersistentGameObject").GetComponent<runtimeVariables>();
 		Assert.Equal(225f, results.currentGameDistanceTravelled);
 		Assert.Equal(1, results.currentGameRopesThrown);
 		Assert.Equal(2, results.currentGameCoinsCollected);

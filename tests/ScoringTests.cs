@@ -17,13 +17,11 @@ public class ScoringTests
 		return new Game(scene, dir =>
 		{
 			Scenes.EnsureAudio();
-			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PersistentObjects/PersistentGameObject"));
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			var data = go.GetComponent<persistedPlayerDataController>();
+			var data = Game.KeptPersistentObject();
 			data.updatePersistedPlayerString("hasViewedProgressTutorial", "yes");
 			if (owned) data.addCharacterUnlock(character, false);
 			data.persistedPlayerData.currentlySelectedCharacterHardName = character;
-			setup(go.GetComponent<runtimeVariables>(), data);
+			setup(data.GetComponent<runtimeVariables>(), data);
 		});
 	}
 
