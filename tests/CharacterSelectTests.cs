@@ -32,12 +32,6 @@ public class CharacterSelectTests
 		game.Wait(wait);
 	}
 
-	static string Text(Game game, string name)
-	{
-		GameObject go = game.Find(name);
-		return go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>().text;
-	}
-
 	static bool Active(Game game, string name) { return game.Find(name).activeInHierarchy; }
 
 	static void CameraAt(Game game, float x) { Assert.InRange(game.Find("MainCamera").transform.position.x, x - 0.2f, x + 0.2f); }
@@ -72,20 +66,20 @@ public class CharacterSelectTests
 		Assert.Equal(orangutan.findDeepChildWithTag("LeftArmRopeConnectPoint"), rope.NPCLeftArmRopeConnectPoint);
 		Assert.Equal(orangutan.GetComponent<CharacterInformationScript>().ropeColor, rope.GetComponent<LineRenderer>().startColor);
 
-		Assert.Equal("Orangutan <sprite=3>", Text(game, "Title"));
+		Assert.Equal("Orangutan <sprite=3>", game.Text("Title"));
 		Assert.Equal(new[] { "decoratedStar", "decoratedStar", "greyStar" }, new[] { "star1", "star2", "star3" }.Select(s => game.Find(s).GetComponent<Image>().sprite.name));
-		Assert.Equal("0:50", Text(game, "scoreText"));
+		Assert.Equal("0:50", game.Text("scoreText"));
 		CameraAt(game, 10);
 		Assert.Equal(-10f, orangutan.transform.position.z);
 
 		Do(game, "nextButtonClick", 1f);
-		Assert.Equal("Toucan", Text(game, "Title"));
+		Assert.Equal("Toucan", game.Text("Title"));
 		CameraAt(game, 15);
 		Assert.Equal(0f, orangutan.transform.position.z);
 		Assert.Equal("Custom/grayscaleShaderTR", Shader(game, "charactersHolder", "toucan"));
 		Assert.True(Active(game, "prizeMachineCapsule"));
 		Assert.True(Active(game, "buyCharacterButton"));
-		Assert.Equal("$0.99", Text(game, "buyCharacterButtonText"));
+		Assert.Equal("$0.99", game.Text("buyCharacterButtonText"));
 		NoErrorsFromTheScreen(game);
 	}
 
@@ -101,16 +95,16 @@ public class CharacterSelectTests
 
 		Do(game, "nextButtonClick");
 		Do(game, "nextButtonClick");
-		Assert.Equal("Robot", Text(game, "Title"));
+		Assert.Equal("Robot", game.Text("Title"));
 		Assert.Throws<HostException>(() => Host.Call(Screen, "moveToOutfits", null));
 		Do(game, "buyCharacterButtonClick");
 		Assert.Contains("[purchase] char_robot declined: no billing here", game.Log);
 		Assert.True(Active(game, "modalCanvasInternetFailure"));
-		Assert.Equal("Purchase Failed: Payment Declined.", Text(game, "modalAlternateText"));
+		Assert.Equal("Purchase Failed: Payment Declined.", game.Text("modalAlternateText"));
 		Assert.False(Saved(game).characterUnlocks.Exists(c => c.characterHardName == "robot"));
 
 		Do(game, "prevButtonClick");
-		Assert.StartsWith("Toucan", Text(game, "Title"));
+		Assert.StartsWith("Toucan", game.Text("Title"));
 		Assert.True(Active(game, "chooseCharacterButton"));
 		Do(game, "moveToOutfits", 1f);
 		Do(game, "choosecotObjectClick", 0);
@@ -124,11 +118,11 @@ public class CharacterSelectTests
 		using var game = Open(CharacterBrowse);
 		Do(game, "moveToOutfits", 1f);
 		Assert.Equal(new[] { "orangutanDefault", "orangutanBusinessSuit", "orangutanRainbowHat", "orangutanFrogSuit" }, game.Find("outfitsHolder").transform.Cast<Transform>().Select(t => t.name));
-		Assert.Equal("Default", Text(game, "Title"));
+		Assert.Equal("Default", game.Text("Title"));
 
 		Do(game, "nextButtonClick");
 		Do(game, "nextButtonClick");
-		Assert.Equal("Rainbow Hat", Text(game, "Title"));
+		Assert.Equal("Rainbow Hat", game.Text("Title"));
 		Assert.False(Active(game, "chooseOutfitButton"));
 		Assert.True(Active(game, "watchAdToUnlockOutfitButton"));
 		Assert.Equal("Custom/grayscaleShaderTR", Shader(game, "outfitsHolder", "orangutanRainbowHat"));
@@ -154,12 +148,12 @@ public class CharacterSelectTests
 		Do(game, "nextButtonClick");
 		Do(game, "nextButtonClick");
 		Do(game, "nextButtonClick");
-		Assert.Equal("Killer Whale", Text(game, "Title"));
+		Assert.Equal("Killer Whale", game.Text("Title"));
 		Assert.False(Active(game, "watchAdToUnlockOutfitButton"));
-		Assert.Equal("$0.99", Text(game, "buyOutfitButtonText"));
+		Assert.Equal("$0.99", game.Text("buyOutfitButtonText"));
 		Do(game, "buyOutfitButtonClick");
 		Assert.Contains("[purchase] outf_penguinkillerwhale declined: no billing here", game.Log);
-		Assert.Equal("Purchase Failed: Payment Declined.", Text(game, "modalAlternateText"));
+		Assert.Equal("Purchase Failed: Payment Declined.", game.Text("modalAlternateText"));
 
 		Do(game, "prevButtonClick");
 		Assert.True(Active(game, "watchAdToUnlockOutfitButton"));
@@ -182,19 +176,19 @@ public class CharacterSelectTests
 		Assert.Equal(ropeGameConstants.trophyHardNames, game.Find("trophiesHolder").transform.Cast<Transform>().Select(t => t.name));
 		Assert.False(Active(game, "chooseCharacterButton"));
 		Assert.False(Active(game, "leaderboardButton"));
-		Assert.Equal("1/13", Text(game, "unlockedCharsNumber"));
-		Assert.Equal("Saturn", Text(game, "Title"));
+		Assert.Equal("1/13", game.Text("unlockedCharsNumber"));
+		Assert.Equal("Saturn", game.Text("Title"));
 		Assert.Null(Shader(game, "trophiesHolder", "saturn"));
 		Assert.True(Active(game, "trophyShortDescription"));
-		Assert.Equal("Get a star with the Astronaut", Text(game, "trophyShortDescription"));
+		Assert.Equal("Get a star with the Astronaut", game.Text("trophyShortDescription"));
 
 		Do(game, "nextButtonClick");
-		Assert.Equal("Floppy Disk", Text(game, "Title"));
+		Assert.Equal("Floppy Disk", game.Text("Title"));
 		Assert.Equal("Custom/grayscaleShaderTR", Shader(game, "trophiesHolder", "floppyDisk"));
 		Assert.False(Active(game, "trophyShortDescription"));
 		Do(game, "nextButtonClick");
 		Do(game, "nextButtonClick");
-		Assert.Equal("????", Text(game, "Title"));
+		Assert.Equal("????", game.Text("Title"));
 		Assert.Equal("Custom/blackShaderTR", Shader(game, "trophiesHolder", "keaFeather"));
 		NoErrorsFromTheScreen(game);
 	}
@@ -225,7 +219,7 @@ public class CharacterSelectTests
 		Do(game, "moveToOutfits", 1f);
 		Do(game, "backButtonClick");
 		Assert.True(Active(game, "charactersHolder"));
-		Assert.StartsWith("Orangutan", Text(game, "Title"));
+		Assert.StartsWith("Orangutan", game.Text("Title"));
 		game.Do("key Escape");
 		game.Wait(0.1f);
 		Assert.Equal("[scene] mainMenu", game.Log.Last(l => l.StartsWith("[scene]")));
@@ -236,13 +230,13 @@ public class CharacterSelectTests
 	{
 		using var game = Open(CharacterBrowse, d => d.persistedPlayerData.currentlySelectedCharacterHardName = "moneyCat");
 		Do(game, "prevButtonClick");
-		Assert.Equal("Cow", Text(game, "Title"));
+		Assert.Equal("Cow", game.Text("Title"));
 		Do(game, "prevButtonClick");
-		Assert.Equal("Cow", Text(game, "Title"));
+		Assert.Equal("Cow", game.Text("Title"));
 		CameraAt(game, 0);
 		for (int i = 0; i < 17; i++) game.Do("call " + Screen + " nextButtonClick");
 		game.Wait(1f);
-		Assert.Equal("????", Text(game, "Title"));
+		Assert.Equal("????", game.Text("Title"));
 		CameraAt(game, 80);
 		NoErrorsFromTheScreen(game);
 	}
@@ -256,16 +250,16 @@ public class CharacterSelectTests
 
 		Do(game, "prevButtonClick");
 		Do(game, "prevButtonClick");
-		Assert.Equal("Cow", Text(game, "Title"));
-		Assert.Equal("(Cannot unlock from jail machine)", Text(game, "trophyShortDescription"));
+		Assert.Equal("Cow", game.Text("Title"));
+		Assert.Equal("(Cannot unlock from jail machine)", game.Text("trophyShortDescription"));
 		Assert.True(Active(game, "buyCharacterButton"));
 		Assert.False(Active(game, "prizeMachineCapsule"));
 
 		for (int i = 0; i < 7; i++) Do(game, "nextButtonClick", 0.1f);
 		game.Wait(0.5f);
-		Assert.Equal("????", Text(game, "Title"));
+		Assert.Equal("????", game.Text("Title"));
 		Assert.Equal("Custom/blackShaderTR", Shader(game, "charactersHolder", "bland"));
 		Assert.False(Active(game, "buyCharacterButton"));
-		Assert.Equal("-- Earn 10 stars overall to unlock --", Text(game, "trophyShortDescription"));
+		Assert.Equal("-- Earn 10 stars overall to unlock --", game.Text("trophyShortDescription"));
 	}
 }

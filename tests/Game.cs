@@ -35,6 +35,15 @@ public sealed class Game : IDisposable
 		return go.GetComponent<persistedPlayerDataController>();
 	}
 
+	// The text of a UI text, TextMesh Pro or Unity's own.
+	public string Text(string name)
+	{
+		GameObject go = Find(name);
+		return go.GetComponent<TMPro.TMP_Text>()?.text ?? go.GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	public string LastScene() { return Log.Last(l => l.StartsWith("[scene] ")).Substring(8); }
+
 	public void Do(params string[] commands) { foreach (var c in commands) Host.Execute(c); }
 	public void Wait(float seconds) { Host.Wait(seconds); }
 	public bool Logged(string text) { return Log.Any(l => l.Contains(text)); }

@@ -27,7 +27,6 @@ public class MainSceneTests
 
 	static mainSceneScript Main(Game game) { return game.Find("mainSceneObject").GetComponent<mainSceneScript>(); }
 	static GameObject Root(Game game) { return game.Find("CharacterRoot"); }
-	static string Text(Game game, string name) { return game.Find(name).GetComponent<TMP_Text>().text; }
 
 	// A tap at the screen point in front of a world point (x, y) on the level's plane.
 	static void TapAt(Game game, float x, float y)
@@ -57,9 +56,9 @@ public class MainSceneTests
 		Assert.Equal(5, levels.childCount);
 		Assert.False(game.Find("loadingPanel").activeSelf);
 		Assert.True(Main(game).AllowMainGameInput);
-		Assert.Equal("0", Text(game, "coinDisplayTP"));
-		Assert.Equal("3", Text(game, "livesDisplayTP"));
-		Assert.StartsWith("0/", Text(game, "totalStarDisplayTP"));
+		Assert.Equal("0", game.Text("coinDisplayTP"));
+		Assert.Equal("3", game.Text("livesDisplayTP"));
+		Assert.StartsWith("0/", game.Text("totalStarDisplayTP"));
 		Assert.Equal("timeTrialIcon", game.Find("charScoringTypeIcon").GetComponent<UnityEngine.UI.Image>().sprite.name);
 		Assert.Equal("orangutanPlaylist", MasterAudio.CurrentPlaylistName);
 		Assert.True(player.GetComponent<Runner>().enabled);
@@ -142,8 +141,8 @@ public class MainSceneTests
 	{
 		using var game = Run();
 		MoveRunner(game, 30f, -40f);
-		Assert.Equal("2", Text(game, "livesDisplayTP"));
-		Assert.Equal("2", Text(game, "livesDisplayPauseTP"));
+		Assert.Equal("2", game.Text("livesDisplayTP"));
+		Assert.Equal("2", game.Text("livesDisplayPauseTP"));
 		Assert.False(Main(game).AllowMainGameInput);
 		game.Wait(1.2f);
 		Assert.Equal(new Vector3(5f, 8f, 0f), Root(game).transform.position);
@@ -153,7 +152,7 @@ public class MainSceneTests
 		Assert.Equal(1, Main(game).totalRopesThrown);
 		MoveRunner(game, 5f, -40f);
 		game.Wait(1.2f);
-		Assert.Equal("1", Text(game, "livesDisplayTP"));
+		Assert.Equal("1", game.Text("livesDisplayTP"));
 		Assert.Equal(new Vector3(5f, 8f, 0f), Root(game).transform.position);
 		Assert.Equal(new[] { 0f, 60f, 120f }, new[] { "level1", "level2", "level3" }.Select(l => game.Find("Levels").transform.Find(l).position.x));
 		Assert.False(game.Find("revivePanel").activeSelf);
@@ -171,7 +170,7 @@ public class MainSceneTests
 		game.Do("call GUIManager watchAdToReviveClick");
 		game.Wait(1.5f);
 		Assert.False(game.Find("revivePanel").activeSelf);
-		Assert.Equal("1", Text(game, "livesDisplayTP"));
+		Assert.Equal("1", game.Text("livesDisplayTP"));
 		Assert.Equal(8f, Root(game).transform.position.y);
 		MoveRunner(game, 5f, -40f);
 		game.Do("call GUIManager endRunClickFromRevive");
@@ -184,28 +183,28 @@ public class MainSceneTests
 		using (var game = Run("penguin"))
 		{
 			MoveRunner(game, 35f, 8f);
-			Assert.Equal("30m", Text(game, "scoreDisplayTP"));
-			Assert.Equal("2700m", Text(game, "scoreText"));
+			Assert.Equal("30m", game.Text("scoreDisplayTP"));
+			Assert.Equal("2700m", game.Text("scoreText"));
 			MoveRunner(game, 2805f, 8f);
-			Assert.Equal("2800m", Text(game, "scoreDisplayTP"));
-			Assert.Equal("3700m", Text(game, "scoreText"));
+			Assert.Equal("2800m", game.Text("scoreDisplayTP"));
+			Assert.Equal("3700m", game.Text("scoreText"));
 			Assert.Contains("lifeGet", MasterAudio.SoundsPlayed);
 		}
 		using (var game = Run("tiger"))
 		{
 			game.Do("tap 50 700");
 			game.Wait(0.1f);
-			Assert.Equal("1", Text(game, "scoreDisplayTP"));
+			Assert.Equal("1", game.Text("scoreDisplayTP"));
 		}
 		using (var game = Run("orangutan"))
 		{
 			game.Wait(2f);
-			Assert.Equal("0:0" + (int)Main(game).elapsedTime, Text(game, "scoreDisplayTP"));
+			Assert.Equal("0:0" + (int)Main(game).elapsedTime, game.Text("scoreDisplayTP"));
 		}
 		using (var game = Run("diver"))
 		{
 			game.Wait(2f);
-			Assert.Equal("3:5" + (int)(10f - Main(game).elapsedTime), Text(game, "scoreDisplayTP"));
+			Assert.Equal("3:5" + (int)(10f - Main(game).elapsedTime), game.Text("scoreDisplayTP"));
 		}
 	}
 
@@ -216,7 +215,7 @@ public class MainSceneTests
 		game.Wait(237f);
 		Assert.Equal("main", SceneManager.GetActiveScene().name);
 		game.Wait(2f);
-		Assert.Equal("0:00", Text(game, "scoreDisplayTP"));
+		Assert.Equal("0:00", game.Text("scoreDisplayTP"));
 		Assert.True(game.Logged("trigger delayed load scoring screen"));
 		game.Wait(2f);
 		Assert.Equal("scoring", SceneManager.GetActiveScene().name);
@@ -232,8 +231,8 @@ public class MainSceneTests
 			Assert.True(game.Find("pausePanel").activeSelf);
 			Assert.Equal(0f, Time.timeScale);
 			Assert.True(MasterAudio.PlaylistsPaused);
-			Assert.Equal(Text(game, "scoreDisplayTP"), Text(game, "scoreDisplayPauseTP"));
-			Assert.Equal("0", Text(game, "coinDisplayPauseTP"));
+			Assert.Equal(game.Text("scoreDisplayTP"), game.Text("scoreDisplayPauseTP"));
+			Assert.Equal("0", game.Text("coinDisplayPauseTP"));
 			game.Do("key Escape");
 			Assert.True(game.Find("modalCanvas2Choices").activeSelf);
 			game.Do("call GUIManager showInGamePanelClick");

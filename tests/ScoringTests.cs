@@ -31,7 +31,7 @@ public class ScoringTests
 		Game game = Scoring("orangutan", (rv, data) => setup(data), scene: "mainMenu");
 		game.Wait(0.5f);
 		game.Do("call mainMenuSceneObject " + button);
-		Assert.Equal("[scene] scoring", LastScene(game));
+		Assert.Equal("scoring", game.LastScene());
 		return game;
 	}
 
@@ -59,25 +59,23 @@ public class ScoringTests
 
 	static PersistedPlayerData Save(Game game) { return game.Find("PersistentGameObject(Clone)").GetComponent<persistedPlayerDataController>().persistedPlayerData; }
 	static characterUnlock Unlock(Game game, string character) { return Save(game).characterUnlocks.Find(c => c.characterHardName == character); }
-	static string Text(Game game, string name) { var go = game.Find(name); return go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>().text; }
 	static GameObject At(Game game, string path) { int i = path.IndexOf('/'); return i < 0 ? game.Find(path) : game.Find(path.Substring(0, i)).transform.Find(path.Substring(i + 1)).gameObject; }
 	static bool Shown(Game game, string name) { return At(game, name).activeInHierarchy; }
 	static string[] Columns(Game game) { return game.Find("middleVerticalLayoutContainer").GetComponentsInChildren<Transform>().Where(t => t.parent.name == "middleVerticalLayoutContainer").Select(t => t.name).ToArray(); }
-	static string LastScene(Game game) { return game.Log.Last(l => l.StartsWith("[scene]")); }
 
 	[Fact]
 	public void ARunsScoreStarsAndCoinsAreShownAndSaved()
 	{
 		using var game = Scoring("cow", (rv, data) => { rv.currentGameDistanceTravelled = 2300f; rv.currentGameCoinsCollected = 40; rv.currentGameElapsedTime = 75f; });
 		game.Wait(8f);
-		Assert.Equal("2300m", Text(game, "bigScoreTextTP"));
+		Assert.Equal("2300m", game.Text("bigScoreTextTP"));
 		Assert.Equal(2300f, Unlock(game, "cow").topScore);
 		Assert.Equal(1, Save(game).totalStarsUnlocked);
 		Assert.Equal(40 + 140, Save(game).totalCoinBalance);
 		Assert.Equal(75f, Save(game).totalTimePlayed);
-		Assert.Equal("1/45", Text(game, "totalStarDisplayText"));
-		Assert.Equal("180", Text(game, "totalCoinDisplayText"));
-		Assert.Equal("2600m", Text(game, "targetScoreText"));
+		Assert.Equal("1/45", game.Text("totalStarDisplayText"));
+		Assert.Equal("180", game.Text("totalCoinDisplayText"));
+		Assert.Equal("2600m", game.Text("targetScoreText"));
 		Assert.True(Shown(game, "targetScoreStar2") && !Shown(game, "targetScoreStar3"));
 		Assert.True(Shown(game, "freeGiftColumnContainer"));
 		Assert.DoesNotContain(game.Log, l => l.StartsWith("[error]"));
@@ -106,7 +104,7 @@ public class ScoringTests
 			if (held > 0) unlock.topScore = character == "cow" ? 2100f : 500f;
 		});
 		game.Wait(8f);
-		Assert.Equal(shown, Text(game, "bigScoreTextTP"));
+		Assert.Equal(shown, game.Text("bigScoreTextTP"));
 		Assert.Equal(stars, Unlock(game, character).starsUnlocked);
 		Assert.Equal(stars, Save(game).totalStarsUnlocked);
 		Assert.Equal((stars - held) * 140, Save(game).totalCoinBalance);
@@ -180,7 +178,7 @@ public class ScoringTests
 		Assert.Equal(new[] { "prizeMachineColumnContainer", "watchAnAdColumnContainer" }, Columns(game).OrderBy(n => n));
 		Assert.Equal(1, Save(game).scoreScreenColumnViewDatas.Find(c => c.scoreScreenColumnID == "watchAnAd").timesShown);
 		Assert.False(game.Find("prizeMachineButton").GetComponent<Button>().interactable);
-		Assert.Equal("1000 <sprite=0>", Text(game, "prizeMachineInactiveText"));
+		Assert.Equal("1000 <sprite=0>", game.Text("prizeMachineInactiveText"));
 		game.Do("call scoringSceneObject show1ColumnLayout", "call scoringSceneObject scoringScreenPrizeMachineClick");
 		Assert.True(Shown(game, "oneColumnLayoutButton") && !Shown(game, "threeColumnLayoutButton"));
 		Assert.True(Shown(game, "mainPanel"));
@@ -228,7 +226,7 @@ public class ScoringTests
 		if (expected == "buying product char_")
 		{
 			Assert.True(Shown(game, "modalCanvasInternetFailure") && Shown(game, "modalAlternateText"));
-			Assert.Contains("Purchase Failed", Text(game, "modalAlternateText"));
+			Assert.Contains("Purchase Failed", game.Text("modalAlternateText"));
 		}
 		if (column == "salamiSelectionOutfits") Assert.True(Save(game).outfitUnlocks.Count == 4 && Shown(game, "unlockCharacterOrOutfitStage"));
 	}
@@ -267,7 +265,7 @@ public class ScoringTests
 		Assert.True(Shown(game, "prizeMachineStage") && game.Find("useCoinButton").GetComponent<Button>().interactable);
 		game.Do("call scoringSceneObject useCoinButtonClick");
 		Assert.Equal(200, Save(game).totalCoinBalance);
-		Assert.Equal("200", Text(game, "totalCoinDisplayText"));
+		Assert.Equal("200", game.Text("totalCoinDisplayText"));
 		game.Wait(8f);
 		Assert.NotNull(Unlock(game, "toucan"));
 		Assert.True(Shown(game, "unlockCharacterOrOutfitStage") && Shown(game, "toucanDefault(Clone)"));
@@ -277,7 +275,7 @@ public class ScoringTests
 		Assert.Equal(2, Save(game).characterUnlocks.Count);
 		game.Do("call scoringSceneObject playButtonClick");
 		Assert.Equal("toucan", Save(game).currentlySelectedCharacterHardName);
-		Assert.Equal("[scene] loading", LastScene(game));
+		Assert.Equal("loading", game.LastScene());
 	}
 
 	[Theory]
@@ -312,7 +310,7 @@ public class ScoringTests
 		Assert.Equal(320, Save(game).totalCoinBalance);
 		Assert.Equal(2, Save(game).numAdsWatched);
 		game.Do("call scoringSceneObject agreeButtonClick");
-		Assert.Equal("[scene] mainMenu", LastScene(game));
+		Assert.Equal("mainMenu", game.LastScene());
 	}
 
 	[Fact]
@@ -340,7 +338,7 @@ public class ScoringTests
 	{
 		using var game = FromMenu("freeGiftClick", data => data.persistedPlayerData.firstTimeOpeningGift = false);
 		game.Wait(1f);
-		Assert.Equal("Daily Reward!", Text(game, "freeGiftChoiceTitle"));
+		Assert.Equal("Daily Reward!", game.Text("freeGiftChoiceTitle"));
 		game.Do("call " + Choice + "2/singleButton giftBoxOptionPress");
 		game.Wait(1f);
 		game.Do("call scoringSceneObject giftBoxUnlockButtonClick");
@@ -348,7 +346,7 @@ public class ScoringTests
 		int first = Save(game).totalCoinBalance;
 		Assert.InRange(first, 1000, 1030);
 		game.Do("call scoringSceneObject agreeButtonClick");
-		Assert.Equal("Earn More!", Text(game, "freeGiftChoiceTitle"));
+		Assert.Equal("Earn More!", game.Text("freeGiftChoiceTitle"));
 		Assert.True(Shown(game, Choice + "2/chestCompartmented") && Shown(game, Choice + "1/watchAdButton"));
 		game.Do("call " + Choice + "1/watchAdButton giftBoxOptionPressAdSupported");
 		game.Wait(1f);
@@ -365,7 +363,7 @@ public class ScoringTests
 		Assert.Equal(total, Save(game).totalCoinBalance);
 		Assert.True(Shown(game, "freeGiftChoicePanel"));
 		game.Do("call scoringSceneObject freeGiftChoicePanelBackButtonClick");
-		Assert.Equal("[scene] mainMenu", LastScene(game));
+		Assert.Equal("mainMenu", game.LastScene());
 	}
 
 	[Fact]
@@ -380,7 +378,7 @@ public class ScoringTests
 		Assert.True(Shown(game, "progressTutorialPanelThirdPanel"));
 		game.Do("call scoringSceneObject finishedReadingProgressTutorial");
 		Assert.Equal("yes", game.Find("PersistentGameObject(Clone)").GetComponent<persistedPlayerDataController>().getPersistedPlayerStringValue("hasViewedProgressTutorial"));
-		Assert.Equal("[scene] mainMenu", LastScene(game));
+		Assert.Equal("mainMenu", game.LastScene());
 	}
 
 	[Theory]
@@ -392,7 +390,7 @@ public class ScoringTests
 		using var game = Scoring("cow", (rv, data) => rv.currentGameDistanceTravelled = 100f);
 		game.Wait(8f);
 		game.Do("call scoringSceneObject " + button);
-		Assert.Equal("[scene] " + scene, LastScene(game));
+		Assert.Equal(scene, game.LastScene());
 	}
 
 	[Fact]

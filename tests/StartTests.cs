@@ -61,8 +61,6 @@ public class StartTests
 	static runtimeVariables Runtime() { return Persistent().GetComponent<runtimeVariables>(); }
 	static string Setting(PersistedPlayerData d, string name) { return d.playerStringSettings.Find(s => s.name == name).value; }
 	static bool Option(PersistedPlayerData d, string name) { return d.playerOptions.Find(o => o.name == name).enabled; }
-	static string LastScene(Game game) { return game.Log.Last(l => l.StartsWith("[scene]")).Substring(8); }
-	static string Text(Game game, string name) { return game.Find(name).GetComponent<TMP_Text>()?.text ?? game.Find(name).GetComponent<Text>().text; }
 	static bool Active(Game game, string name) { return game.Find(name).activeInHierarchy; }
 
 	static void BackToMenu(Game game)
@@ -77,15 +75,15 @@ public class StartTests
 		using var locale = new Locale("en_US.UTF-8");
 		using (var game = Start(null))
 		{
-			Assert.Equal("splash", LastScene(game));
+			Assert.Equal("splash", game.LastScene());
 			Assert.True(Active(game, "logoFrogAnimationHolder"));
 			Assert.Equal("logoFrogAnimation", game.Find("logoFrogAnimationHolder").GetComponent<Animator>().runtimeAnimatorController.name);
 			Assert.True(game.Logged("[play games] activated"));
 			Assert.False(game.Logged("sign-in failed"));
 			game.Wait(3.8f);
-			Assert.Equal("splash", LastScene(game));
+			Assert.Equal("splash", game.LastScene());
 			game.Wait(0.3f);
-			Assert.Equal("storyIntro", LastScene(game));
+			Assert.Equal("storyIntro", game.LastScene());
 			Assert.NotNull(Persistent());
 			Assert.NotNull(GameObject.Find("MasterAudio"));
 			Assert.NotNull(GameObject.Find("PlaylistController"));
@@ -96,9 +94,9 @@ public class StartTests
 			Assert.False(Option(Saved(game), "wantsToSignIntoSocial"));
 			game.Do("tap 640 360");
 			game.Wait(0.8f);
-			Assert.Equal("splash", LastScene(game));
+			Assert.Equal("splash", game.LastScene());
 			game.Wait(0.2f);
-			Assert.Equal("mainMenu", LastScene(game));
+			Assert.Equal("mainMenu", game.LastScene());
 		}
 	}
 
@@ -110,14 +108,14 @@ public class StartTests
 		{
 			Assert.Equal("logoSimpleAnimation", game.Find("logoFrogAnimationHolder").GetComponent<Animator>().runtimeAnimatorController.name);
 			game.Wait(4.1f);
-			Assert.Equal("splash", LastScene(game));
+			Assert.Equal("splash", game.LastScene());
 			Assert.True(Active(game, "modalPrivacyCanvas"));
 			Assert.False(Active(game, "mainCanvas"));
 			Assert.False(Active(game, "logoFrogAnimationHolder"));
-			Assert.Equal("Personalised Ads", Text(game, "modalPrivacyTitle"));
-			Assert.Equal("Yes", Text(game, "modalPrivacyYesText"));
+			Assert.Equal("Personalised Ads", game.Text("modalPrivacyTitle"));
+			Assert.Equal("Yes", game.Text("modalPrivacyYesText"));
 			game.Do("call splashSceneObject acceptPrivacyClick");
-			Assert.Equal("storyIntro", LastScene(game));
+			Assert.Equal("storyIntro", game.LastScene());
 			game.Do("quit");
 			Assert.Equal("accepted", Setting(Saved(game), "gdprConsent"));
 		}
@@ -127,13 +125,13 @@ public class StartTests
 			game.Do("call splashSceneObject denyPrivacyClick");
 			Assert.Equal("denied", Setting(Ppdc().persistedPlayerData, "gdprConsent"));
 			Assert.True(Active(game, "modalAnalyticsPrivacyCanvas"));
-			Assert.Equal("Analytics", Text(game, "modalAnalyticsPrivacyTitle"));
+			Assert.Equal("Analytics", game.Text("modalAnalyticsPrivacyTitle"));
 			game.Do("call splashSceneObject yesAnalyticsPrivacyClick");
 			Assert.Equal("denied", Setting(Ppdc().persistedPlayerData, "analyticsConsent"));
 			Assert.True(game.Logged("[alert] Error: Authentication Failed. Check Internet Connection"));
 			game.Do("alert 0", "call splashSceneObject noAnalyticsPrivacyClick");
 			Assert.Equal("accepted", Setting(Ppdc().persistedPlayerData, "analyticsConsent"));
-			Assert.Equal("storyIntro", LastScene(game));
+			Assert.Equal("storyIntro", game.LastScene());
 		}
 	}
 
@@ -143,7 +141,7 @@ public class StartTests
 		using var locale = new Locale("de_DE.UTF-8");
 		using var game = Returning("mainMenu");
 		Assert.True(game.Find("privacyButton").activeSelf);
-		Assert.Equal("Personalised Ads", Text(game, "modalPrivacyTitle"));
+		Assert.Equal("Personalised Ads", game.Text("modalPrivacyTitle"));
 		game.Do("call mainMenuSceneObject showDataPrivacyPanel", "call mainMenuSceneObject acceptPrivacyClick");
 		Assert.Equal("accepted", Setting(Saved(game), "gdprConsent"));
 		Assert.True(Active(game, "optionsPanel"));
@@ -186,7 +184,7 @@ public class StartTests
 		Assert.False(Active(game, "inGamePanel"));
 		Assert.True(Active(game, "howToPlayPanel"));
 		game.Do("call storyIntroSceneObject howToPlayStartClick");
-		Assert.Equal("loading", LastScene(game));
+		Assert.Equal("loading", game.LastScene());
 	}
 
 	[Fact]
@@ -199,7 +197,7 @@ public class StartTests
 			Assert.InRange(bar.sizeDelta.x, 15f, 100f);
 			Assert.DoesNotContain(game.Log, l => l.StartsWith("[error]"));
 			game.Wait(0.35f);
-			Assert.Equal("main", LastScene(game));
+			Assert.Equal("main", game.LastScene());
 			Assert.Equal(760f, bar.sizeDelta.x);
 			Assert.True(Ppdc().startLoadMainSceneProcessTimeStamp > 0);
 		}
@@ -207,9 +205,9 @@ public class StartTests
 		{
 			Assert.True(game.Logged("seconds to wait is1.8"));
 			game.Wait(2f);
-			Assert.Equal("loading", LastScene(game));
+			Assert.Equal("loading", game.LastScene());
 			game.Wait(0.3f);
-			Assert.Equal("main", LastScene(game));
+			Assert.Equal("main", game.LastScene());
 		}
 	}
 
@@ -258,10 +256,10 @@ public class StartTests
 		game.Wait(0.1f);
 		Assert.False(gift.interactable);
 		Assert.True(Active(game, "freeGiftTimerContainer"));
-		Assert.Matches("^01m:(29|30)s$", Text(game, "freeGiftTimerContainerTextGO"));
+		Assert.Matches("^01m:(29|30)s$", game.Text("freeGiftTimerContainerTextGO"));
 		Ppdc().persistedPlayerData.freeGiftTimerEndTimestampString = DateTime.Now.AddMinutes(10).ToBinary().ToString();
 		game.Wait(1f);
-		Assert.Matches("^09m:(59|58)s$", Text(game, "freeGiftTimerContainerTextGO"));
+		Assert.Matches("^09m:(59|58)s$", game.Text("freeGiftTimerContainerTextGO"));
 		Ppdc().persistedPlayerData.freeGiftTimerEndTimestampString = DateTime.Now.AddSeconds(-1).ToBinary().ToString();
 		game.Wait(1f);
 		Assert.True(gift.interactable);
@@ -324,14 +322,14 @@ public class StartTests
 		using var game = Returning("mainMenu", d => d.totalStarsUnlocked = 21);
 		game.Do("call mainMenuSceneObject showHiddenCodeEntryPanel");
 		game.Do("9992783".Skip(1).Select(c => "call hiddenCodeButton" + c + " buttonClick").ToArray());
-		Assert.Equal("992783", Text(game, "ResultTextGO"));
+		Assert.Equal("992783", game.Text("ResultTextGO"));
 		game.Do("call mainMenuSceneObject ResultTextValidate");
-		Assert.Equal("Orangutan Outfit Unlocked!", Text(game, "ResultTextGO"));
+		Assert.Equal("Orangutan Outfit Unlocked!", game.Text("ResultTextGO"));
 		Assert.Equal(Color.green, game.Find("EnterButtonImage").GetComponent<Image>().color);
 		Assert.True(Ppdc().isOutfitUnlocked("orangutanMarioSuit"));
 		game.Do("call mainMenuSceneObject ResultTextReset", "call hiddenCodeButton1 buttonClick", "call hiddenCodeButton2 buttonClick", "call mainMenuSceneObject ResultTextValidate");
 		Assert.Equal(Color.red, game.Find("EnterButtonImage").GetComponent<Image>().color);
-		Assert.Equal("", Text(game, "ResultTextGO"));
+		Assert.Equal("", game.Text("ResultTextGO"));
 		game.Wait(3.1f);
 		Assert.Equal(Color.white, game.Find("EnterButtonImage").GetComponent<Image>().color);
 		game.Do("key Escape", "call mainMenuSceneObject modalQuitClick");
@@ -353,7 +351,7 @@ public class StartTests
 			runtime.priorityUnlockScreen = null;
 			runtime.sceneToReturnTo = "";
 			game.Do("call mainMenuSceneObject " + method);
-			Assert.Equal("scoring", LastScene(game));
+			Assert.Equal("scoring", game.LastScene());
 			Assert.True(check(runtime), method);
 			Assert.Equal("mainMenu", runtime.sceneToReturnTo);
 			Assert.True(runtime.unlockCalledFromElsewhereNotThroughScoringCurrentGame);
@@ -377,12 +375,12 @@ public class StartTests
 		game.Do("call mainMenuSceneObject socialSignOutButtonClick", "call modalCanvasInternetFailure closeModal", "call mainMenuSceneObject restorePurchasesClick");
 		Assert.True(game.Logged("[play games] signed out"));
 		Assert.True(Active(game, "modalAlternateText"));
-		Assert.Contains("Android Restores Purchases Automatically on launch", Text(game, "modalAlternateText"));
+		Assert.Contains("Android Restores Purchases Automatically on launch", game.Text("modalAlternateText"));
 		game.Do("call modalCanvasInternetFailure closeModal", "call mainMenuSceneObject testBuyPenguinClick");
 		Assert.True(game.Logged("[purchase] char_penguin declined"));
-		Assert.Equal("Purchase Failed: Payment Declined.", Text(game, "modalAlternateText"));
+		Assert.Equal("Purchase Failed: Payment Declined.", game.Text("modalAlternateText"));
 		game.Do("call mainMenuSceneObject testBuyGPPurchasedClick");
-		Assert.Contains("BuyProductID: FAIL", Text(game, "modalAlternateText"));
+		Assert.Contains("BuyProductID: FAIL", game.Text("modalAlternateText"));
 		game.Do("call mainMenuSceneObject grantPermissionsClick");
 		Assert.True(game.Logged("[alert] Permission Needed"));
 		Assert.Equal(0f, Time.timeScale);
@@ -410,7 +408,7 @@ public class StartTests
 			("openTrophyCabinet", "characterOutfitTrophySelect"), ("watchStoryIntro", "storyIntro"), ("testOpenTrailerCardClick", "trailerCard") })
 		{
 			game.Do("call mainMenuSceneObject " + method);
-			Assert.Equal(scene, LastScene(game));
+			Assert.Equal(scene, game.LastScene());
 			if (method == "startAt2000") Assert.Equal(2000, Persistent().GetComponent<PersistentGameObjectScript>().CharacterStartOffset);
 			if (method == "characterSelect") Assert.Equal(characterOutfitTrophySelectScreenState.CharacterBrowse, Runtime().characterOutfitTrophySelectSelectedScreen);
 			if (method == "openTrophyCabinet") Assert.Equal(characterOutfitTrophySelectScreenState.TrophyBrowse, Runtime().characterOutfitTrophySelectSelectedScreen);
