@@ -32,15 +32,16 @@ public class Host
 
 	public void Wait(float seconds) { Player.RunFor(seconds, FrameStep); }
 
-	public void Execute(string line)
+	// Carries out a command; false if it was refused (or not understood).
+	public bool Execute(string line)
 	{
 		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		if (w.Length == 0 || w[0].StartsWith("#")) return true;
 		try
 		{
 			switch (w[0])
 			{
-				case "wait": Wait(Number(w[1])); return;
+				case "wait": Wait(Number(w[1])); return true;
 				case "call": Call(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
 				case "tap": Player.Tap(Number(w[1]), Number(w[2])); break;
 				case "key": Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
@@ -50,17 +51,19 @@ public class Host
 				case "move": Named(w[1]).transform.position = new Vector3(Number(w[2]), Number(w[3]), Number(w[4])); break;
 				case "pause": Player.Pause(bool.Parse(w[1])); break;
 				case "focus": Player.Focus(bool.Parse(w[1])); break;
-				case "show": Show(Named(string.Join(" ", w.Skip(1))).transform, ""); return;
-				case "scene": Console.WriteLine("[host] scene " + Player.ActiveScene); return;
+				case "show": Show(Named(string.Join(" ", w.Skip(1))).transform, ""); return true;
+				case "scene": Console.WriteLine("[host] scene " + Player.ActiveScene); return true;
 				case "alert": if (!EasyMobile.NativeUI.AlertPopup.Answer((int)Number(w[1]))) Console.WriteLine("[host] no open alert with a button " + w[1]); break;
-				case "quit": Player.Quit(); return;
-				default: Console.WriteLine("[host] unknown command: " + w[0]); return;
+				case "quit": Player.Quit(); return true;
+				default: Console.WriteLine("[host] unknown command: " + w[0]); return false;
 			}
 			Player.Step(FrameStep);
+			return true;
 		}
 		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is HostException)
 		{
 			Console.WriteLine("[host] " + (e is IndexOutOfRangeException ? "missing argument in: " + line : e.Message));
+			return false;
 		}
 	}
 
@@ -71,16 +74,17 @@ public class Host
 		return Player.Find(name) ?? Player.FindAny(name) ?? throw new HostException("no object named " + name);
 	}
 
-	// As a UI button's event wired in the editor: a public method of a component on the active object so named.
+	// As a UI button's event wired in the editor: a public method of a component on the active object so named, called
+	// through a button wired to it, shown and not greyed.
 	public static void Call(string objectName, string method, string arg)
 	{
 		GameObject go = Player.Find(objectName) ?? throw new HostException("no active object named " + objectName);
-		// the button that makes this call (the one wired to it, else the object's own) takes no click while hidden or greyed
-		GameObject button = Scenes.WiredButtons.TryGetValue(objectName + " " + method, out GameObject wired) && wired != null ? wired : go.GetComponent<Button>() != null ? go : null;
-		if (button != null && !(button.activeInHierarchy && button.GetComponent<Button>().interactable))
-			throw new HostException("the button " + button.name + " is " + (button.activeInHierarchy ? "greyed" : "hidden"));
 		string component = method.Contains(".") ? method.Substring(0, method.IndexOf('.')) : null;
 		method = method.Substring(method.IndexOf('.') + 1);
+		var buttons = Scenes.WiredButtons.Where(w => w.target == go && w.method == method && w.button != null).Select(w => w.button).ToList();
+		if (buttons.Count == 0) throw new HostException("no button calls " + method + " on " + objectName);
+		if (!buttons.Any(b => b.activeInHierarchy && b.GetComponent<Button>().interactable))
+			throw new HostException("the button " + buttons[0].name + " is " + (buttons[0].activeInHierarchy ? "greyed" : "hidden"));
 		foreach (var c in go.GetComponents<MonoBehaviour>().Where(c => component == null || c.GetType().Name == component))
 		{
 			MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)

@@ -15,11 +15,9 @@ public static partial class Scenes
 	static void CharacterOutfitTrophySelect()
 	{
 		EnsureAudio();
-		GameObject Modal(string name, GameObject parent) { return With<modalMethods>(name, parent, false); }
 		Sprite Art(string name) { return new Sprite { name = name }; }
-		GameObject Button(string name, GameObject parent, string method, bool active = true) { return Wire(With<Button>(name, parent, active), "characterOutfitTrophySelectSceneObject", method); }
-
 		var s = Obj("characterOutfitTrophySelectSceneObject").AddComponent<characterOutfitTrophySelectScript>();
+		GameObject Button(string name, GameObject parent, string method, bool active = true) { return WiredButton(name, parent, s.gameObject, method, active); }
 		s.spaceBetweencotObjects = 5f;
 		s.MainCamera = With<Camera>("MainCamera", null);
 		s.MainCamera.tag = "MainCamera";
@@ -105,15 +103,15 @@ public static partial class Scenes
 		s.modalLongTextGO = With<TextMeshProUGUI>("modalLongText", s.modalCanvasLongText);
 		GameObject Link(int n)
 		{
-			var button = With<hyperLinkButton>("insertableScrollViewButton" + n, s.modalCanvasLongText, false);
-			button.AddComponent<Button>();
+			var button = With<hyperLinkButton>("insertableScrollViewButton" + n, s.modalCanvasLongText, false, typeof(Button));
+			Wire(button, button, "followLink");
 			With<Text>("Text", button);
 			return button;
 		}
 		s.insertableScrollViewButton1 = Link(1);
 		s.insertableScrollViewButton2 = Link(2);
 		s.insertableScrollViewButton3 = Link(3);
-		s.modalBuyCharacterButton = With<Button>("modalBuyCharacterButton", s.modalCanvasLongText, false);
+		s.modalBuyCharacterButton = Button("modalBuyCharacterButton", s.modalCanvasLongText, "buyCharacterButtonClick", false);
 		s.modalBuyCharacterButtonTextGO = With<Text>("modalBuyCharacterButtonText", s.modalBuyCharacterButton);
 
 		s.modalCanvasCharacterScoringTypes = Modal("modalCanvasCharacterScoringTypes", canvas);

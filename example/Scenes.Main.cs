@@ -229,8 +229,7 @@ public static partial class Scenes
 		gui.coinDisplay = Counter("coinDisplay", inGame, "0", out gui.coinDisplayTPGO);
 		gui.livesDisplay = Counter("livesDisplay", inGame, "3", out gui.livesDisplayTPGO);
 		gui.totalStarDisplay = Counter("totalStarDisplay", inGame, "0", out gui.totalStarDisplayTPGO);
-		gui.pauseButton = Obj("pauseButton", inGame);
-		gui.pauseButton.AddComponent<Button>();
+		gui.pauseButton = WiredButton("pauseButton", inGame, manager, "showPausePanel");
 		gui.NoFingerIcon = Picture("NoFingerIcon", inGame);
 		gui.NoFingerIcon.GetComponent<Image>().enabled = false;
 		gui.timeTrialIcon = Icon("timeTrialIcon");
@@ -253,24 +252,28 @@ public static partial class Scenes
 		gui.targetScoreStar3 = Picture("targetScoreStar3", gui.targetScoreStar1);
 		gui.musicEnabledOptionImage = Picture("musicEnabledOptionImage", pause);
 		gui.soundEffectEnabledOptionImage = Picture("soundEffectEnabledOptionImage", pause);
-		Obj("howToPlayPanel", gui.GUICanvas, false);
-		Obj("revivePanel", gui.GUICanvas, false);
+		GameObject howToPlay = Obj("howToPlayPanel", gui.GUICanvas, false), revive = Obj("revivePanel", gui.GUICanvas, false);
 		var screenshot = Obj("screenshotPanel", gui.GUICanvas, false);
 		gui.logoForScreenShot = Picture("logoForScreenShot", screenshot, false);
-		gui.screenshotPanelBackButton = Obj("screenshotPanelBackButton", screenshot);
-		gui.screenshotPanelTakeScreenshotButton = Obj("screenshotPanelTakeScreenshotButton", screenshot);
+		gui.screenshotPanelBackButton = WiredButton("screenshotPanelBackButton", screenshot, manager, "exitScreenshotPanelClick");
+		gui.screenshotPanelTakeScreenshotButton = WiredButton("screenshotPanelTakeScreenshotButton", screenshot, manager, "shareScreenshotClick");
+		foreach (var (parent, name, method) in new[] { (pause, "resumeButton", "showInGamePanelClick"), (pause, "restartButton", "restartClick"), (pause, "endRunButton", "endRunClick"),
+			(pause, "mainMenuButton", "returnToMainMenu"), (pause, "screenshotButton", "showScreenshotPanelClick"), (pause, "howToPlayButton", "showHowToPlayPanel"),
+			(howToPlay, "howToPlayResumeButton", "showInGamePanelClick"), (revive, "watchAdToReviveButton", "watchAdToReviveClick"), (revive, "endRunFromReviveButton", "endRunClickFromRevive") })
+			WiredButton(name, parent, manager, method);
 		Obj("blankLoadingPanel", gui.GUICanvas, false);
 
 		gui.finishPane = Obj("finishPane", manager);
-		gui.readyToSkipFinishAnimationButton = Obj("readyToSkipFinishAnimationButton", manager);
-		gui.readyToSkipFinishAnimationButton.AddComponent<Button>().interactable = false;
+		gui.readyToSkipFinishAnimationButton = WiredButton("readyToSkipFinishAnimationButton", manager, manager, "setReadyToSkipFinishAnimation");
+		gui.readyToSkipFinishAnimationButton.GetComponent<Button>().interactable = false;
 		gui.readyToSkipFinishAnimationButton.AddComponent<CanvasGroup>();
 		var skipFade = gui.readyToSkipFinishAnimationButton.AddComponent<uiAnimations>();
 		skipFade.startInvisible = true;
 		skipFade.dontFadeOut = true;
 		skipFade.timeToFadeIn = 0.5f;
-		gui.modalCanvas2Choices = Obj("modalCanvas2Choices", manager, false);
-		gui.modalCanvasInternetFailure = Obj("modalCanvasInternetFailure", manager, false);
+		gui.modalCanvas2Choices = Modal("modalCanvas2Choices", manager);
+		WiredButton("quitYesButton", gui.modalCanvas2Choices, manager, "modalQuitClick");
+		gui.modalCanvasInternetFailure = Modal("modalCanvasInternetFailure", manager);
 		gui.modalCanvasConnectingToInternet = Obj("modalCanvasConnectingToInternet", manager, false);
 	}
 }

@@ -29,7 +29,7 @@ public static partial class Scenes
 		static GameObject F(string field, GameObject parent, params Type[] components) { return F(field, parent, true, components); }
 
 		// A button wired in the editor to call this method of scoringSceneScript.
-		static GameObject W(GameObject button, string method) { return Wire(button, "scoringSceneObject", method); }
+		static GameObject W(GameObject button, string method) { return Wire(button, scoring.gameObject, method); }
 
 		static readonly Type Tmp = typeof(TextMeshProUGUI), Txt = typeof(Text), Btn = typeof(Button), Anim = typeof(Animator), Ps = typeof(ParticleSystem);
 
@@ -56,8 +56,8 @@ public static partial class Scenes
 			F("bestText", best, Txt);
 			F("bestScoreText", best, Tmp);
 			F("starParticleSystem", target, Ps);
-			Obj("oneColumnLayoutButton", main, true, Btn).tag = "1ColumnButton";
-			Obj("threeColumnLayoutButton", main, true, Btn).tag = "3ColumnButton";
+			W(Obj("oneColumnLayoutButton", main, true, Btn), "show3ColumnLayout").tag = "1ColumnButton";
+			W(Obj("threeColumnLayoutButton", main, true, Btn), "show1ColumnLayout").tag = "3ColumnButton";
 
 			// The offer columns.
 			GameObject middle = F("middleVerticalLayoutContainer", main, Anim);
@@ -79,6 +79,7 @@ public static partial class Scenes
 				Obj("columnTopTextTP", column, true, Txt);
 				Obj("columnSubText", column, true, Tmp);
 				GameObject single = Obj("singleButton", column, true, Btn, Anim, typeof(buttonMethods));
+				Wire(single, single, "characterOrOutfitButtonClick");
 				Obj("buttonText", single, true, Txt);
 				Obj("watchAnAdImage", single, false, typeof(Image));
 				Obj("tryText", single, false, Txt);
@@ -128,8 +129,9 @@ public static partial class Scenes
 				scoring.giftBoxes[i].tag = "giftBoxChoiceGiftBox";
 				Obj("greyedGiftBox", column, false, typeof(MeshRenderer)).tag = "greyedGiftBox";
 				Obj("chestCompartmented", column, false);
-				Obj("singleButton", column, true, Btn, typeof(buttonMethods));
-				Obj("watchAdButton", column, false, Btn, typeof(buttonMethods));
+				GameObject single = Obj("singleButton", column, true, Btn, typeof(buttonMethods)), ad = Obj("watchAdButton", column, false, Btn, typeof(buttonMethods));
+				Wire(single, single, "giftBoxOptionPress");
+				Wire(ad, ad, "giftBoxOptionPressAdSupported");
 				Obj("unlockedCoinsText", Obj("whatCoinsYouMissed", column, false), true, Tmp);
 			}
 
@@ -163,7 +165,8 @@ public static partial class Scenes
 			F("flashPanel", overlay, false, typeof(CanvasGroup));
 			F("screenshotDisplayPanel", overlay, false, typeof(RawImage));
 			F("logoForScreenShot", overlay, false);
-			GameObject failure = F("modalCanvasInternetFailure", null, false);
+			GameObject failure = F("modalCanvasInternetFailure", null, false, typeof(modalMethods));
+			WiredButton("closeButton", failure, failure, "closeModal");
 			F("modalQuestionText", failure, Txt);
 			F("modalAlternateText", failure, false, Txt);
 			F("modalCanvasConnectingToInternet", null, false);

@@ -31,7 +31,7 @@ public static partial class Scenes
 		GameObject mainCanvas = Obj("mainCanvas"), privacy = Obj("modalPrivacyCanvas", null, false), analytics = Obj("modalAnalyticsPrivacyCanvas", null, false);
 		Wire(s, mainCanvas, Obj("logoText", mainCanvas), With<Animator>("logoFrogAnimationHolder"), Obj("orangutanSmile", null, false),
 			Obj("blackPanel", null, false), privacy, analytics);
-		Wire(s, PrivacyTexts(privacy, analytics));
+		Wire(s, PrivacyTexts(privacy, analytics, s.gameObject));
 	}
 
 	static void StoryIntro()
@@ -40,8 +40,8 @@ public static partial class Scenes
 		MenuCamera();
 		var s = Obj("storyIntroSceneObject").AddComponent<storyIntroSceneScript>();
 		GameObject mainCanvas = Obj("mainCanvas"), story = With<Animator>("storyAnimationHolder");
-		Obj("inGamePanel", mainCanvas);
-		Obj("howToPlayPanel", mainCanvas, false);
+		WiredButton("skipButton", Obj("inGamePanel", mainCanvas), s.gameObject, "skipButtonClick");
+		WiredButton("startButton", Obj("howToPlayPanel", mainCanvas, false), s.gameObject, "howToPlayStartClick");
 		Wire(s, mainCanvas, story);
 		// the story animation turns this on at its end
 		With<sceneMovementScript>("storyEnd", story, false).GetComponent<sceneMovementScript>().storyIntroSceneObject = s.gameObject;
@@ -72,18 +72,17 @@ public static partial class Scenes
 
 		GameObject canvas = Obj("mainCanvas"), main = Obj("mainPanel", canvas), options = Obj("optionsPanel", canvas, false);
 		GameObject code = Obj("hiddenCodeEntry", canvas, false), privacy = Obj("dataPrivacyPanel", canvas, false), analytics = Obj("dataAnalyticsPrivacyPanel", canvas, false);
-		Obj("howToPlayPanel", canvas, false);
-		Obj("languagesPanel", canvas, false);
-		Obj("leftMenuUpButton", main);
-		Obj("LeftMenuContainerNotTooManyChildren", main, false);
+		GameObject howToPlay = Obj("howToPlayPanel", canvas, false), languages = Obj("languagesPanel", canvas, false);
+		GameObject leftMenu = Obj("LeftMenuContainerNotTooManyChildren", main, false);
 
 		GameObject gift = With<Button>("freeGiftTimeButtonGO", main, true, typeof(Animator)), timer = Obj("freeGiftTimerContainer", gift);
 		menu.mainCameraGO = MenuCamera();
+		// the ad button and the debug warnings show only when debugging (ropeGameConstants.debugOn)
 		Wire(menu, With<Text>("testText", main), canvas, gift, timer, With<Text>("freeGiftTimerContainerTextGO", timer),
 			Obj("freeGiftNormalContainer", gift), With<Button>("prizeMachineButton", main), With<Button>("charSelectButton", main, true, typeof(Animator)),
-			With<Button>("quitButton", main), With<Button>("hiddenCodeEntryButton", main), With<Button>("watchAdButton", main),
+			With<Button>("quitButton", main), With<Button>("hiddenCodeEntryButton", main), With<Button>("watchAdButton", main, false),
 			Obj("debugWarning", main, false), Obj("debugButtonsWarning", main, false),
-			MenuModal("modalCanvas2Choices"));
+			Modal("modalCanvas2Choices"));
 		Wire(menu, new[] { "clearPlayerDataButton", "unlockNonHiddenNonSecretCharsButton", "unlockAllCharsButton", "testBuyPenguinButton", "testGPPurchasedButton",
 			"testGPCanceledButton", "testGPItemUnavailableButton", "testAddNewPlayerStringSettingButton", "testTrailerCard" }.Select(n => With<Button>(n, main)).ToArray());
 		GameObject moneyCat = Obj("moneyCat"), cow = Obj("cow");
@@ -96,30 +95,55 @@ public static partial class Scenes
 		{
 			GameObject button = With<Button>(option, options, true, typeof(buttonMethods));
 			button.tag = "optionButton";
+			Wire(button, button, "optionButtonPress");
 			With<Toggle>("Toggle", button).tag = "optionToggle";
 		}
-		GameObject failure = MenuModal("modalCanvasInternetFailure"), restore = MenuModal("modalRestorePurchasesResult"), about = MenuModal("aboutPageModal");
-		Wire(buttons, canvas, With<Button>("optionsButton", main, true, typeof(Animator)), With<Image>("socialSignInButtonImage", main),
+		GameObject failure = Modal("modalCanvasInternetFailure"), restore = Modal("modalRestorePurchasesResult"), about = Modal("aboutPageModal");
+		Wire(buttons, canvas, With<Button>("optionsButton", main, true, typeof(Animator)), With<Image>("socialSignInButtonImage", main, true, typeof(Button)),
 			With<Button>("trophyButton", options, true, typeof(Animator)), With<Button>("grantPermissionButton", options), With<Button>("privacyButton", options),
-			MenuModal("scoringTypesModal"), about, failure, With<Text>("modalQuestionText", failure), With<Text>("modalAlternateText", failure, false),
+			Modal("scoringTypesModal"), about, failure, With<Text>("modalQuestionText", failure), With<Text>("modalAlternateText", failure, false),
 			Obj("modalCanvasConnectingToInternet", null, false), restore, With<Text>("modalRestorePurchasesText", restore),
 			MenuText("ResultTextGO", code), With<Image>("EnterButtonImage", code, true, typeof(Button)));
-		Wire(buttons, PrivacyTexts(privacy, analytics));
-		With<hyperLinkButton>("aboutPageLink", about).GetComponent<hyperLinkButton>().URL = "https://swing-skills.example/about";
+		Wire(buttons, PrivacyTexts(privacy, analytics, sceneObject));
+		GameObject link = With<hyperLinkButton>("aboutPageLink", about, true, typeof(Button));
+		link.GetComponent<hyperLinkButton>().URL = "https://swing-skills.example/about";
+		Wire(link, link, "followLink");
 		for (int digit = 0; digit <= 9; digit++)
 		{
 			GameObject button = With<Button>("hiddenCodeButton" + digit, code, true, typeof(hiddenCodeEntryButton));
 			button.GetComponent<hiddenCodeEntryButton>().mainMenuSceneGameObject = sceneObject;
 			MenuText("Text", button, digit.ToString());
+			Wire(button, button, "buttonClick");
 		}
+		WiredButton("quitYesButton", menu.modalCanvas2Choices, sceneObject, "modalQuitClick");
+		// the buttons wired to the scene object's methods: those above, by name, and the panels' others
+		foreach (var (name, method) in new[] { ("freeGiftTimeButtonGO", "freeGiftClick"), ("prizeMachineButton", "prizeMachineClick"), ("charSelectButton", "characterSelect"),
+			("quitButton", "showModalQuitPanel"), ("hiddenCodeEntryButton", "showHiddenCodeEntryPanel"), ("watchAdButton", "watchAnAdClick"), ("optionsButton", "showOptionsPanel"),
+			("socialSignInButtonImage", "socialSignInButtonClick"), ("clearPlayerDataButton", "clearPlayerDataPress"),
+			("unlockNonHiddenNonSecretCharsButton", "unlockNonHiddenNonSecretCharactersFromPrizeMachine"), ("unlockAllCharsButton", "unlockAllCharactersFromPrizeMachine"),
+			("testBuyPenguinButton", "testBuyPenguinClick"), ("testGPPurchasedButton", "testBuyGPPurchasedClick"), ("testGPCanceledButton", "testGPCanceledClick"),
+			("testGPItemUnavailableButton", "testGPItemUnavailableClick"), ("testAddNewPlayerStringSettingButton", "testUpdateTwiddlyPlayerStringSetting"),
+			("testTrailerCard", "testOpenTrailerCardClick"), ("trophyButton", "openTrophyCabinet"), ("grantPermissionButton", "grantPermissionsClick"),
+			("privacyButton", "showDataPrivacyPanel"), ("EnterButtonImage", "ResultTextValidate") })
+			Wire(canvas.transform.FindDeepChild(name).gameObject, sceneObject, method);
+		foreach (var (parent, name, method) in new[] { (main, "playButton", "startNormally"), (main, "leftMenuUpButton", "showLeftMenu"),
+			(leftMenu, "leftMenuDownButton", "hideLeftMenu"), (leftMenu, "storyButton", "watchStoryIntro"), (leftMenu, "progressTutorialButton", "openScoringProgressTutorial"),
+			(options, "optionsBackButton", "showMainPanel"), (options, "howToPlayButton", "showHowToPlayPanel"), (options, "languagesButton", "showLanguagesPanel"),
+			(options, "scoringTypesButton", "showScoringTypesPanel"), (options, "aboutButton", "showAboutPageModal"), (options, "rateUsButton", "rateUsClick"),
+			(options, "restorePurchasesButton", "restorePurchasesClick"), (options, "signOutButton", "socialSignOutButtonClick"),
+			(howToPlay, "howToPlayStartButton", "howToPlayStartClick"), (languages, "languagesBackButton", "showOptionsPanel"),
+			(code, "codeClearButton", "ResultTextReset"), (code, "codeBackButton", "showMainPanel") })
+			WiredButton(name, parent, sceneObject, method);
 	}
 
-	// The privacy notices' texts, named alike in splashSceneScript and startGameButtonScript.
-	static GameObject[] PrivacyTexts(GameObject privacy, GameObject analytics)
+	// The privacy notices' texts, named alike in splashSceneScript and startGameButtonScript; each answer's text is on
+	// its button, wired to the method of that name in both.
+	static GameObject[] PrivacyTexts(GameObject privacy, GameObject analytics, GameObject target)
 	{
-		return new[] { MenuText("modalPrivacyTitle", privacy), MenuText("modalPrivacyText", privacy), MenuText("modalPrivacyYesText", privacy), MenuText("modalPrivacyNoText", privacy),
-			MenuText("modalAnalyticsPrivacyTitle", analytics), MenuText("modalAnalyticsPrivacyText", analytics), MenuText("modalAnalyticsPrivacyYesText", analytics),
-			MenuText("modalAnalyticsPrivacyNoText", analytics) };
+		GameObject Answer(string text, GameObject panel, string method) { return MenuText(text, WiredButton(method.Replace("Click", "Button"), panel, target, method)); }
+		return new[] { MenuText("modalPrivacyTitle", privacy), MenuText("modalPrivacyText", privacy), Answer("modalPrivacyYesText", privacy, "acceptPrivacyClick"),
+			Answer("modalPrivacyNoText", privacy, "denyPrivacyClick"), MenuText("modalAnalyticsPrivacyTitle", analytics), MenuText("modalAnalyticsPrivacyText", analytics),
+			Answer("modalAnalyticsPrivacyYesText", analytics, "yesAnalyticsPrivacyClick"), Answer("modalAnalyticsPrivacyNoText", analytics, "noAnalyticsPrivacyClick") };
 	}
 
 	static GameObject MenuCamera()
@@ -140,12 +164,6 @@ public static partial class Scenes
 		GameObject go = With<TextMeshProUGUI>(name, parent);
 		go.GetComponent<TextMeshProUGUI>().text = text;
 		return go;
-	}
-
-	// A modal canvas, hidden until shown; its close button calls modalMethods.closeModal.
-	static GameObject MenuModal(string name)
-	{
-		return With<modalMethods>(name, null, false);
 	}
 
 	// As the inspector: each object goes in the script's public field of its name (a component field takes its component).

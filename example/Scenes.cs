@@ -18,6 +18,7 @@ public static partial class Scenes
 
 	public static void Register()
 	{
+		WiredButtons.Clear();
 		for (int i = 0; i < Layers.Length; i++) if (Layers[i] != "") Player.SetLayer(Layers[i], i);
 		foreach (string name in SceneList) Player.RegisterScene(name, () => { });
 		Player.RegisterResource("PersistentObjects/PersistentGameObject", PersistentGameObject);
@@ -29,13 +30,28 @@ public static partial class Scenes
 		RegisterCharacterSelect();
 	}
 
-	// The button an editor wired to call a method of a scene object, by "OBJECT METHOD": the host's `call` needs it live.
-	public static readonly Dictionary<string, GameObject> WiredButtons = new Dictionary<string, GameObject>();
+	// The buttons an editor wired, each to a method of a scene object: the host's `call` goes through a live one.
+	public static readonly List<(GameObject button, GameObject target, string method)> WiredButtons = new List<(GameObject, GameObject, string)>();
 
-	public static GameObject Wire(GameObject button, string objectName, string method)
+	public static GameObject Wire(GameObject button, GameObject target, string method)
 	{
-		WiredButtons[objectName + " " + method] = button;
+		WiredButtons.RemoveAll(w => w.button == null);
+		WiredButtons.Add((button, target, method));
 		return button;
+	}
+
+	// A button under its parent, wired to a method of the target.
+	static GameObject WiredButton(string name, GameObject parent, GameObject target, string method, bool active = true)
+	{
+		return Wire(Obj(name, parent, active, typeof(UnityEngine.UI.Button)), target, method);
+	}
+
+	// A modal canvas, hidden until shown; its close button calls modalMethods.closeModal.
+	static GameObject Modal(string name, GameObject parent = null)
+	{
+		GameObject modal = Obj(name, parent, false, typeof(modalMethods));
+		WiredButton("closeButton", modal, modal, "closeModal");
+		return modal;
 	}
 
 	// An object under its parent, with these components.
@@ -87,6 +103,7 @@ public static partial class Scenes
 	static void DetectiveUnitTest()
 	{
 		var script = Obj("detectiveUnitTestSceneObject").AddComponent<detectiveUnitTestScript>();
+		WiredButton("backButton", Obj("Canvas"), script.gameObject, "goBackClick");
 		script.finishCanvas = Obj("finishCanvas", null, false);
 		Obj("finishText", script.finishCanvas);
 		script.GameObjects = new[] { "placeholderCube", "placeholderSphere", "placeholderCapsule" }

@@ -44,7 +44,7 @@ public sealed class Game : IDisposable
 
 	public string LastScene() { return Log.Last(l => l.StartsWith("[scene] ")).Substring(8); }
 
-	public void Do(params string[] commands) { foreach (var c in commands) Host.Execute(c); }
+	public void Do(params string[] commands) { foreach (var c in commands) Assert.True(Host.Execute(c), "refused: " + c); }
 	public void Wait(float seconds) { Host.Wait(seconds); }
 	public bool Logged(string text) { return Log.Any(l => l.Contains(text)); }
 	public GameObject Find(string name) { return Player.Find(name) ?? Player.FindAny(name); }

@@ -215,7 +215,7 @@ public class LevelTests
 		var main = Get<mainSceneScript>(game, "mainSceneObject");
 		game.Do("collide mysteryItem");
 		Assert.True(main.mysteryItemCollected);
-		game.Do("call GUIManager endRunClick");
+		game.Do("call GUIManager showPausePanel", "call GUIManager endRunClick");
 		var results = GameObject.FindWithTag("PersistentGameObject").GetComponent<runtimeVariables>();
 		Assert.True(results.currentGameCharactersMysteryItemCollected);
 		Assert.Equal(2, results.currentGameCoinsCollected);

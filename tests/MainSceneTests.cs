@@ -242,12 +242,12 @@ public class MainSceneTests
 			Assert.True(Main(game).AllowMainGameInput);
 			game.Do("pause true");
 			Assert.True(game.Find("pausePanel").activeSelf);
-			game.Do("call GUIManager showHowToPlayPanel");
-			Assert.True(game.Find("howToPlayPanel").activeSelf);
 			game.Do("call GUIManager showScreenshotPanelClick", "call GUIManager shareScreenshotClick");
 			game.Wait(0.1f);
 			Assert.True(game.Logged("[share] screenshot"));
-			game.Do("call GUIManager restartClick");
+			game.Do("call GUIManager exitScreenshotPanelClick", "call GUIManager showHowToPlayPanel");
+			Assert.True(game.Find("howToPlayPanel").activeSelf);
+			game.Do("call GUIManager showInGamePanelClick", "key Escape", "call GUIManager restartClick");
 			Assert.Equal("loading", SceneManager.GetActiveScene().name);
 		}
 		foreach (var (button, scene) in new[] { ("endRunClick", "scoring"), ("returnToMainMenu", "mainMenu") })

@@ -25,12 +25,15 @@ public class ScoringTests
 		});
 	}
 
-	// The main menu's button that sends the player to scoring for a reward, then back.
-	static Game FromMenu(string button, Action<persistedPlayerDataController> setup)
+	// The main menu's buttons that send the player to scoring for a reward, then back (the ad's, shown only when
+	// debugging, by the test's own call).
+	static Game FromMenu(string buttons, Action<persistedPlayerDataController> setup)
 	{
 		Game game = Scoring("orangutan", (rv, data) => setup(data), scene: "mainMenu");
 		game.Wait(0.5f);
-		game.Do("call mainMenuSceneObject " + button);
+		if (buttons == "watchAnAdClick") game.Find("mainMenuSceneObject").GetComponent<startGameButtonScript>().watchAnAdClick();
+		else game.Do(buttons.Split(' ').Select(b => "call mainMenuSceneObject " + b).ToArray());
+		game.Wait(Host.FrameStep);
 		Assert.Equal("scoring", game.LastScene());
 		return game;
 	}
@@ -179,7 +182,8 @@ public class ScoringTests
 		Assert.Equal(1, Save(game).scoreScreenColumnViewDatas.Find(c => c.scoreScreenColumnID == "watchAnAd").timesShown);
 		Assert.False(game.Find("prizeMachineButton").GetComponent<Button>().interactable);
 		Assert.Equal("1000 <sprite=0>", game.Text("prizeMachineInactiveText"));
-		game.Do("call scoringSceneObject show1ColumnLayout", "call scoringSceneObject scoringScreenPrizeMachineClick");
+		game.Do("call scoringSceneObject show1ColumnLayout");
+		Assert.Throws<HostException>(() => Host.Call("scoringSceneObject", "scoringScreenPrizeMachineClick", null));
 		Assert.True(Shown(game, "oneColumnLayoutButton") && !Shown(game, "threeColumnLayoutButton"));
 		Assert.True(Shown(game, "mainPanel"));
 		game.Do("call scoringSceneObject watchAnAdColumnClick");
@@ -270,8 +274,7 @@ public class ScoringTests
 		Assert.NotNull(Unlock(game, "toucan"));
 		Assert.True(Shown(game, "unlockCharacterOrOutfitStage") && Shown(game, "toucanDefault(Clone)"));
 		Assert.True(Shown(game, "playButton") && Shown(game, "useCoinButton"));
-		game.Do("call scoringSceneObject useCoinButtonClick");
-		Assert.Equal(200, Save(game).totalCoinBalance);
+		Assert.Throws<HostException>(() => Host.Call("scoringSceneObject", "useCoinButtonClick", null));
 		Assert.Equal(2, Save(game).characterUnlocks.Count);
 		game.Do("call scoringSceneObject playButtonClick");
 		Assert.Equal("toucan", Save(game).currentlySelectedCharacterHardName);
@@ -358,7 +361,8 @@ public class ScoringTests
 		Assert.True(Shown(game, Choice + "3/greyedGiftBox") && Shown(game, Choice + "3/whatCoinsYouMissed"));
 		Assert.False(Shown(game, Choice + "1/greyedGiftBox") || Shown(game, Choice + "2/greyedGiftBox"));
 		int total = Save(game).totalCoinBalance;
-		game.Do("call " + Choice + "3/greyedGiftBox giftBoxOptionPress", "call " + Choice + "2/singleButton giftBoxOptionPress");
+		foreach (string box in new[] { "3/greyedGiftBox", "2/singleButton" })
+			Assert.Throws<HostException>(() => Host.Call(Choice + box, "giftBoxOptionPress", null));
 		game.Wait(2f);
 		Assert.Equal(total, Save(game).totalCoinBalance);
 		Assert.True(Shown(game, "freeGiftChoicePanel"));
@@ -369,7 +373,7 @@ public class ScoringTests
 	[Fact]
 	public void TheProgressTutorialShowsItsThreePanelsThenGoesBackSavedAsViewed()
 	{
-		using var game = FromMenu("openScoringProgressTutorial", data => { });
+		using var game = FromMenu("showLeftMenu openScoringProgressTutorial", data => { });
 		game.Wait(1f);
 		Assert.True(Shown(game, "progressTutorialPanelFirstPanel"));
 		game.Do("call scoringSceneObject showProgressTutorialSecondPanel");

@@ -63,6 +63,13 @@ public class StartTests
 	static bool Option(PersistedPlayerData d, string name) { return d.playerOptions.Find(o => o.name == name).enabled; }
 	static bool Active(Game game, string name) { return game.Find(name).activeInHierarchy; }
 
+	// A button that the menu shows only when debugging, or while a permission is missing: the test's own call, then a frame.
+	static void Press(Game game, Action<startGameButtonScript> method)
+	{
+		method(game.Find("mainMenuSceneObject").GetComponent<startGameButtonScript>());
+		game.Wait(Host.FrameStep);
+	}
+
 	static void BackToMenu(Game game)
 	{
 		UnityEngine.SceneManagement.SceneManager.LoadScene("mainMenu");
@@ -142,7 +149,7 @@ public class StartTests
 		using var game = Returning("mainMenu");
 		Assert.True(game.Find("privacyButton").activeSelf);
 		Assert.Equal("Personalised Ads", game.Text("modalPrivacyTitle"));
-		game.Do("call mainMenuSceneObject showDataPrivacyPanel", "call mainMenuSceneObject acceptPrivacyClick");
+		game.Do("call mainMenuSceneObject showOptionsPanel", "call mainMenuSceneObject showDataPrivacyPanel", "call mainMenuSceneObject acceptPrivacyClick");
 		Assert.Equal("accepted", Setting(Saved(game), "gdprConsent"));
 		Assert.True(Active(game, "optionsPanel"));
 		Assert.True(game.Logged("[alert] Data Privacy: Preferences Saved"));
@@ -224,15 +231,15 @@ public class StartTests
 		Assert.False(Active(game, "clearPlayerDataButton"));
 		Assert.False(Active(game, "testTrailerCard"));
 		GameObject canvas = game.Find("mainCanvas");
-		foreach (var (method, panel) in new[] { ("showOptionsPanel", "optionsPanel"), ("showHowToPlayPanel", "howToPlayPanel"), ("showLanguagesPanel", "languagesPanel"),
-			("showDataPrivacyPanel", "dataPrivacyPanel"), ("showHiddenCodeEntryPanel", "hiddenCodeEntry"), ("showMainPanel", "mainPanel") })
+		foreach (var (method, panel) in new[] { ("showOptionsPanel", "optionsPanel"), ("showHowToPlayPanel", "howToPlayPanel"), ("howToPlayStartClick", "optionsPanel"),
+			("showLanguagesPanel", "languagesPanel"), ("showOptionsPanel", "optionsPanel"), ("showMainPanel", "mainPanel"), ("showHiddenCodeEntryPanel", "hiddenCodeEntry"), ("showMainPanel", "mainPanel") })
 		{
 			game.Do("call mainMenuSceneObject " + method);
 			Assert.Equal(new[] { panel }, canvas.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray());
 		}
-		game.Do("call mainMenuSceneObject showScoringTypesPanel", "call mainMenuSceneObject showAboutPageModal");
+		game.Do("call mainMenuSceneObject showOptionsPanel", "call mainMenuSceneObject showScoringTypesPanel", "call mainMenuSceneObject showAboutPageModal");
 		Assert.True(Active(game, "scoringTypesModal") && Active(game, "aboutPageModal"));
-		game.Do("call aboutPageLink followLink", "call aboutPageModal closeModal", "call aboutPageModal closeModal", "call mainMenuSceneObject rateUsClick");
+		game.Do("call aboutPageLink followLink", "call aboutPageModal closeModal", "call mainMenuSceneObject rateUsClick", "call mainMenuSceneObject showMainPanel");
 		Assert.True(game.Logged("[open url] https://swing-skills.example/about"));
 		Assert.False(game.Find("aboutPageModal").activeSelf);
 		Assert.True(game.Logged("[open url] market://details?id=com.quavidex.ropegame"));
@@ -292,7 +299,7 @@ public class StartTests
 		Assert.False(game.Find("soundEffectEnabledOption").transform.Find("Toggle").GetComponent<Toggle>().isOn);
 		Assert.True(game.Logged("[audio] bus SoundFX volume 0"));
 		Assert.True(MasterAudio.PlaylistsMuted);
-		game.Do("call mainMenuSceneObject rateUsClick", "call mainMenuSceneObject modalQuitClick");
+		game.Do("call mainMenuSceneObject rateUsClick", "key Escape", "call mainMenuSceneObject modalQuitClick");
 		Assert.DoesNotContain("melodic2_click", MasterAudio.SoundsPlayed);
 		using var next = Start("mainMenu", from: game.DataDir);
 		Assert.True(next.Logged("[audio] bus SoundFX volume 0"));
@@ -345,12 +352,13 @@ public class StartTests
 			("freeGiftClick", r => r.priorityUnlockScreen.unlockPrizeMachineOrGiftPanelState == unlockPrizeMachineOrGiftPanelState.giftBoxOpen),
 			("prizeMachineClick", r => r.priorityUnlockScreen.unlockPrizeMachineOrGiftPanelState == unlockPrizeMachineOrGiftPanelState.prizeMachine),
 			("watchAnAdClick", r => r.priorityUnlockScreen.unlockPrizeMachineOrGiftPanelState == unlockPrizeMachineOrGiftPanelState.coinsUnlock && r.priorityUnlockScreen.relevantFloat == 160),
-			("openScoringProgressTutorial", r => r.jumpStraightToProgressTutorial) })
+			("showLeftMenu openScoringProgressTutorial", r => r.jumpStraightToProgressTutorial) })
 		{
 			runtimeVariables runtime = Runtime();
 			runtime.priorityUnlockScreen = null;
 			runtime.sceneToReturnTo = "";
-			game.Do("call mainMenuSceneObject " + method);
+			if (method == "watchAnAdClick") Press(game, m => m.watchAnAdClick());
+			else game.Do(method.Split(' ').Select(m => "call mainMenuSceneObject " + m).ToArray());
 			Assert.Equal("scoring", game.LastScene());
 			Assert.True(check(runtime), method);
 			Assert.Equal("mainMenu", runtime.sceneToReturnTo);
@@ -372,16 +380,18 @@ public class StartTests
 		Assert.True(game.Logged("[play games] sign-in failed"));
 		Assert.True(Active(game, "modalCanvasInternetFailure") && Active(game, "modalQuestionText"));
 		Assert.False(Active(game, "modalCanvasConnectingToInternet"));
-		game.Do("call mainMenuSceneObject socialSignOutButtonClick", "call modalCanvasInternetFailure closeModal", "call mainMenuSceneObject restorePurchasesClick");
+		game.Do("call mainMenuSceneObject showOptionsPanel", "call mainMenuSceneObject socialSignOutButtonClick", "call modalCanvasInternetFailure closeModal",
+			"call mainMenuSceneObject restorePurchasesClick");
 		Assert.True(game.Logged("[play games] signed out"));
 		Assert.True(Active(game, "modalAlternateText"));
 		Assert.Contains("Android Restores Purchases Automatically on launch", game.Text("modalAlternateText"));
-		game.Do("call modalCanvasInternetFailure closeModal", "call mainMenuSceneObject testBuyPenguinClick");
+		game.Do("call modalCanvasInternetFailure closeModal");
+		Press(game, m => m.testBuyPenguinClick());
 		Assert.True(game.Logged("[purchase] char_penguin declined"));
 		Assert.Equal("Purchase Failed: Payment Declined.", game.Text("modalAlternateText"));
-		game.Do("call mainMenuSceneObject testBuyGPPurchasedClick");
+		Press(game, m => m.testBuyGPPurchasedClick());
 		Assert.Contains("BuyProductID: FAIL", game.Text("modalAlternateText"));
-		game.Do("call mainMenuSceneObject grantPermissionsClick");
+		Press(game, m => m.grantPermissionsClick());
 		Assert.True(game.Logged("[alert] Permission Needed"));
 		Assert.Equal(0f, Time.timeScale);
 		int saves = game.Log.Count(l => l == "attempt to save data file");
@@ -395,27 +405,43 @@ public class StartTests
 	public void LeavingTheMenuGoesWhereEachButtonSays()
 	{
 		using var game = Returning("mainMenu", d => d.haveUnlockedTrophyAndNotViewedTrophySelectScreenSince = true);
-		game.Do("call mainMenuSceneObject unlockAllCharactersFromPrizeMachine");
+		Press(game, m => m.unlockAllCharactersFromPrizeMachine());
 		Assert.True(Ppdc().isCharacterUnlocked("cow") && Ppdc().isCharacterUnlocked("moneyCat"));
-		game.Do("call mainMenuSceneObject clearPlayerDataPress");
+		Press(game, m => m.clearPlayerDataPress());
 		Assert.Equal(new[] { "orangutan" }, Ppdc().persistedPlayerData.characterUnlocks.Select(c => c.characterHardName).ToArray());
 		Assert.True(Saved(game).firstRun);
 		Ppdc().persistedPlayerData.firstRun = false;
-		game.Do("call mainMenuSceneObject unlockNonHiddenNonSecretCharactersFromPrizeMachine");
+		Press(game, m => m.unlockNonHiddenNonSecretCharactersFromPrizeMachine());
 		Assert.True(Ppdc().isCharacterUnlocked("cow"));
 		Assert.False(Ppdc().isCharacterUnlocked("kea") || Ppdc().isCharacterUnlocked("bland"));
-		foreach (var (method, scene) in new[] { ("startNormally", "loading"), ("startAt1000", "main"), ("startAt2000", "main"), ("characterSelect", "characterOutfitTrophySelect"),
-			("openTrophyCabinet", "characterOutfitTrophySelect"), ("watchStoryIntro", "storyIntro"), ("testOpenTrailerCardClick", "trailerCard") })
+		foreach (var (method, scene) in new[] { ("startNormally", "loading"), ("characterSelect", "characterOutfitTrophySelect"),
+			("showOptionsPanel openTrophyCabinet", "characterOutfitTrophySelect"), ("showLeftMenu watchStoryIntro", "storyIntro"), ("startAt2000", "main"), ("testOpenTrailerCardClick", "trailerCard") })
 		{
-			game.Do("call mainMenuSceneObject " + method);
+			if (method == "startAt2000") Press(game, m => { m.startAt2000(); Assert.Equal(2000, Persistent().GetComponent<PersistentGameObjectScript>().CharacterStartOffset); });
+			else if (method == "testOpenTrailerCardClick") Press(game, m => m.testOpenTrailerCardClick());
+			else game.Do(method.Split(' ').Select(m => "call mainMenuSceneObject " + m).ToArray());
 			Assert.Equal(scene, game.LastScene());
-			if (method == "startAt2000") Assert.Equal(2000, Persistent().GetComponent<PersistentGameObjectScript>().CharacterStartOffset);
 			if (method == "characterSelect") Assert.Equal(characterOutfitTrophySelectScreenState.CharacterBrowse, Runtime().characterOutfitTrophySelectSelectedScreen);
-			if (method == "openTrophyCabinet") Assert.Equal(characterOutfitTrophySelectScreenState.TrophyBrowse, Runtime().characterOutfitTrophySelectSelectedScreen);
+			if (method.EndsWith("openTrophyCabinet")) Assert.Equal(characterOutfitTrophySelectScreenState.TrophyBrowse, Runtime().characterOutfitTrophySelectSelectedScreen);
 			BackToMenu(game);
 		}
 		Assert.False(Saved(game).haveUnlockedTrophyAndNotViewedTrophySelectScreenSince);
 		Assert.True(game.Logged("[audio] stop playlist"));
+	}
+
+	[Fact]
+	public void NoUnlockOrGateIsPassedThroughAHiddenGreyedOrUnwiredButton()
+	{
+		using var game = Returning("mainMenu");
+		game.Wait(0.1f);
+		foreach (var (method, why) in new[] { ("unlockAllCharactersFromPrizeMachine", "is hidden"), ("showHiddenCodeEntryPanel", "is hidden"), ("ResultTextValidate", "is hidden"),
+			("prizeMachineClick", "is greyed") })
+			Assert.EndsWith(why, Assert.Throws<HostException>(() => Host.Call("mainMenuSceneObject", method, null)).Message);
+		Assert.Equal("mainMenu", game.LastScene());
+		game.Do("call mainMenuSceneObject freeGiftClick");
+		Assert.StartsWith("no button calls", Assert.Throws<HostException>(() => Host.Call("scoringSceneObject", "debugPrizeMachineClick", null)).Message);
+		Assert.DoesNotContain(Ppdc().persistedPlayerData.characterUnlocks, c => c.characterHardName != "orangutan");
+		Assert.False(Ppdc().isOutfitUnlocked("orangutanMarioSuit"));
 	}
 
 	[Fact]
