@@ -26,15 +26,16 @@ public static partial class Scenes
 		};
 	}
 
-	// As ropeGameConstants lists them (characters, each one's outfits after its default one, trophies).
+	// As ropeGameConstants lists them (characters, each one's outfits after its default one, trophies). A mystery item is
+	// a trophy that no achievement awards.
 	static readonly System.Collections.Generic.Dictionary<string, CharacterSettings> CharacterTable = new System.Collections.Generic.Dictionary<string, CharacterSettings>
 	{
 		["cow"] = CharacterEntry(maxDistance, 1f, 1f, 1f, "grass", "bottomLeftMystery"),
 		["moneyCat"] = CharacterEntry(timeTrial, 1f, 0.8f, 0f, "city", "bottomRightMystery"),
 		["orangutan"] = CharacterEntry(timeTrial, 1f, 0.5f, 0f, "jungle", "goldenBanana", "orangutanBusinessSuit orangutanRainbowHat orangutanMarioSuit orangutanFrogSuit"),
-		["toucan"] = CharacterEntry(timeTrial, 1f, 0.9f, 0.1f, "jungle", "topLeftMystery", "toucanTopHat"),
-		["robot"] = CharacterEntry(maxDistance, 0.6f, 0.6f, 0.7f, "city", "raspberrypi", "robotPX robotGarden robotFruity robotWoz"),
-		["astronaut"] = CharacterEntry(timeTrial, 0.9f, 0.9f, 1f, "space", "saturn"),
+		["toucan"] = CharacterEntry(timeTrial, 1f, 0.9f, 0.1f, "jungle", "", "toucanTopHat"),
+		["robot"] = CharacterEntry(maxDistance, 0.6f, 0.6f, 0.7f, "city", "", "robotPX robotGarden robotFruity robotWoz"),
+		["astronaut"] = CharacterEntry(timeTrial, 0.9f, 0.9f, 1f, "space", ""),
 		["toothpaste"] = CharacterEntry(timeTrial, 0.2f, 0.6f, 1f, "city", "printer", "toothpasteGrillz toothpasteRed toothpasteBlue"),
 		["bland"] = CharacterEntry(timeTrial, 0.5f, 0.5f, 0.5f, "grass", "", "blandBlander blandEvenBlander blandBlandest"),
 		["penguin"] = CharacterEntry(maxDistance, 0.1f, 0.1f, 0.2f, "ice", "", "penguinBirthdayHat penguinGlasses penguinKillerWhale"),
@@ -43,10 +44,10 @@ public static partial class Scenes
 		["diver"] = CharacterEntry(countdown, 0f, 0.4f, 1f, "sea", "", "", 240f),
 		["eightBall"] = CharacterEntry(numberOfRopesThrown, 0f, 0f, 0f, "city", ""),
 		["eagle"] = CharacterEntry(timeTrial, 0.5f, 0.3f, 0.1f, "grass", "keaFeather"),
-		["kea"] = CharacterEntry(maxDistance, 0.3f, 0.6f, 0.2f, "grass", "camperVanBig"),
+		["kea"] = CharacterEntry(maxDistance, 0.3f, 0.6f, 0.2f, "grass", ""),
 		["hiker"] = CharacterEntry(timeTrial, 0.6f, 0.4f, 0.2f, "grass", "boomerang"),
-		["bushman"] = CharacterEntry(maxDistance, 0.8f, 0.5f, 0.2f, "grass", "blackKnightSatellite"),
-		["vaporwave"] = CharacterEntry(numberOfRopesThrown, 0.8f, 0.3f, 1f, "city", "topRightMystery", "vaporwaveStatue"),
+		["bushman"] = CharacterEntry(maxDistance, 0.8f, 0.5f, 0.2f, "grass", ""),
+		["vaporwave"] = CharacterEntry(numberOfRopesThrown, 0.8f, 0.3f, 1f, "city", "", "vaporwaveStatue"),
 		["eighties"] = CharacterEntry(timeTrial, 1f, 0.2f, 0.6f, "city", "floppyDisk", "eightiesBrown eightiesLightBrown eightiesPink"),
 		["mystery"] = CharacterEntry(timeTrial, 0.3f, 0.3f, 0.3f, "space", ""),
 	};

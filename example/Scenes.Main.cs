@@ -47,7 +47,7 @@ public static partial class Scenes
 
 	// A placeholder level, 60 wide: its core (ground, a platform of the alternate colour, two boxes to swing from,
 	// the course markers) and a "default" variant of each component holder, which every character's level choices pick
-	// (checkpoints only in levels 2 and 3). LevelManager activates the core and the chosen variants only: what
+	// (checkpoints only in levels 2 and 3, the mystery item only for a character that has one). LevelManager activates the core and the chosen variants only: what
 	// AddLevelElements adds goes under one of those (e.g. "obstacles/default"). The finish is in level 4: the course is
 	// measured to the start of the last level (inactive when measured), which level 1 covers on each loop.
 	static GameObject LevelPrefab(int n)
@@ -114,7 +114,7 @@ public static partial class Scenes
 			name = character + "LevelChoices",
 			LevelChoices = Enumerable.Range(1, LevelCount).Select(n => new LevelChoice
 			{
-				level = n, obstaclesString = "default", enemiesString = "default", collectiblesString = "default", powerUpsMysteryItemsString = "default",
+				level = n, obstaclesString = "default", enemiesString = "default", collectiblesString = "default", powerUpsMysteryItemsString = CharacterTable[character].mysteryItem != "" ? "default" : "",
 				checkpointsString = n == 2 || n == 3 ? "default" : "", decorationString = n == 1 && CharacterSpecificScripts.ContainsKey(character) ? character : "default", generatedDecorationsString = "default"
 			}).ToArray()
 		};

@@ -97,13 +97,16 @@ public class LevelTests
 		game.Wait(0.6f);
 		Assert.NotEqual(before, camera.position);
 		Assert.Equal(1, Played("explosion_TR"));
+		// paused and resumed mid-shake: the pause's close-up is drawn over the main camera, which the shake still moves
+		game.Do("key Escape", "call GUIManager showInGamePanelClick");
 		game.Wait(1f);
 		Assert.Equal(before, camera.position);
+		Assert.DoesNotContain(game.Log.SkipWhile(l => l != "[scene] main"), l => l.StartsWith("[error]"));
 
 		var cameras = Get<cameraManagerScript>(game, "CameraManager");
 		game.Do("collide cameraManipulationTrigger");
 		Assert.True(cameras.closePlayerCamera.enabled);
-		Assert.False(cameras.mainCamera.enabled);
+		Assert.Same(cameras.mainCamera, Camera.main);
 		game.Wait(2.1f);
 		Assert.True(cameras.mainCamera.enabled);
 		Assert.False(cameras.closePlayerCamera.enabled);

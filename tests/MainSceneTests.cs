@@ -10,7 +10,7 @@ using Xunit;
 // A run in the main scene, started on its own with the chosen character unlocked in a fresh save.
 public class MainSceneTests
 {
-	internal static Game Run(string character = "orangutan", string outfit = null, bool waitForLevels = true)
+	internal static Game Run(string character = "orangutan", string outfit = null, bool waitForLevels = true, Action<persistedPlayerDataController> save = null)
 	{
 		var game = new Game("main", dir =>
 		{
@@ -19,6 +19,7 @@ public class MainSceneTests
 			data.persistedPlayerData.firstRun = false;
 			data.addCharacterUnlock(character, false);
 			if (outfit != null) data.setChosenOutfit(character, outfit);
+			save?.Invoke(data);
 			Player.Step(Host.FrameStep);
 		});
 		if (waitForLevels) game.Wait(1.5f);
@@ -219,7 +220,9 @@ public class MainSceneTests
 		Assert.True(game.Logged("trigger delayed load scoring screen"));
 		game.Wait(2f);
 		Assert.Equal("scoring", SceneManager.GetActiveScene().name);
-		Assert.InRange(GameObject.FindWithTag("PersistentGameObject").GetComponent<runtimeVariables>().currentGameElapsedTime, 240f, 240.1f);
+		Assert.Equal(240f, GameObject.FindWithTag("PersistentGameObject").GetComponent<runtimeVariables>().currentGameElapsedTime);
+		game.Wait(8f);
+		Assert.Equal("00:00.00", game.Text("bigScoreTextTP"));
 	}
 
 	[Fact]

@@ -199,12 +199,11 @@ public class ScoringTests
 	[InlineData("piggyBank", "buying product char_")]
 	[InlineData("buyCharacter", "buying product char_")]
 	[InlineData("salamiSelectionCharacters", "buying product char_")]
-	[InlineData("Share", "[share] image QuaviDexScreen.png")]
 	[InlineData("salamiSelectionOutfits", "current ad request scenario: scoringSceneOutfitUnlockAdRequest")]
 	[InlineData("buyCharacterAfterTrial", "buying product char_")]
 	public void AnOfferDoesItsThingWhenClicked(string column, string expected)
 	{
-		bool win = column == "likeUs" || column == "rateUs" || column == "Share";
+		bool win = column == "likeUs" || column == "rateUs";
 		using var game = Scoring(column == "buyCharacterAfterTrial" ? "eagle" : "toucan", (rv, data) =>
 		{
 			Overdue(data, column);
@@ -212,14 +211,13 @@ public class ScoringTests
 			rv.currentGameElapsedTime = win ? 40f : 170f;
 			data.persistedPlayerData.totalTimePlayed = 7000f;
 			data.persistedPlayerData.currentCharacterOnTrial = column == "buyCharacterAfterTrial";
-			data.textureSS = new Texture2D(4, 4);
 		}, owned: column != "buyCharacterAfterTrial");
 		game.Wait(8f);
 		if (win)
 		{
-			game.Do("call scoringSceneObject " + (column == "Share" ? "shareColumnClick" : column + "Click"));
+			game.Do("call scoringSceneObject " + column + "Click");
 			game.Wait(2f);
-			Assert.Equal(column != "Share", Save(game).scoreScreenColumnViewDatas.Find(c => c.scoreScreenColumnID == column).disabled);
+			Assert.True(Save(game).scoreScreenColumnViewDatas.Find(c => c.scoreScreenColumnID == column).disabled);
 		}
 		else
 		{
@@ -233,6 +231,20 @@ public class ScoringTests
 			Assert.Contains("Purchase Failed", game.Text("modalAlternateText"));
 		}
 		if (column == "salamiSelectionOutfits") Assert.True(Save(game).outfitUnlocks.Count == 4 && Shown(game, "unlockCharacterOrOutfitStage"));
+	}
+
+	[Fact]
+	public void AFinishedRunsScreenshotIsSharedFromItsColumnAndTheTray()
+	{
+		using var game = MainSceneTests.Run(save: data => { Overdue(data, "Share"); data.updatePersistedPlayerString("hasViewedProgressTutorial", "yes"); });
+		game.Do("move CharacterRoot 230 8 0", "wait 0.2", "collide finish");
+		game.Wait(20f);
+		game.Do("call scoringSceneObject agreeButtonClick");
+		game.Wait(2f);
+		Assert.Contains("shareColumnContainer", Columns(game));
+		Assert.True(game.Find("trayShareButton").GetComponent<Button>().interactable);
+		game.Do("call scoringSceneObject shareFromScoringTrayButtonClick", "wait 2", "call scoringSceneObject shareColumnClick", "wait 2");
+		Assert.Equal(2, game.Log.Count(l => l.StartsWith("[share] image QuaviDexScreen.png")));
 	}
 
 	[Fact]

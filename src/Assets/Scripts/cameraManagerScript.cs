@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// On CameraManager: switches between the main camera and the close-up camera of the player.
+// On CameraManager: switches the close-up camera of the player on and off. The close-up is drawn after the main
+// camera, over it, so the main camera stays on (and Camera.main) under it.
 public class cameraManagerScript : MonoBehaviour
 {
 	public Camera mainCamera;
@@ -14,7 +15,6 @@ public class cameraManagerScript : MonoBehaviour
 
 	public void setClosePlayerCameraActive()
 	{
-		mainCamera.enabled = false;
 		closePlayerCamera.enabled = true;
 	}
 }

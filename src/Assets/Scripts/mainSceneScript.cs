@@ -233,11 +233,13 @@ public class mainSceneScript : MonoBehaviour
 		MasterAudio.StartPlaylist(CharacterInformationScript.audioPlaylistName);
 	}
 
+	// the finish or a countdown running out: the run's screenshot is taken for the scoring scene to share
 	void GameOver()
 	{
 		if (!runEnded)
 		{
 			endRun();
+			persistedPlayerDataController.InvokeCaptureScreenshot();
 		}
 	}
 
@@ -254,7 +256,9 @@ public class mainSceneScript : MonoBehaviour
 		runEnded = true;
 		AllowMainGameInput = false;
 		runtimeVariables.currentGameDistanceTravelled = distanceTravelled;
-		runtimeVariables.currentGameElapsedTime = elapsedTime;
+		// a countdown's time stops at its start time, where the countdown ran out
+		float countdownStart = CharacterInformationScript.startTimeForCountdownSeconds;
+		runtimeVariables.currentGameElapsedTime = CharacterInformationScript.charScoringType == characterScoringType.countdown && elapsedTime > countdownStart ? countdownStart : elapsedTime;
 		runtimeVariables.currentGameRopesThrown = totalRopesThrown;
 		runtimeVariables.currentGameCoinsCollected = coinsCollected;
 		runtimeVariables.currentGameCharactersMysteryItemCollected = mysteryItemCollected;
