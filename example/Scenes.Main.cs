@@ -47,9 +47,10 @@ public static partial class Scenes
 
 	// A placeholder level, 60 wide: its core (ground, a platform of the alternate colour, two boxes to swing from,
 	// the course markers) and a "default" variant of each component holder, which every character's level choices pick
-	// (checkpoints only in levels 2 and 3, the mystery item only for a character that has one). LevelManager activates the core and the chosen variants only: what
-	// AddLevelElements adds goes under one of those (e.g. "obstacles/default"). The finish is in level 4: the course is
-	// measured to the start of the last level (inactive when measured), which level 1 covers on each loop.
+	// (checkpoints only in levels 2 and 3, the mystery item only for a character that has one). LevelManager activates
+	// the core and the chosen variants only: what AddLevelElements adds goes under one of those (e.g.
+	// "obstacles/default"). The finish is in level 4: the course is measured to the start of the last level (inactive
+	// when measured), which level 1 covers on each loop.
 	static GameObject LevelPrefab(int n)
 	{
 		var level = Obj("level" + n);
