@@ -165,8 +165,7 @@ public static partial class Scenes
 			F("flashPanel", overlay, false, typeof(CanvasGroup));
 			F("screenshotDisplayPanel", overlay, false, typeof(RawImage));
 			F("logoForScreenShot", overlay, false);
-			GameObject failure = F("modalCanvasInternetFailure", null, false, typeof(modalMethods));
-			WiredButton("closeButton", failure, failure, "closeModal");
+			GameObject failure = scoring.modalCanvasInternetFailure = Modal("modalCanvasInternetFailure");
 			F("modalQuestionText", failure, Txt);
 			F("modalAlternateText", failure, false, Txt);
 			F("modalCanvasConnectingToInternet", null, false);
