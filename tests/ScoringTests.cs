@@ -31,9 +31,8 @@ public class ScoringTests
 	{
 		Game game = Scoring("orangutan", (rv, data) => setup(data), scene: "mainMenu");
 		game.Wait(0.5f);
-		if (buttons == "watchAnAdClick") game.Find("mainMenuSceneObject").GetComponent<startGameButtonScript>().watchAnAdClick();
-		else game.Do(buttons.Split(' ').Select(b => "call mainMenuSceneObject " + b).ToArray());
-		game.Wait(Host.FrameStep);
+		if (buttons == "watchAnAdClick") StartTests.Press(game, m => m.watchAnAdClick());
+		else StartTests.Click(game, buttons);
 		Assert.Equal("scoring", game.LastScene());
 		return game;
 	}

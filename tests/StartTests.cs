@@ -64,10 +64,16 @@ public class StartTests
 	static bool Active(Game game, string name) { return game.Find(name).activeInHierarchy; }
 
 	// A button that the menu shows only when debugging, or while a permission is missing: the test's own call, then a frame.
-	static void Press(Game game, Action<startGameButtonScript> method)
+	internal static void Press(Game game, Action<startGameButtonScript> method)
 	{
 		method(game.Find("mainMenuSceneObject").GetComponent<startGameButtonScript>());
 		game.Wait(Host.FrameStep);
+	}
+
+	// The menu's buttons, in turn, each calling its method of the menu's scene object (e.g. "showLeftMenu watchStoryIntro").
+	internal static void Click(Game game, string methods)
+	{
+		game.Do(methods.Split(' ').Select(m => "call mainMenuSceneObject " + m).ToArray());
 	}
 
 	static void BackToMenu(Game game)
@@ -358,7 +364,7 @@ public class StartTests
 			runtime.priorityUnlockScreen = null;
 			runtime.sceneToReturnTo = "";
 			if (method == "watchAnAdClick") Press(game, m => m.watchAnAdClick());
-			else game.Do(method.Split(' ').Select(m => "call mainMenuSceneObject " + m).ToArray());
+			else Click(game, method);
 			Assert.Equal("scoring", game.LastScene());
 			Assert.True(check(runtime), method);
 			Assert.Equal("mainMenu", runtime.sceneToReturnTo);
@@ -419,7 +425,7 @@ public class StartTests
 		{
 			if (method == "startAt2000") Press(game, m => { m.startAt2000(); Assert.Equal(2000, Persistent().GetComponent<PersistentGameObjectScript>().CharacterStartOffset); });
 			else if (method == "testOpenTrailerCardClick") Press(game, m => m.testOpenTrailerCardClick());
-			else game.Do(method.Split(' ').Select(m => "call mainMenuSceneObject " + m).ToArray());
+			else Click(game, method);
 			Assert.Equal(scene, game.LastScene());
 			if (method == "characterSelect") Assert.Equal(characterOutfitTrophySelectScreenState.CharacterBrowse, Runtime().characterOutfitTrophySelectSelectedScreen);
 			if (method.EndsWith("openTrophyCabinet")) Assert.Equal(characterOutfitTrophySelectScreenState.TrophyBrowse, Runtime().characterOutfitTrophySelectSelectedScreen);
