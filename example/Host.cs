@@ -60,7 +60,7 @@ public class Host
 			Player.Step(FrameStep);
 			return true;
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is HostException)
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException || e is HostException)
 		{
 			Console.WriteLine("[host] " + (e is IndexOutOfRangeException ? "missing argument in: " + line : e.Message));
 			return false;
