@@ -451,6 +451,27 @@ public class StartTests
 	}
 
 	[Fact]
+	public void AnUnreadableSaveStartsAfreshAndIsReplacedAtTheNextSave()
+	{
+		using var locale = new Locale("en_US.UTF-8");
+		// a returning player's save overwritten by text, or cut short
+		foreach (Action<string> spoil in new Action<string>[] { f => File.WriteAllText(f, "not a save"), f => { using var file = File.OpenWrite(f); file.SetLength(200); } })
+		{
+			using var game = new Game(null, dir =>
+			{
+				string save = Path.Combine(dir, SaveFile);
+				using (var file = File.Create(save)) new BinaryFormatter().Serialize(file, new PersistedPlayerData { firstRun = false });
+				spoil(save);
+			});
+			game.Wait(4.1f);
+			Assert.Equal("storyIntro", game.LastScene());
+			game.Do("quit");
+			Assert.True(Saved(game).firstRun);
+			Assert.DoesNotContain(game.Log, l => l.StartsWith("[error]"));
+		}
+	}
+
+	[Fact]
 	public void ProgressIsSavedAndComesBackAtTheNextStartUntilCleared()
 	{
 		using var locale = new Locale("en_US.UTF-8");

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using GoogleMobileAds.Api;
@@ -633,7 +634,7 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 
 		lastColumnsCalculationTimestamp = ReadTimestamp ("lastColumnsCalculationTimestamp", getPossibleDebugDateTimeNow());
 
-		if (lastColumnsCalculationTimestamp.DayOfYear != getPossibleDebugDateTimeNow().DayOfYear) {
+		if (lastColumnsCalculationTimestamp.Date != getPossibleDebugDateTimeNow().Date) {
 
 			Debug.Log ("it is.");
 			return true;
@@ -757,7 +758,7 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 		TimeSpan freeGiftTimeRemaining = freeGiftTimerEndTimestamp - getPossibleDebugDateTimeNow();
 
 		if (persistedPlayerData.freeGiftDailyNotTimed) {
-			if (freeGiftDailyLastTimestamp.DayOfYear == getPossibleDebugDateTimeNow ().DayOfYear) {
+			if (freeGiftDailyLastTimestamp.Date == getPossibleDebugDateTimeNow ().Date) {
 				return false;
 			}
 		} else {
@@ -879,10 +880,11 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 		// Get and set the freegifttimer end timestamp
 
 		freeGiftTimerEndTimestamp = ReadTimestamp ("freeGiftTimerEndTimestamp", getPossibleDebugDateTimeNow());
+		freeGiftDailyLastTimestamp = ReadTimestamp ("freeGiftDailyLastTimestamp", getPossibleDebugDateTimeNow());
 
 		if (persistedPlayerData.freeGiftDailyNotTimed) {
 
-			if (freeGiftDailyLastTimestamp.DayOfYear == getPossibleDebugDateTimeNow().DayOfYear) {
+			if (freeGiftDailyLastTimestamp.Date == getPossibleDebugDateTimeNow().Date) {
 				return ScriptLocalization.Get ("Tomorrow");
 			}
 
@@ -941,7 +943,12 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 
 				BinaryFormatter bf = new BinaryFormatter();
 				FileStream file = File.Open(Application.persistentDataPath + "/PersistedPlayerData.dat", FileMode.Open);
-				persistedPlayerData = (PersistedPlayerData)bf.Deserialize(file);
+				try {
+					persistedPlayerData = (PersistedPlayerData)bf.Deserialize(file);
+				} catch (SerializationException) {
+					// corrupt or from an incompatible version: start afresh as a new install does, the next save replaces it
+					persistedPlayerData = new PersistedPlayerData ();
+				}
 
 				file.Close();
 			} else {
@@ -1346,7 +1353,7 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 
 		lastAdWatchedTimestamp = ReadTimestamp ("lastAdWatchedTimestamp", getPossibleDebugDateTimeNow ());
 
-		if (lastAdWatchedTimestamp.DayOfYear != getPossibleDebugDateTimeNow ().DayOfYear) {
+		if (lastAdWatchedTimestamp.Date != getPossibleDebugDateTimeNow ().Date) {
 			persistedPlayerData.numAdsWatchedToday = 0;
 		}
 
@@ -1543,15 +1550,15 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 	public void attemptUnlockQueuedAppStoreAchievementUnlocks() {
 		// This can catch up achievements that have not been unlocked yet but should have been (for some reason)
 
-		string achievementId = null;
-
 		List<string> testList = new List<string> ();
-		testList = persistedPlayerData.queuedAppStoreAchievementUnlocks;
+		testList = new List<string> (persistedPlayerData.queuedAppStoreAchievementUnlocks);
 
 		if (PlayGamesPlatform.Instance.localUser.authenticated) {
 
 			// Unlock the appropriate achievement based on hardname
 			foreach (string ach in testList) {
+
+				string achievementId = null;
 
 				if (ach == "getMoreThan9StarsOverallForBlandCharUnlock") {
 					achievementId = "ACHIEVEMENT_ID_9_STARS";
@@ -1574,7 +1581,8 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 						if (success) {
 							Debug.Log ("achievement " + ach + " unlock successful.");
 
-							persistedPlayerData.queuedAppStoreAchievementUnlocks.Remove (achievementId);
+							persistedPlayerData.queuedAppStoreAchievementUnlocks.Remove (ach);
+							fileSave ();
 						} else {
 							Debug.Log ("achievement " + ach + " unlock failed");
 						}
@@ -1594,7 +1602,7 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 		string achievementId = null;
 
 		List<string> testList = new List<string> ();
-		testList = persistedPlayerData.queuedAppStoreAchievementUnlocks;
+		testList = new List<string> (persistedPlayerData.queuedAppStoreAchievementUnlocks);
 
 		foreach (string ach in testList) {
 
@@ -1607,7 +1615,8 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 					if (success) {
 						Debug.Log ("Successfully reported achievement progress on " + ach);
 
-				persistedPlayerData.queuedAppStoreAchievementUnlocks.Remove (achievementId);
+				persistedPlayerData.queuedAppStoreAchievementUnlocks.Remove (ach);
+				fileSave ();
 
 					} else {
 						Debug.Log ("Failed to report achievement");

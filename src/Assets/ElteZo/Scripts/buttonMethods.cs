@@ -92,6 +92,8 @@ public class buttonMethods : MonoBehaviour {
         {
             // only add the disabled options assuming everything with no option value is enabled 
             persistedPlayerDataController.persistedPlayerData.playerOptions.Add(new playerOption(this.name, false));
+
+            persistedPlayerDataController.fileSave();
         }
         persistedPlayerDataController.applyPlayerOptionsToGame();
 
