@@ -96,6 +96,7 @@ public class CharacterSelectTests
 		Do(game, "nextButtonClick");
 		Do(game, "nextButtonClick");
 		Assert.Equal("Robot", game.Text("Title"));
+		Do(game, "shareFromCotScreenClick");
 		Assert.Throws<HostException>(() => Host.Call(Screen, "moveToOutfits", null));
 		Do(game, "buyCharacterButtonClick");
 		Assert.Contains("[purchase] char_robot declined: no billing here", game.Log);
@@ -123,6 +124,7 @@ public class CharacterSelectTests
 		Do(game, "nextButtonClick");
 		Do(game, "nextButtonClick");
 		Assert.Equal("Rainbow Hat", game.Text("Title"));
+		Do(game, "shareFromCotScreenClick");
 		Assert.False(Active(game, "chooseOutfitButton"));
 		Assert.True(Active(game, "watchAdToUnlockOutfitButton"));
 		Assert.Equal("Custom/grayscaleShaderTR", Shader(game, "outfitsHolder", "orangutanRainbowHat"));

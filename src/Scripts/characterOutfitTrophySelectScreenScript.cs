@@ -1593,11 +1593,11 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
         logoForScreenShot.SetActive(false);
-        if (currentCOTSelectScreenState == characterOutfitTrophySelectScreenState.CharacterBrowse)
+        if (currentCOTSelectScreenState == characterOutfitTrophySelectScreenState.CharacterBrowse && persistedPlayerDataController.isCharacterUnlocked(currentcotObjectObject.name))
         {
             chooseCharacterButton.SetActive(true);
         }
-        if (currentCOTSelectScreenState == characterOutfitTrophySelectScreenState.OutfitBrowse)
+        if (currentCOTSelectScreenState == characterOutfitTrophySelectScreenState.OutfitBrowse && persistedPlayerDataController.isOutfitUnlocked(currentcotObjectObject.name))
         {
             chooseOutfitButton.SetActive(true);
         }
@@ -1730,6 +1730,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         Debug.Log("IAP has just become initialised and we're on the COT screen, so re bring the object to foreground to show price");
         if (objectsPopulated)
         {
+            StopCoroutine(inst);
             returncotObjectToBackground(currentcotObjectNum);
             inst = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
         }

@@ -309,8 +309,8 @@ public partial class scoringSceneScript : MonoBehaviour {
 	}
 
 	public bool probability(float inputFloat){
-		int coinToss = rand.Next (99);
-		if (coinToss <= inputFloat) {
+		int coinToss = rand.Next (100);
+		if (coinToss < inputFloat) {
 			return true;
 		}
 		return false;
@@ -321,6 +321,7 @@ public partial class scoringSceneScript : MonoBehaviour {
 		float dataToTest = 0.0f;
 		foreach (achievement ach in ropeGameConstants.achievements) {			
 			achievementUnlock = false;
+			dataToTest = 0.0f;
 			if (persistedPlayerDataController.persistedPlayerData.achievementUnlockHardNames.Contains(ach.achievementHardName)) {
 				continue; // (skip to next time)
 			}

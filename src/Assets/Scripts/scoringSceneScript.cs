@@ -368,7 +368,7 @@ public partial class scoringSceneScript : MonoBehaviour
             }
             else
             {
-                TMP.SetText(currentScore.ToString());
+                TMP.SetText(targetScore.ToString());
                 if (alsoSetHighScoreText == true)
                 {
                     highScoreTextTMP.SetText(Mathf.RoundToInt(targetScore).ToString());
