@@ -51,6 +51,19 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void LevelsLaidBackBehindARespawnedRunnerBringTheLastLevelInALoopBeforeTheFirst()
+	{
+		using var game = Run();
+		Transform levels = game.Find("Levels").transform;
+		// back to the last checkpoint's level, level 1, where the runner is: the level before it is the last one, laid a
+		// loop (240) back, as level 1 is laid a loop on where the last one is
+		Get<LevelManagerScript>(game, "LevelManager").repositionLevelBehindPlayer();
+		game.Wait(Host.FrameStep);
+		Assert.True(levels.Find("level5").gameObject.activeSelf);
+		Assert.Equal(new[] { 0f, 60f, 120f, 0f }, new[] { "level1", "level2", "level3", "level5" }.Select(l => levels.Find(l).position.x));
+	}
+
+	[Fact]
 	public void SpeedUpSignTurnsItsPanelSpinsItOncePlaysItsParticlesAndSoundOnlyOnce()
 	{
 		using var game = Run();

@@ -49,8 +49,10 @@ public class LauncherSectionScript : MonoBehaviour
 			originalCameraPosition = MainCamera.transform.position;
 			CurrentPlayer = GameObject.FindWithTag("CurrentPlayer");
 			if(CurrentPlayer != null)
+			{
 				SwingControllerScript = CurrentPlayer.GetComponent<SwingController>();
-			RunnerScript = CurrentPlayer.GetComponent<Runner>();
+				RunnerScript = CurrentPlayer.GetComponent<Runner>();
+			}
 		}
 	}
 
@@ -70,8 +72,8 @@ public class LauncherSectionScript : MonoBehaviour
 			StartCoroutine(GUIManager.disableInputForTimePeriod(disableInputForNumberSeconds, true));
 			StartCoroutine(RunnerScript.flashCharacterColour(Color.white, disableInputForNumberSeconds, 0.15f, 0.15f));
 			RunnerScript.LauncherTravelParticleSystem.GetComponent<ParticleSystem>().Play();
+			yield return new WaitForSeconds(disableInputForNumberSeconds);
 			reactionStarted = false;
-			yield return null;
 		}
 	}
 

@@ -282,6 +282,7 @@ public class LevelManagerScript : MonoBehaviour
         if (found == false)
         {
             Debug.LogError("TR no CharacterInformationScript.levelChoicesProfileName set for this character so cannot load levels.");
+            yield break;
         }
 
         if (levelChoices.Length < 4)
@@ -341,6 +342,11 @@ public class LevelManagerScript : MonoBehaviour
                 if (currentLevelResource != null)
                 {
                     currentInstantiatedLevel = Instantiate(currentLevelResource);
+                }
+                else
+                {
+                    Debug.LogError("TR no level prefab LevelPrefabs/level" + tempLevelChoice.level + " in resources, so leaving it out of the levels.");
+                    continue;
                 }
 
 
@@ -882,6 +888,10 @@ public class LevelManagerScript : MonoBehaviour
                         }
 
                     }
+                    else
+                    {
+                        recursivelySetCourseMaterial(CorelevelComponentT); // a grouping object without a renderer: its children still need the material
+                    }
                 }
             }
         }
@@ -945,7 +955,7 @@ public class LevelManagerScript : MonoBehaviour
         currentRunChangeForThisLevel = currentRunChange.None;
 
 
-        if (currentLevelPosition.prevLevel == numLevels)
+        if (prevLevelPosition.prevLevel == numLevels)
         {
             currentRunChangeForThisLevel = currentRunChange.Decrement;
         }

@@ -51,6 +51,7 @@ public class customNPCCoinCollectControllerScript : MonoBehaviour {
 		LineRenderer lr = NPCLeftArmRopeConnectPoint.GetComponent<LineRenderer> ();
 		if (lr == null) {
 			Debug.LogError ("TR attach a line renderer to the NPC's left arm connect point, for coin collecting NPC.");
+			yield break;
 		}
 		lr.SetPosition(0, NPCLeftArmRopeConnectPoint.transform.position);
 		foreach (GameObject coinHolder in CoinHolders) {

@@ -33,6 +33,7 @@ public class particleTriggerScript : MonoBehaviour {
 	IEnumerator startCountdownToStopParticleSystem(){
 		yield return new WaitForSeconds (secondsToPlayFor);
 		matchingParticleTriggerSystem.SetActive (false);
+		isPlaying = false;
 		yield return null;
 	}
 }

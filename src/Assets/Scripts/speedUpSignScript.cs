@@ -73,5 +73,6 @@ public class speedUpSignScript : MonoBehaviour {
 			elapsedTime += Time.deltaTime;
 			yield return null;
 		}
+		signPanelGameObject.transform.localRotation = originalRotation;
 	}
 }

@@ -28,7 +28,7 @@ public class headFollow : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        rotation = new Quaternion();
+        rotation = transform.rotation;
         originalRotation = transform.rotation;
         originalPosition = transform.localPosition;
         GetGameReferences();

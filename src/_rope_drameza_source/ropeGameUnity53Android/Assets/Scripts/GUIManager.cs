@@ -225,8 +225,8 @@ public class GUIManager : MonoBehaviour {
             CurrentPlayer = GameObject.FindWithTag("CurrentPlayer");
             if (CurrentPlayer != null) {
                 CharacterInformationScript = CurrentPlayer.GetComponent<CharacterInformationScript>();
+                currentPlayerScoringType = CharacterInformationScript.charScoringType;
             }
-            currentPlayerScoringType = CharacterInformationScript.charScoringType;
 
             scoreDisplayTP = scoreDisplayTPGO.GetComponent<TextMeshProUGUI>();
             scoreDisplayAnimator = scoreDisplay.GetComponent<Animator>();
