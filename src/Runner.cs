@@ -328,8 +328,8 @@ public class Runner : MonoBehaviour
 
 				if (storedJoint != null) {
 					Debug.Log ("copying component " + kvp.Key);
-					ComponentCopy.CopyComponent (jointsStorageDict [kvp.Key], limb);
-					currentCharJoint = limb.gameObject.GetComponent<CharacterJoint> ();
+					currentCharJoint = ComponentCopy.CopyComponent (jointsStorageDict [kvp.Key], limb);
+					jointsStorageDict [kvp.Key] = currentCharJoint;
 					GameObject connectedBodyGO = CurrentPlayer.transform.FindDeepChild (connectedBodyNameDict [kvp.Key]).gameObject;
 					currentCharJoint.connectedBody = connectedBodyGO.GetComponent<Rigidbody> ();
 					currentCharJoint.projectionAngle = 123;
@@ -408,7 +408,7 @@ public class Runner : MonoBehaviour
 			}
 
 			recentChangeInY = 0;
-			for (int i = 0; i < numberOfYValuesStored - 2; i++) {
+			for (int i = 0; i < numberOfYValuesStored - 1; i++) {
 				recentChangeInY += Mathf.Abs (recentYValues [i + 1] - recentYValues [i]);
 			}
 		}

@@ -100,6 +100,37 @@ public class MainSceneTests
 	}
 
 	[Fact]
+	public void ATapWhileTheRopeIsDrawnThrowsOnlyTheNewRopeWhichHoldsItsFullTime()
+	{
+		using var game = Run();
+		GameObject arm = game.Find("LeftArmRopeConnectPoint");
+		TapAt(game, 19f, 12f);
+		game.Wait(0.3f);
+		TapAt(game, 28f, 2f);
+		game.Wait(0.35f);
+		Assert.Equal(Vector3.zero, game.Find("Anchor").transform.position);
+		game.Wait(1.25f);
+		Assert.Equal(28f, game.Find("Anchor").transform.position.x, 3);
+		Assert.Same(game.Find("Anchor").GetComponent<Rigidbody>(), arm.GetComponent<SpringJoint>().connectedBody);
+		game.Wait(0.3f);
+		Assert.Null(arm.GetComponent<SpringJoint>());
+	}
+
+	[Fact]
+	public void WithTheRopeLengthLimitADirectThrowIsMeasuredToWhatItHits()
+	{
+		using var game = Run();
+		game.Find("DebugManager").GetComponent<DebugScript>().enforceRopeLengthRestriction = true;
+		TapAt(game, 19f, 12f);
+		game.Wait(0.6f);
+		MoveRunner(game, 65f, 8f);
+		TapAt(game, 92f, 21f);
+		game.Wait(0.6f);
+		Assert.Equal(73.5f, game.Find("Anchor").transform.position.x);
+		Assert.NotEqual(Color.red, GameObject.FindWithTag("CurrentPlayer").GetComponent<LineRenderer>().material.color);
+	}
+
+	[Fact]
 	public void AutoAimTakesTheNearestBoxToTheTap()
 	{
 		using var game = Run();
@@ -155,6 +186,8 @@ public class MainSceneTests
 		game.Wait(1.2f);
 		Assert.Equal("1", game.Text("livesDisplayTP"));
 		Assert.Equal(new Vector3(5f, 8f, 0f), Root(game).transform.position);
+		foreach (var (limb, body) in new[] { ("Head", "CharacterRoot"), ("LeftArmRopeConnectPoint", "LeftArm") })
+			Assert.Same(game.Find(body).GetComponent<Rigidbody>(), game.Find(limb).GetComponent<CharacterJoint>().connectedBody);
 		Assert.Equal(new[] { 0f, 60f, 120f }, new[] { "level1", "level2", "level3" }.Select(l => game.Find("Levels").transform.Find(l).position.x));
 		Assert.False(game.Find("revivePanel").activeSelf);
 	}

@@ -109,6 +109,7 @@ public class SwingController : MonoBehaviour {
 	private GameObject TrailSystem;
 	bool allowRotationTransition = false;
 	Runner RunnerScript;
+	Coroutine drawRopeCoroutine;
 
     // Use this for initialization
     void Start () {
@@ -212,6 +213,10 @@ public class SwingController : MonoBehaviour {
         if (inputDetected && Camera.main != null)
         {
             DestroyRope();
+            if (drawRopeCoroutine != null)
+            {
+                StopCoroutine(drawRopeCoroutine); //the rope still being drawn from an earlier tap gives way to the new one
+            }
 
 			Vector3 clickedPositionPreProcessingForPixelCoordinates = new Vector3 (clickedPositionPreProcessing.x, clickedPositionPreProcessing.y, Mathf.Abs (MainCamera.transform.position.z)); //z here is the distance from the camera at which the screen point is converted to world space
 
@@ -219,7 +224,7 @@ public class SwingController : MonoBehaviour {
 
             if (LeftArmRopeConnectPoint != null)
             {
-                StartCoroutine(DrawRope(clickedPosition));
+                drawRopeCoroutine = StartCoroutine(DrawRope(clickedPosition));
             }
         }
 
@@ -491,7 +496,7 @@ public class SwingController : MonoBehaviour {
 					distanceFromArm = Vector3.Distance (hits [indexOfHitObject].point, LeftArmRopeConnectPoint.transform.position);
 					if (distanceFromArm > tooShortRopeLengthForDirectSling) {
 						if (DebugScript.enforceRopeLengthRestriction == true) {
-							if (Vector3.Distance (LeftArmRopeConnectPoint.transform.position, targetPosition) > maxRopeLength) {
+							if (Vector3.Distance (LeftArmRopeConnectPoint.transform.position, hits [indexOfHitObject].point) > maxRopeLength) {
 								successfullyHitObject = false;
 							} else {
 								successfullyHitObject = true;
@@ -517,7 +522,7 @@ public class SwingController : MonoBehaviour {
 						targetDirectClickedPoint = new Vector3 (targetDirectClickedPoint.x, targetDirectClickedPoint.y + 4, targetDirectClickedPoint.z); //try nudging up first
 					} 
 					else if (loopsThroughPotentialPoints == 1) {
-						targetDirectClickedPoint = new Vector3 (targetDirectClickedPoint.x, targetDirectClickedPoint.y - 4, targetDirectClickedPoint.z); //try nudging down if nudging up is not workable
+						targetDirectClickedPoint = new Vector3 (targetDirectClickedPoint.x, targetDirectClickedPoint.y - 8, targetDirectClickedPoint.z); //try nudging down if nudging up is not workable
 					} 
 
 					loopsThroughPotentialPoints += 1;
