@@ -266,8 +266,25 @@ public class LevelTests
 		game.Wait(0.5f);
 		Assert.Equal(36f, text.fontSize);
 		Assert.Equal(Color.white, text.color);
+		Assert.False(text.enableAutoSizing);
 		game.Wait(3.5f);
 		Assert.Equal(0f, fade.alpha);
+	}
+
+	[Fact]
+	public void HudTextAnimatedByAnotherScriptBeforeItsOwnStartStillReturnsToItsSizeAndColour()
+	{
+		using var game = Run();
+		var label = new GameObject("extraCounterTP");
+		label.transform.parent = game.Find("inGamePanel").transform;
+		var text = label.AddComponent<TextMeshProUGUI>();
+		var grow = label.AddComponent<uiTextAnimations>();
+		grow.animatedColor = Color.green;
+		grow.AnimateText();
+		Assert.Equal(72f, text.fontSize);
+		game.Wait(1f);
+		Assert.Equal(36f, text.fontSize);
+		Assert.Equal(Color.white, text.color);
 	}
 
 	[Fact]

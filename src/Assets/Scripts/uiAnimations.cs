@@ -39,6 +39,11 @@ public class uiAnimations : MonoBehaviour
             Animate(false);
         }
 
+        if (delayedAnimateOnStart)
+        {
+            StartCoroutine("animateAfterDelay");
+        }
+
     }
 
     public void Animate(bool skipFadeIn)
@@ -51,6 +56,7 @@ public class uiAnimations : MonoBehaviour
             {
                 fadingOut  = false ;
                 canvasGroup.alpha = 1f;
+                currentAlphaLevel = 1f;
                 StartCoroutine("ShowTimed");
             }
             else if (!fadingIn && (currentAlphaLevel < 1f))
@@ -62,6 +68,7 @@ public class uiAnimations : MonoBehaviour
                     {
                         canvasGroup.alpha = 1f;
                     }
+                    currentAlphaLevel = 1f;
                     StartCoroutine(ShowTimed());
                 }
                 else if (isActiveAndEnabled)
@@ -92,7 +99,7 @@ public class uiAnimations : MonoBehaviour
 
         this.StopCoroutine("FadeOut");
 
-        StartCoroutine(FadeOut());
+        StartCoroutine("FadeOut");
 
         yield return null;
     }

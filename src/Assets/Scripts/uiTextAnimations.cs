@@ -26,6 +26,7 @@ public class uiTextAnimations : MonoBehaviour {
     private float originalFontSize;
     private int currentColorNum;
     private bool initialised;
+    private bool originalAutoSizing;
 
     // Use this for initialization
     private void Awake()
@@ -35,16 +36,22 @@ public class uiTextAnimations : MonoBehaviour {
 	}
     void Start()
     {
+        // AnimateText runs this first when called before it; run again, it would take the animated size and colour for the originals.
+        if (initialised)
+        {
+            return;
+        }
         // Cache a reference to the original font size.
         originalFontSize = m_TextComponent.fontSize;
 
         originalColor = m_TextComponent.color;
+        originalAutoSizing = m_TextComponent.enableAutoSizing;
+        initialised = true;
 
         if (animateOnStart)
         {
             AnimateText();
         }
-        initialised = true;
     }
 
     public void AnimateText()
@@ -117,6 +124,6 @@ public class uiTextAnimations : MonoBehaviour {
         {
             m_TextComponent.color = originalColor;
         }
-        m_TextComponent.enableAutoSizing = true;
+        m_TextComponent.enableAutoSizing = originalAutoSizing;
     }
 }
