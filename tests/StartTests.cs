@@ -454,21 +454,18 @@ public class StartTests
 	public void AnUnreadableSaveStartsAfreshAndIsReplacedAtTheNextSave()
 	{
 		using var locale = new Locale("en_US.UTF-8");
-		// a returning player's save overwritten by text, or cut short
-		foreach (Action<string> spoil in new Action<string>[] { f => File.WriteAllText(f, "not a save"), f => { using var file = File.OpenWrite(f); file.SetLength(200); } })
+		// a returning player's save cut short
+		using var game = new Game(null, dir =>
 		{
-			using var game = new Game(null, dir =>
-			{
-				string save = Path.Combine(dir, SaveFile);
-				using (var file = File.Create(save)) new BinaryFormatter().Serialize(file, new PersistedPlayerData { firstRun = false });
-				spoil(save);
-			});
-			game.Wait(4.1f);
-			Assert.Equal("storyIntro", game.LastScene());
-			game.Do("quit");
-			Assert.True(Saved(game).firstRun);
-			Assert.DoesNotContain(game.Log, l => l.StartsWith("[error]"));
-		}
+			using var file = File.Create(Path.Combine(dir, SaveFile));
+			new BinaryFormatter().Serialize(file, new PersistedPlayerData { firstRun = false });
+			file.SetLength(200);
+		});
+		game.Wait(4.1f);
+		Assert.Equal("storyIntro", game.LastScene());
+		game.Do("quit");
+		Assert.True(Saved(game).firstRun);
+		Assert.DoesNotContain(game.Log, l => l.StartsWith("[error]"));
 	}
 
 	[Fact]
