@@ -537,9 +537,7 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 
 		}
 
-		DateTime pretendNowTime = ReadTimestamp ("debugDebugDateTimeNowTimestamp", DateTime.Now);
-
-		return pretendNowTime;
+		return ReadTimestamp ("debugDebugDateTimeNowTimestamp", DateTime.Now);
 
 	}
 
@@ -656,9 +654,7 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 
 		lastCharacterUnlockTimestamp = ReadTimestamp ("lastCharacterUnlockTimestamp", getPossibleDebugDateTimeNow());
 
-		TimeSpan freeGiftTimeRemaining = getPossibleDebugDateTimeNow() - lastCharacterUnlockTimestamp;
-
-		return freeGiftTimeRemaining;
+		return getPossibleDebugDateTimeNow() - lastCharacterUnlockTimestamp;
 
 	}
 
@@ -917,11 +913,7 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 
 	public int getNumberStarsNotYetEarntForUnlockedCharacters() {
 
-		int numStarsThatHaveNotYetBeenEarnedInTotalToDateForUnlockedCharacters = 0;
-
-		numStarsThatHaveNotYetBeenEarnedInTotalToDateForUnlockedCharacters = persistedPlayerData.characterUnlocks.Count * 3 - persistedPlayerData.totalStarsUnlocked;
-
-		return numStarsThatHaveNotYetBeenEarnedInTotalToDateForUnlockedCharacters;
+		return persistedPlayerData.characterUnlocks.Count * 3 - persistedPlayerData.totalStarsUnlocked;
 
 	}
 
