@@ -817,9 +817,9 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 
 		cotObjectInformation cot;
 
-		foreach (characterUnlock tr1 in persistedPlayerData.characterUnlocks) {
+		foreach (characterUnlock unlockedCharacter in persistedPlayerData.characterUnlocks) {
 
-				ropeGameConstants.cotObjectToCOTObjectInformation.TryGetValue (tr1.characterHardName, out cot);
+				ropeGameConstants.cotObjectToCOTObjectInformation.TryGetValue (unlockedCharacter.characterHardName, out cot);
 				if (cot != null) {
 					if (cot.secret) {
 						tr.totalSecret++;
@@ -1160,8 +1160,8 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 		Debug.Log ("setting chosen outfit " + outfitHardName + " for character " + characterHardName);
 
 		gkvs = null;
-		genericKeyValueStringPairTR gkvs1 = persistedPlayerData.chosenOutfits.Find(m=>m.Key == characterHardName);
-		persistedPlayerData.chosenOutfits.Remove (gkvs1);
+		genericKeyValueStringPairTR previousChoice = persistedPlayerData.chosenOutfits.Find(m=>m.Key == characterHardName);
+		persistedPlayerData.chosenOutfits.Remove (previousChoice);
 		persistedPlayerData.chosenOutfits.Add(new genericKeyValueStringPairTR(characterHardName,outfitHardName));
 	}
 
@@ -1170,9 +1170,9 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 		Debug.Log ("getting chosen outfit for character " + characterHardName);
 
 		if (persistedPlayerData.chosenOutfits != null) {
-			genericKeyValueStringPairTR gkvs1 = persistedPlayerData.chosenOutfits.Find (m => m.Key == characterHardName);
-			if(gkvs1 != null) {
-				return gkvs1.Value;
+			genericKeyValueStringPairTR chosenOutfit = persistedPlayerData.chosenOutfits.Find (m => m.Key == characterHardName);
+			if(chosenOutfit != null) {
+				return chosenOutfit.Value;
 			}
 		}
 
@@ -1509,9 +1509,9 @@ public class persistedPlayerDataController : MonoBehaviour, IStoreListener {
 
 			if (gpgsQualification) {
 
-				characterUnlock eds = this.getCharacterUnlock (characterHardName);
+				characterUnlock unlockedCharacter = this.getCharacterUnlock (characterHardName);
 
-				float topScore = eds.topScore;
+				float topScore = unlockedCharacter.topScore;
 
 				if (topScore > 0) {
 
