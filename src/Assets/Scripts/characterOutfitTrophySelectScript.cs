@@ -43,7 +43,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
     private Vector2 startPos;
     private Vector3 targetCameraPosition;
     private Quaternion targetRotation;
-    private Coroutine inst;
+    private Coroutine foregroundAndSpinCoroutine;
     private Quaternion originalRotation;
     private GameObject currentcotObjectObject;
     private GameObject chosencotObject;
@@ -440,7 +440,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         mainPanel.GetComponent<CanvasGroup>().alpha = 1f;
         yield return new WaitForSeconds(0.1f);
         objectsPopulated = true;
-        inst = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
+        foregroundAndSpinCoroutine = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
 
         yield return new WaitForSeconds(0.1f);
         if (DarkTonic.MasterAudio.MasterAudio.OnlyPlaylistController != null)
@@ -593,7 +593,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         alternateColorgeneralUseBackgroundQuad.SetActive(true);
         generalUseBackgroundQuad.SetActive(false);
         spaceBetweencotObjects = 3.0f;
-        StopCoroutine(inst);
+        StopCoroutine(foregroundAndSpinCoroutine);
         var cotAnimatorToStop = currentcotObjectObject.GetComponent<Animator>();
         if (cotAnimatorToStop != null)
         {
@@ -620,7 +620,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         alternateColorgeneralUseBackgroundQuad.SetActive(false);
         generalUseBackgroundQuad.SetActive(true);
         spaceBetweencotObjects = 5.0f;
-        StopCoroutine(inst);
+        StopCoroutine(foregroundAndSpinCoroutine);
         var cotAnimatorToStop = currentcotObjectObject.GetComponent<Animator>();
         if (cotAnimatorToStop != null)
         {
@@ -639,7 +639,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         MainCamera.transform.position = new Vector3(currentcotObjectNum * spaceBetweencotObjects + 0.00001f, MainCamera.transform.position.y, 0);
         targetCameraPosition = new Vector3(currentcotObjectNum * spaceBetweencotObjects, MainCamera.transform.position.y, -20);
 
-        inst = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
+        foregroundAndSpinCoroutine = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
         starDisplay.SetActive(true);
         TargetScore.SetActive(true);
         unlockedObjectsDisplay.SetActive(true);
@@ -763,7 +763,7 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         MainCamera.transform.position = new Vector3(currentcotObjectNum * spaceBetweencotObjects + 0.00001f, MainCamera.transform.position.y, -30);
         targetCameraPosition = new Vector3(currentcotObjectNum * spaceBetweencotObjects, MainCamera.transform.position.y, -20);
 
-        inst = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
+        foregroundAndSpinCoroutine = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
 
         yield return null;
     }
@@ -778,14 +778,14 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
 
             targetCameraPosition = new Vector3(currentcotObjectNum * spaceBetweencotObjects, MainCamera.transform.position.y, -20);
 
-            StopCoroutine(inst);
+            StopCoroutine(foregroundAndSpinCoroutine);
             var cotAnimatorToStop = currentcotObjectObject.GetComponent<Animator>();
             if (cotAnimatorToStop != null)
             {
                 cotAnimatorToStop.enabled = false;
             }
             returncotObjectToBackground(currentcotObjectNum + 1);
-            inst = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
+            foregroundAndSpinCoroutine = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
 
         }
     }
@@ -821,14 +821,14 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
 
             targetCameraPosition = new Vector3(currentcotObjectNum * spaceBetweencotObjects, MainCamera.transform.position.y, -20);
 
-            StopCoroutine(inst);
+            StopCoroutine(foregroundAndSpinCoroutine);
             var cotAnimatorToStop = currentcotObjectObject.GetComponent<Animator>();
             if (cotAnimatorToStop != null)
             {
                 cotAnimatorToStop.enabled = false;
             }
             returncotObjectToBackground(currentcotObjectNum - 1);
-            inst = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
+            foregroundAndSpinCoroutine = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
         }
     }
 
@@ -1730,9 +1730,9 @@ public class characterOutfitTrophySelectScript : MonoBehaviour
         Debug.Log("IAP has just become initialised and we're on the COT screen, so re bring the object to foreground to show price");
         if (objectsPopulated)
         {
-            StopCoroutine(inst);
+            StopCoroutine(foregroundAndSpinCoroutine);
             returncotObjectToBackground(currentcotObjectNum);
-            inst = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
+            foregroundAndSpinCoroutine = StartCoroutine(bringcotObjectToForegroundAndSpin(currentcotObjectNum));
         }
 
     }
