@@ -482,8 +482,8 @@ public partial class scoringSceneScript : MonoBehaviour {
 				outputCharacterOptions [j] = allNullFilteredCharacterOptionsRandomised [j];
 			}
 			return outputCharacterOptions;
-		} catch (Exception e_InnerException) {
-			Debug.LogError ("there was an exception in the pickRandomCharacterHardNamesToDisplay function: " + e_InnerException.Message);
+		} catch (Exception e) {
+			Debug.LogError ("there was an exception in the pickRandomCharacterHardNamesToDisplay function: " + e.Message);
 			string[] s = new string[1];
 			s [0] = null;
 			return s;
@@ -522,8 +522,8 @@ public partial class scoringSceneScript : MonoBehaviour {
 				buyableCharacterHardNames = buyableCharacterHardNames3;
 			}
 			return buyableCharacterHardNames;
-		} catch (Exception e_InnerException) {
-			Debug.LogError ("there was an exception in the pickUpToThreeBuyableCharacters function: " + e_InnerException.Message);
+		} catch (Exception e) {
+			Debug.LogError ("there was an exception in the pickUpToThreeBuyableCharacters function: " + e.Message);
 			string[] s = new string[3];
 			s[0]=null;
 			s[1]=null;
