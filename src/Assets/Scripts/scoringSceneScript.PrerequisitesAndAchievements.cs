@@ -607,14 +607,14 @@ public partial class scoringSceneScript : MonoBehaviour {
 			cotObjectInformation coi;
 			if (charProbability && increasedRate) {
 				int numChars = ropeGameConstants.playableCharacterHardNames.Count;				
-				int counter2 = rand.Next (0, numChars - 1);	
+				int characterIndex = rand.Next (0, numChars - 1);	
 				while (counter <= numChars - 1) {
 					coi = null;
 					currentString = string.Empty;
-					if (counter2 == numChars) {
-						counter2 = 0;
+					if (characterIndex == numChars) {
+						characterIndex = 0;
 					}
-					currentString = ropeGameConstants.playableCharacterHardNames.ElementAt (counter2);
+					currentString = ropeGameConstants.playableCharacterHardNames.ElementAt (characterIndex);
 					Debug.Log ("testing char " + currentString);
 					if (currentString != null && currentString != string.Empty && !persistedPlayerDataController.isCharacterUnlocked (currentString)) {
 						ropeGameConstants.cotObjectToCOTObjectInformation.TryGetValue (currentString, out coi);
@@ -624,7 +624,7 @@ public partial class scoringSceneScript : MonoBehaviour {
 							break;
 						}
 					}
-					counter2++;
+					characterIndex++;
 					counter++;
 					if (counter >= numChars) { //we've iterated over them once
 						unlockedNewChar = false;
@@ -632,19 +632,19 @@ public partial class scoringSceneScript : MonoBehaviour {
 					}
 				}
 			} else {				
-				int counter2 = rand.Next (0, totalUnlockedChars - 1);					
+				int characterIndex = rand.Next (0, totalUnlockedChars - 1);					
 				while (counter <= totalUnlockedChars - 1) {
-					if (counter2 == totalUnlockedChars) {
-						counter2 = 0;
+					if (characterIndex == totalUnlockedChars) {
+						characterIndex = 0;
 					}
-					currentString = persistedPlayerDataController.persistedPlayerData.characterUnlocks.ElementAt (counter2).characterHardName;
+					currentString = persistedPlayerDataController.persistedPlayerData.characterUnlocks.ElementAt (characterIndex).characterHardName;
 					ropeGameConstants.cotObjectToCOTObjectInformation.TryGetValue (currentString, out coi);
 					if (coi != null && !coi.buyOnly && !coi.hidden && !coi.secret) {
 						pickedCharacterHardName = currentString;
 						break;
 					}
 					counter++;
-					counter2++;
+					characterIndex++;
 					if (counter >= totalUnlockedChars) {
 						pickedCharacterHardName = "orangutan";
 						break;
