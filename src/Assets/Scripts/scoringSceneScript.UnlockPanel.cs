@@ -504,25 +504,25 @@ public partial class scoringSceneScript : MonoBehaviour
                     unlockedCoins = numberExtensionsTR.roundUpToNearestTen(unlockedCoins);
                 } else
                 {
-                    System.TimeSpan sinceLastStar = persistedPlayerDataController.getTimeSinceLastCharacterUnlock();
+                    System.TimeSpan timeSinceLastCharacterUnlock = persistedPlayerDataController.getTimeSinceLastCharacterUnlock();
                     int numStarsNotEarnedYet = persistedPlayerDataController.getNumberStarsNotYetEarntForUnlockedCharacters();
 
-                    bool QUITE = false;
-                    bool POOR = false;
-                    if (sinceLastStar.TotalHours >= 40d)
+                    bool noCharacterUnlockForLong = false;
+                    bool balanceAbovePrizeMachinePrice = false;
+                    if (timeSinceLastCharacterUnlock.TotalHours >= 40d)
                     {
-                        QUITE = true;
+                        noCharacterUnlockForLong = true;
                     }
                     if (persistedPlayerDataController.persistedPlayerData.totalCoinBalance > ropeGameConstants.prizeMachinePrice)
                     {
-                        POOR = true;
+                        balanceAbovePrizeMachinePrice = true;
                     }
 
                     bool doPoor = false;
-                    if (QUITE && !POOR)
+                    if (noCharacterUnlockForLong && !balanceAbovePrizeMachinePrice)
                     {
                         doPoor = true;
-                    } else if (POOR)
+                    } else if (balanceAbovePrizeMachinePrice)
                     {
                         doPoor = false;
                     }
@@ -533,12 +533,12 @@ public partial class scoringSceneScript : MonoBehaviour
                         int poss = rand.Next(1, (ropeGameConstants.bigSecondGiftPayoutLikelihood + 1));
                         if (poss == ropeGameConstants.bigSecondGiftPayoutLikelihood && persistedPlayerDataController.persistedPlayerData.totalCoinBalance < ropeGameConstants.bigFreeGiftPayoutCutoff)
                         {
-                            int roundTo1k = rand.Next(ropeGameConstants.prizeMachinePrice, ropeGameConstants.maxToRewardFromFreeGift);
-                            unlockedCoins = numberExtensionsTR.roundUpToNearestTen(roundTo1k);
+                            int amountToAdd = rand.Next(ropeGameConstants.prizeMachinePrice, ropeGameConstants.maxToRewardFromFreeGift);
+                            unlockedCoins = numberExtensionsTR.roundUpToNearestTen(amountToAdd);
                         } else
                         {
-                            int roundTo1k = rand.Next(ropeGameConstants.secondGiftRewardedForAdBaseAmount, ropeGameConstants.secondGiftRewardedForAdUpperBoundAmount);
-                            unlockedCoins = numberExtensionsTR.roundUpToNearestTen(roundTo1k);
+                            int amountToAdd = rand.Next(ropeGameConstants.secondGiftRewardedForAdBaseAmount, ropeGameConstants.secondGiftRewardedForAdUpperBoundAmount);
+                            unlockedCoins = numberExtensionsTR.roundUpToNearestTen(amountToAdd);
                         }
                     }
                     else if (doPoor)
