@@ -284,9 +284,9 @@ public partial class scoringSceneScript : MonoBehaviour
                 agreeButton.GetComponent<Button>().interactable = false;
 
                 shareButton.GetComponent<Animator>().enabled = false;
-                ColorBlock ccH = shareButton.GetComponent<Button>().colors;
-                ccH.normalColor = ccH.highlightedColor;
-                shareButton.GetComponent<Button>().colors = ccH;
+                ColorBlock shareButtonColors = shareButton.GetComponent<Button>().colors;
+                shareButtonColors.normalColor = shareButtonColors.highlightedColor;
+                shareButton.GetComponent<Button>().colors = shareButtonColors;
                 if (playButton.activeInHierarchy)
                 {
                     playButton.GetComponent<Animator>().enabled = true;
@@ -300,16 +300,16 @@ public partial class scoringSceneScript : MonoBehaviour
                 shareButton.GetComponent<Animator>().enabled = unlockedNewChar;
                 if (!unlockedNewChar)
                 {
-                    ColorBlock ccH = shareButton.GetComponent<Button>().colors;
-                    ccH.normalColor = ccH.highlightedColor;
-                    shareButton.GetComponent<Button>().colors = ccH;
+                    ColorBlock shareButtonColors = shareButton.GetComponent<Button>().colors;
+                    shareButtonColors.normalColor = shareButtonColors.highlightedColor;
+                    shareButton.GetComponent<Button>().colors = shareButtonColors;
                 }
                 if (playButton.activeInHierarchy)
                 {
                     playButton.GetComponent<Animator>().enabled = false;
-                    ColorBlock ccP = playButton.GetComponent<Button>().colors;
-                    ccP.normalColor = ccP.highlightedColor;
-                    playButton.GetComponent<Button>().colors = ccP;
+                    ColorBlock playButtonColors = playButton.GetComponent<Button>().colors;
+                    playButtonColors.normalColor = playButtonColors.highlightedColor;
+                    playButton.GetComponent<Button>().colors = playButtonColors;
                 }
 
 
