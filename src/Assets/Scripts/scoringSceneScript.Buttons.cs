@@ -20,7 +20,7 @@ public partial class scoringSceneScript : MonoBehaviour {
         if(go == null) {
             Debug.LogError("requested resource " + outfitHardName + " not loaded successfully TR");
         } else {
-            preSpawnedOutfit = (GameObject)GameObject.Instantiate(go);
+            preSpawnedOutfit = GameObject.Instantiate(go);
         }
 
         if(preSpawnedOutfit != null) {
