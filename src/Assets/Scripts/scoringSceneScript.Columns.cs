@@ -274,7 +274,6 @@ public partial class scoringSceneScript : MonoBehaviour
             {
                 prizeMachineButton.GetComponent<Button>().interactable = false;
                 activePrizeMachineButtonsContainer.SetActive(false);
-                int race = ropeGameConstants.prizeMachinePrice - persistedPlayerDataController.persistedPlayerData.totalCoinBalance;
                 prizeMachineInactiveText.SetActive(true);
                 prizeMachineInactiveText.GetComponent<TextMeshProUGUI>().SetText(ropeGameConstants.prizeMachinePrice.ToString() + " <sprite=0>");
             }
@@ -466,7 +465,6 @@ public partial class scoringSceneScript : MonoBehaviour
             UnityEngine.Debug.Log("testing salami selection outfits");
 
             List<string> targetOutfitStrings = new List<string>();
-            List<string> orderedTargetChartarteOutfitStrings = new List<string>();
 
             string currentCharacterHardName = persistedPlayerDataController.persistedPlayerData.currentlySelectedCharacterHardName;
 
