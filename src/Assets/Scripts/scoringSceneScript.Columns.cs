@@ -563,10 +563,10 @@ public partial class scoringSceneScript : MonoBehaviour
 
 
                     GameObject buttonObject = TransformDeepSearch.FindDeepChild(targetCharacterOrOutfitColumnContainer.transform, "singleButton").gameObject;
-                    cotObjectInformation tempCOTOI2 = null;
-                    ropeGameConstants.cotObjectToCOTObjectInformation.TryGetValue(targetOutfitString, out tempCOTOI2);
+                    cotObjectInformation targetOutfitInformation = null;
+                    ropeGameConstants.cotObjectToCOTObjectInformation.TryGetValue(targetOutfitString, out targetOutfitInformation);
                     String targetTransformName;
-                    if (tempCOTOI2 != null && tempCOTOI2.buyOnly)
+                    if (targetOutfitInformation != null && targetOutfitInformation.buyOnly)
                     {
                         targetTransformName = "buttonText";
                     } else
