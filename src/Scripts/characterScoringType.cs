@@ -4,5 +4,5 @@ public enum characterScoringType
 	numberOfRopesThrown,
 	timeTrial,
 	countdown,
-	timer = timeTrial // the name Main/scoringSceneScript.cs uses; one value
+	timer = timeTrial // the name scoringSceneScript.cs uses; one value
 }
