@@ -423,7 +423,7 @@ public class Runner : MonoBehaviour
 		while (Time.time < endTime) {
 			bubblePosition.y = CharacterRoot.transform.position.y;
 			bubblePosition.x = CharacterRoot.transform.position.x;
-			bubblePosition.z = System.Convert.ToSingle(-1.0);
+			bubblePosition.z = -1f;
 			launcherShieldBubble.transform.position = bubblePosition;
 			yield return null;
 		}
