@@ -317,8 +317,7 @@ public class Runner : MonoBehaviour
 
 			currentCharJoint = null;
 
-			GameObject limbGO = limb.gameObject;
-			currentCharJoint = limbGO.GetComponent<CharacterJoint> ();
+			currentCharJoint = limb.GetComponent<CharacterJoint> ();
 
 			if (currentCharJoint != null) {
 				currentCharJoint.connectedBody = null;
