@@ -493,14 +493,14 @@ public class ropeGameConstants : MonoBehaviour
             cotObjectToCOTObjectInformation.Add("topLeftMystery", new cotObjectInformation(true, false, false));
 
             // (string inputName, float inputTriggerValue, achievementType inputType, achievementSubType inputSubType, achievementMetric inputMetric, string inputForCharacter, bool inputTriggerOnlyOnceOnlyByTopStarScore, string[] inputTriggerableAches, string inputTrophyName, string inputOutfitName, string inputGameObject)
-            achievement blandCharUnlock50Stars = new achievement("getMoreThan9StarsOverallForBlandCharUnlock", 9, achievementType.overall, achievementSubType.greater_than_trigger_value, achievementMetric.starScore, string.Empty, true, new string[0], string.Empty, string.Empty, "bland");
-            achievements.Add(blandCharUnlock50Stars);
+            achievement blandCharUnlockMoreThan9Stars = new achievement("getMoreThan9StarsOverallForBlandCharUnlock", 9, achievementType.overall, achievementSubType.greater_than_trigger_value, achievementMetric.starScore, string.Empty, true, new string[0], string.Empty, string.Empty, "bland");
+            achievements.Add(blandCharUnlockMoreThan9Stars);
 
-            achievement overallStarScoreOf10 = new achievement("getMoreThan29StarsOverall", 29, achievementType.overall, achievementSubType.greater_than_trigger_value, achievementMetric.starScore, string.Empty, true, new string[0], string.Empty, string.Empty, string.Empty);
-            achievements.Add(overallStarScoreOf10);
+            achievement overallStarScoreMoreThan29 = new achievement("getMoreThan29StarsOverall", 29, achievementType.overall, achievementSubType.greater_than_trigger_value, achievementMetric.starScore, string.Empty, true, new string[0], string.Empty, string.Empty, string.Empty);
+            achievements.Add(overallStarScoreMoreThan29);
 
-            achievement overallStarScoreOf20 = new achievement("getMoreThan49StarsOverall", 49, achievementType.overall, achievementSubType.greater_than_trigger_value, achievementMetric.starScore, string.Empty, true, new string[0], string.Empty, string.Empty, string.Empty);
-            achievements.Add(overallStarScoreOf20);
+            achievement overallStarScoreMoreThan49 = new achievement("getMoreThan49StarsOverall", 49, achievementType.overall, achievementSubType.greater_than_trigger_value, achievementMetric.starScore, string.Empty, true, new string[0], string.Empty, string.Empty, string.Empty);
+            achievements.Add(overallStarScoreMoreThan49);
 
             achievement getStarScoreBeyondOneWithAstro = new achievement("getMoreThan1StarWithAstronaut", 0, achievementType.perIndividualGame, achievementSubType.greater_than_trigger_value, achievementMetric.starScore, "astronaut", false, new string[0], "saturn", string.Empty, string.Empty);
             achievements.Add(getStarScoreBeyondOneWithAstro);
